@@ -1,0 +1,9 @@
+namespace DalvaRio.Models
+{
+    public class SyncConfigurations
+    {
+        public SyncConfigurations()
+        {
+        }
+    }
+}

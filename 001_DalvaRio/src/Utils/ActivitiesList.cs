@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using DalvaRio.Infra;
+
+namespace DalvaRio.Utils
+{
+    /// <summary>
+    /// Fixed set of physical activity names offered as choices.
+    /// </summary>
+    public class ActivitiesList
+    {
+        /// <summary>
+        /// A new list is built on every call, so a caller can change its copy without affecting
+        /// others. The names are upper case with accents. Code that matches stored values against
+        /// this list must use exactly these strings.
+        /// </summary>
+        public List<string> ListOfActivities()
+        {
+            return new List<string>
+            {
+                "ACADEMIA",
+                "FUTSAL",
+                "GINASTICA",
+                "SURF",
+                "JIU JITSU",
+                "MUAI THAI",
+                "TRILHA",
+                "SKATE",
+                "CAPOEIRA",
+                "ARTES MARCIAIS",
+                "JUDO",
+                "KARATE",
+                "MMA",
+                "QUEIMADA",
+                "MOTOCROSS",
+
+                "CAMINHADA",
+                "CORRIDA",
+                "CICLISMO",
+                "MARCHA",
+                "ABDOMINAIS CURTOS",
+                "AERÓBICA",
+                "AGACHAMENTOS",
+                "ALONGAMENTO",
+                "ALPINISMO",
+                "APARELHO DE STEP",
+                "APARELHO ELÍPTICO",
+                "APARELHOS DE MUSCULAÇÃO",
+                "ARCO E FLECHA",
+                "ARTES MARCIAIS",
+                "AVANÇOS",
+                "BADMINTON",
+                "BALÉ",
+                "BAMBOLÊ",
+                "BARRAS",
+                "BASQUETE",
+                "BEISEBOL",
+                "BICICLETA ERGOMÉTRICA",
+                "BOLICHE",
+                "BOXE",
+                "CAIAQUE",
+                "CAMINHAR NA NEVE",
+                "CANOAGEM",
+                "CAVALGAR",
+                "CRÍQUETE",
+                "DANÇA",
+                "DANÇA DE SALÃO",
+                "DANÇA NO GELO",
+                "DESENVOLVIMENTOS",
+                "ELEVAÇÕES FRONTAIS",
+                "ELEVAÇÕES LATERAIS",
+                "ESQUI",
+                "ESQUI ALPINO",
+                "ESQUI AQUÁTICO",
+                "ESQUI EM TRILHAS",
+                "ESTEIRA",
+                "EXTENSÕES DE BRAÇOS",
+                "EXTENSÕES DE PERNA",
+                "EXTENSÕES LOMBARES",
+                "FLEXÕES ABDOMINAIS",
+                "FLEXÕES DE BRAÇO",
+                "FLEXÕES DE PERNA",
+                "FUTEBOL",
+                "FUTEBOL AMERICANO",
+                "GOLFE",
+                "HANDEBOL",
+                "HIDROGINÁSTICA",
+                "HÓQUEI",
+                "HÓQUEI NO GELO",
+                "IATISMO",
+                "IOGA",
+                "JOGO DE RAQUETE",
+                "KITESURF",
+                "LANÇAMENTO DE DISCO",
+                "LEVANTAMENTO DE PERNA",
+                "LEVANTAMENTO DE TERRA",
+                "MERGULHO AUTÔNOMO",
+                "MERGULHO LIVRE",
+                "MOCHILÃO",
+                "MONTANHISMO",
+                "MOUNTAIN BIKE",
+                "MÁQUINA DE REMO",
+                "NATAÇÃO",
+                "ORIENTAÇÃO",
+                "PATINAÇÃO",
+                "PATINAÇÃO NO GELO",
+                "PATINS",
+                "PILATES",
+                "POLICHINELOS",
+                "PRANCHA",
+                "PRESSÕES DE PERNA",
+                "PULAR CORDA",
+                "PUXADORES P/ COSTAS",
+                "RAFTING",
+                "REMO",
+                "ROSCAS BÍCEPS",
+                "RÚGBI",
+                "SNOWBOARD",
+                "SPFTBALL",
+                "SQUASH",
+                "SUPINO",
+                "TESTE BURPEE",
+                "TREINO EM CIRCUITO",
+                "TÊNIS",
+                "TÊNIS DE MESA",
+                "VELA",
+                "VOLEIBOL",
+                "VOO LIVRE",
+                "VÔLEI DE PRAIA",
+                "WINDSURF"
+            };
+        }
+    }
+}

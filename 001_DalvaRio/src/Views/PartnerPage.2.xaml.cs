@@ -1,0 +1,11 @@
+using DalvaRio.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvaRio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PartnerPage : ContentPage
+    {
+    }
+}

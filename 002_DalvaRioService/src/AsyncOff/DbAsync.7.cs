@@ -1,0 +1,11 @@
+using DalvaRio.Service.Model;
+using Xamarin.Essentials;
+using DalvaRio.Service.AsyncOff.Models;
+using SQLite;
+
+namespace DalvaRio.Service.AsyncOff
+{
+    public partial class DbAsync
+    {
+    }
+}
