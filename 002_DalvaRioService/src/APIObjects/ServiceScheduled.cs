@@ -145,6 +145,12 @@ namespace DalvaRio.Service.APIObjects
         [JsonProperty(PropertyName = "nameHealthOperator")]
         public string HealthOperatorName { get; set; }
 
+        [JsonProperty(PropertyName = "expireDate")]
+        public DateTime? ExpireDate { get; set; }
+
+        [JsonProperty(PropertyName = "price")]
+        public string Price { get; set; }
+
         /// <summary>
         /// From here down no JsonProperty attributes: these hold computed display state such as
         /// ratings, colors and dependent avatars.

@@ -2,7 +2,6 @@ using DalvaRio.Service.AsyncOff.Models;
 using SQLite;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DalvaRio.Service.Response;
 using Xamarin.Essentials;
 
 namespace DalvaRio.Service.AsyncOff

@@ -1,4 +1,3 @@
-using DalvaRio.Service.Model;
 using Xamarin.Essentials;
 using DalvaRio.Service.AsyncOff.Models;
 using SQLite;

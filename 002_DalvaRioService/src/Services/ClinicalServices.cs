@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using DalvaRio.Service.Infra;
 using System.Linq;
 using DalvaRio.Service.Helpers;
-using DalvaRio.Service.Helpers.Extensions;
 using DalvaRio.Service.AsyncOff.Models;
 
 namespace DalvaRio.Service.Services

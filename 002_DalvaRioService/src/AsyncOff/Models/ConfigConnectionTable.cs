@@ -1,5 +1,4 @@
 using System;
-using DalvaRio.Service.Model.Sync;
 using SQLite;
 
 namespace DalvaRio.Service.AsyncOff.Models

@@ -1,7 +1,6 @@
 using System;
 using SQLite;
 using DalvaRio.Service.AsyncOff.Models;
-using DalvaRio.Service.Model;
 
 namespace DalvaRio.Service.AsyncOff.Models
 {

@@ -1,0 +1,10 @@
+// Stands in for Xamarin.Essentials.DisplayOrientation: how the screen is held.
+namespace Xamarin.Essentials
+{
+    public enum DisplayOrientation
+    {
+        Unknown,
+        Portrait,
+        Landscape
+    }
+}
