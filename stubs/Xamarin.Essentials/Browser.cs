@@ -11,7 +11,7 @@ namespace Xamarin.Essentials
         {
             if (string.IsNullOrWhiteSpace(uri))
                 throw new ArgumentNullException(nameof(uri));
-            Console.WriteLine("open " + uri);
+            HostOutput.WriteLine("open " + uri);
             return Task.CompletedTask;
         }
     }

@@ -18,7 +18,7 @@ namespace Xamarin.Essentials
             var mode = ModeOf(options?.NavigationMode ?? NavigationMode.None);
             if (mode != null)
                 uri += "&mode=" + mode;
-            Console.WriteLine("open " + uri);
+            HostOutput.WriteLine("open " + uri);
             return Task.CompletedTask;
         }
 

@@ -16,7 +16,7 @@ namespace Xamarin.Essentials
                 throw new ArgumentException("The request has no file to share.", nameof(request));
             if (!File.Exists(request.File.FullPath))
                 throw new FileNotFoundException("The file to share does not exist.", request.File.FullPath);
-            Console.WriteLine("share " + request.Title + " | " + request.File.FullPath + " (" + request.File.ContentType + ")");
+            HostOutput.WriteLine("share " + request.Title + " | " + request.File.FullPath + " (" + request.File.ContentType + ")");
             return Task.CompletedTask;
         }
     }
