@@ -82,7 +82,7 @@ namespace DalvaRio.Droid
 
                 // The post is retried for up to two attempts on failure. The same content instance
                 // is reused for each attempt.
-                var response = await Requests.RetryOnFault(() => client.PostAsync("https://www.googleapis.com/oauth2/v4/token", content), 2);
+                var response = await Requests.RetryOnFault(() => client.PostAsync(DalvaRio.Service.Infra.DalvaRioConfiguration.ServerUrl("https://www.googleapis.com/oauth2/v4/token"), content), 2);
 
 
                 var accessToken = "";

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Acr.UserDialogs;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using DalvaRio.Infra;
 using DalvaRio.Models;
 using DalvaRio.Service.Infra;
@@ -476,8 +476,8 @@ namespace DalvaRio.Controls
                                     // The remote clinical record is deleted first. Local files and
                                     // the database row are removed only when the server reports
                                     // success, so a failed call leaves the local copy in place.
-                                    var res = await ClinicalServices.DeleteComposition(composition_uuid_param: attachment.CompositionUuid,
-                                        ehrId: attachment.EhrID, accessToken: DalvaRioApplication.AccessTokenToLogin, infoUser: DalvaRioApplication.LoginUserInfo);
+                                    var res = await ClinicalServices.DeleteComposition(attachment.CompositionUuid,
+                                        attachment.EhrID, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                                     var response = await res.Content.ReadAsStringAsync();
 
@@ -616,7 +616,7 @@ namespace DalvaRio.Controls
                     AttachmentGalleryItem attachmentGalleryItem = new AttachmentGalleryItem();
                     attachmentGalleryItem.BindingContext = item[i];
 
-                    grid.Children.Add(view: attachmentGalleryItem, column: i, row: lastRow - 1);
+                    grid.Children.Add(attachmentGalleryItem, i, lastRow - 1);
                 }
             }
         }

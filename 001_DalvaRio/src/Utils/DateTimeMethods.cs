@@ -13,7 +13,7 @@ namespace DalvaRio.Utils
     /// </summary>
     public class DateTimeMethods
     {
-        public string ConvertDateTimeToISOStringFormat(DateTime date, bool isEndDate)
+        public string ConvertDateTimeToISOStringFormat(DateTime date, bool isEndDate = false)
         {
             var cult = TimeZoneInfo.Local.GetUtcOffset(date).ToString();
             string isoDate = null;

@@ -22,7 +22,10 @@ namespace DalvaRio.Utils
             ReceiveError,
             Error,
             Ok,
-            NeverUsed
+            NeverUsed,
+            Failed = Error,
+            SendFailed = SendError,
+            ReceiveFailed = ReceiveError
         }
 
         /// <summary>

@@ -1,10 +1,5 @@
-using DalvaRio.Events;
-using DalvaRio.Events.Base;
-using DalvaRio.Resources;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
-using DalvaRio.Services;
-using DalvaRio.Services.Enum;
 using Prism.Events;
 
 namespace DalvaRio.Utils

@@ -10,6 +10,10 @@ namespace DalvaRio.ViewModels
 {
     public class ArticleDetailScreenViewModel : ViewModelBase
     {
+        public ArticleDetailScreenViewModel(INavigationService navigationService) : base(navigationService)
+        {
+        }
+
         ServiceDetail _serviceDetail;
         public ServiceDetail ServiceDetail
         {

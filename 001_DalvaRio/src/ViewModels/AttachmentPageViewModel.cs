@@ -20,7 +20,7 @@ using DalvaRio.Service.Helpers;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Utils;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Newtonsoft.Json.Linq;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -93,8 +93,8 @@ namespace DalvaRio.ViewModels
         private string _description;
         private string dependentEhrId;
 
-        private int _typeChose;
-        private int _typeSubMenuExamChose;
+        protected int _typeChose;
+        protected int _typeSubMenuExamChose;
         private List<DependentItem> _dependentItems;
 
         private ImageSource _userImage;

@@ -8,7 +8,7 @@ using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Utils;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Prism.Navigation;
 using SkiaSharp;
 using System;
@@ -1521,10 +1521,10 @@ namespace DalvaRio.ViewModels
 
                     if (response.IsSuccessStatusCode)
                     {
-                        var result = Newtonsoft.Json.Linq.JObject.Parse(await response.Content.ReadAsStringAsync());
+                        var folderResult = Newtonsoft.Json.Linq.JObject.Parse(await response.Content.ReadAsStringAsync());
                         // The folder id is read from the "folderId" property of the JSON response
                         // body.
-                        folderReport = (string)result.SelectToken("folderId");
+                        folderReport = (string)folderResult.SelectToken("folderId");
                     }
 
                     #endregion

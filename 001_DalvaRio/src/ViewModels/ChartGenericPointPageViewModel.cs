@@ -14,7 +14,7 @@ using Microcharts;
 using SkiaSharp;
 using DalvaRio.Helpers;
 using System.Threading.Tasks;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Entry = Microcharts.Entry;
 
 namespace DalvaRio.ViewModels

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Prism.Commands;
 using Prism.Navigation;
 using System.Collections.Generic;
-using DalvaRio.Infra.Constants;
 using DalvaRio.Service.APIObjects;
 using Acr.UserDialogs;
 using DalvaRio.Service;

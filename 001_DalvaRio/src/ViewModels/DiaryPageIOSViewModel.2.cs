@@ -9,9 +9,7 @@ using DalvaRio.Service;
 using DalvaRio.Service.APIObjects;
 using DalvaRio.Service.APIRequest;
 using DalvaRio.Service.APIResponseBase;
-using DalvaRio.Service.APIService;
 using DalvaRio.Service.AsyncOff.Models;
-using DalvaRio.Service.BussinesLayer;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Utils;
@@ -23,7 +21,7 @@ using Xamarin.Forms;
 
 namespace DalvaRio.ViewModels
 {
-    public partial class DiaryPageIOSViewModel : BaseNavigationViewModel
+    public partial class DiaryPageIOSViewModel : BaseDiaryViewModel
     {
         public async Task<bool> Receive_Person_HealthHistory(DateTime dateTime, int _page, bool fromPagination = false, SyncDataToAnalize syncDataToAnalize = null, bool syncAll = false)
         {

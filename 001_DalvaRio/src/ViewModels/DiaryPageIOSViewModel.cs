@@ -9,8 +9,6 @@ using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Helpers;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
-using DalvaRio.Service.Services.DataServices;
-using DalvaRio.Service.Utils;
 using DalvaRio.Utils;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -25,7 +23,7 @@ using Entry = Microcharts.ChartEntry;
 
 namespace DalvaRio.ViewModels
 {
-    public partial class DiaryPageIOSViewModel : BaseNavigationViewModel
+    public partial class DiaryPageIOSViewModel : BaseDiaryViewModel
     {
         #region Receive_Person_Daily_Health
 

@@ -2,7 +2,6 @@ using DalvaRio.Helpers;
 using DalvaRio.Models;
 using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Infra;
-using DalvaRio.Service.v12;
 using DalvaRio.Utils;
 using DalvaRio.Views;
 using Prism.Navigation;
@@ -17,7 +16,7 @@ using Microcharts;
 using Acr.UserDialogs;
 namespace DalvaRio.ViewModels
 {
-    public partial class DiaryPageViewModel : Models.BaseNavigationViewModel
+    public partial class DiaryPageViewModel : BaseDiaryViewModel
     {
         public Color TimelineIcon { get { return _timelineIcon; } set { _timelineIcon = value; RaisePropertyChanged(nameof(TimelineIcon)); } }
         /// <summary>

@@ -8,9 +8,6 @@ using DalvaRio.Service.APIObjects;
 using DalvaRio.Service.APIRequest;
 using DalvaRio.Service.APIResponseBase;
 using DalvaRio.Service.AsyncOff.Models;
-using DalvaRio.Service.Enumerators;
-using DalvaRio.Service.Enumerators.HealthItens;
-using DalvaRio.Service.Interface;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Utils;
@@ -20,7 +17,7 @@ using Xamarin.Forms;
 
 namespace DalvaRio.ViewModels
 {
-	public partial class DiaryPageViewModel : BaseNavigationViewModel
+	public partial class DiaryPageViewModel : BaseDiaryViewModel
 	{
 		/// <summary>
 		/// Saves health-history records the local table lacks, paging by recursion. Any exception

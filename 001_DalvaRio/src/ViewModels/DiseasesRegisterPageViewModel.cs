@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using DalvaRio.Infra;
 using DalvaRio.Models;
-using DalvaRio.Resources.Translate;
 using DalvaRio.Service;
 using DalvaRio.Service.APIObjects;
 using DalvaRio.Service.APIRequest;

@@ -5,7 +5,6 @@ using DalvaRio.Service.APIObjects;
 using DalvaRio.Service.APIRequest;
 using DalvaRio.Service.APIResponseBase;
 using DalvaRio.Service.Infra;
-using DalvaRio.Services;
 using DalvaRio.Views;
 using Prism.Mvvm;
 using Prism.Navigation;

@@ -66,6 +66,22 @@ namespace DalvaRio.ViewModels
         string _emergencyPersonEmail;
         public string EmergencyPersonEmail { get => _emergencyPersonEmail; set => SetProperty(ref _emergencyPersonEmail, value); }
 
+        /// <summary>
+        /// The contact shown on the summary; setting it fills the three contact lines.
+        /// </summary>
+        Models.PersonToNotifyWithTrash _emergencyPerson;
+        public Models.PersonToNotifyWithTrash EmergencyPerson
+        {
+            get => _emergencyPerson;
+            set
+            {
+                _emergencyPerson = value;
+                EmergencyPersonName = value.personToNotifyTable.RelatedPersonName;
+                EmergencyPersonPhone = value.personToNotifyTable.Phone;
+                EmergencyPersonEmail = value.personToNotifyTable.Email;
+            }
+        }
+
         string _listOfAllergy;
         public string ListOfAllergy { get => _listOfAllergy; set => SetProperty(ref _listOfAllergy, value); }
 

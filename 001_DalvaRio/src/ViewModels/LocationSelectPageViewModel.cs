@@ -186,7 +186,7 @@ namespace DalvaRio.ViewModels
         {
             try
             {
-                APIResponseBase.CityResponse responseCities;
+                Service.APIResponseBase.CityResponse responseCities;
                 // The location is looked up only while nothing is cached. After one success, every
                 // later instance reuses the cached placemark.
                 if (DalvaRioConfiguration.MyFirstLocalization == null)

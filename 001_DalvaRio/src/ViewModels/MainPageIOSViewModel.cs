@@ -5,14 +5,12 @@ using System.Text;
 using System.Windows.Input;
 using Xamarin.Forms;
 using DalvaRio.Models;
-using DalvaRio.Resources;
 using DalvaRio.Views;
 using DalvaRio.Helpers;
 using Prism.Commands;
 using Prism.Navigation;
 using System.Globalization;
 using Prism.Events;
-using DalvaRio.Events;
 using DalvaRio.Service.APIRequest;
 using Xamarin.Essentials;
 using DalvaRio.Infra;
@@ -23,19 +21,16 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using DalvaRio.Service;
 using Newtonsoft.Json.Linq;
-using DalvaRio.Service.Attributes;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.APIObjects;
 using DalvaRio.Service.APIResponseBase;
-using DalvaRio.Services;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using Plugin.Permissions.Abstractions;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using DalvaRio.Service.AsyncOff.Models;
 using Plugin.Permissions;
 using DalvaRio.Service.Services;
-using DalvaRio.Service.UserRequest;
 using Plugin.Geolocator;
 
 namespace DalvaRio.ViewModels
@@ -742,7 +737,7 @@ namespace DalvaRio.ViewModels
                     Status = "complete"
                 },
                 DalvaRioApplication.AccessTokenToLogin,
-                DalvaRioApplication.LoginUserInfo);
+                DalvaRioApplication.LoginUserInfo, "6c9d3f76-c8ca-45fa-93a0-099b766ad5ae");
 
                 if (compositionListRequest.Error == null)
                 {

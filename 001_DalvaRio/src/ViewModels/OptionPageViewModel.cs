@@ -9,8 +9,9 @@ using DalvaRio.Models;
 using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Infra;
 using DalvaRio.Utils;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Prism.Navigation;
+using Frequency = DalvaRio.Utils.Enums.PeriodOptions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -14,9 +14,8 @@ using System.Linq;
 using Prism.Unity;
 using System.Web;
 using Xamarin.Essentials;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using DalvaRio.Service.AsyncOff;
-using DalvaRio.Service.BaseResponse;
 using DalvaRio.Service.APIObjects;
 using FFImageLoading.Forms;
 

@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using DalvaRio.Infra;
-using DalvaRio.Service.ServiceAgent;
 using Plugin.Geolocator;
 using Prism.Navigation;
 using Xamarin.Essentials;
@@ -85,9 +84,9 @@ namespace DalvaRio.ViewModels
 
          public int[] Goals { get { return new int[] { 2, 3, 4, 5, 6, 7, 8, 9 }; } }
 
-        public  PedometerConfigScreenViewModel()
+        public  PedometerConfigScreenViewModel(INavigationService navigationService) : base(navigationService)
         {
-            this.Title = this.Name = "Configurar pedômetro";
+            this.TitlePage = "Configurar pedômetro";
         }
     }
 }

@@ -7,7 +7,7 @@ using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Utils;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Newtonsoft.Json.Linq;
 using Prism.Navigation;
 using SkiaSharp;

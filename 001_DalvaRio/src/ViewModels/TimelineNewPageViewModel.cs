@@ -7,7 +7,7 @@ using DalvaRio.Models;
 using DalvaRio.Service.AsyncOff.Models;
 using DalvaRio.Service.Infra;
 using DalvaRio.Utils;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Prism.Navigation;
 using Xamarin.Forms;
 

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using DalvaRio.Models;
 using DalvaRio.Service.APIObjects;
-using DalvaRio.Service.Enums;
 using DalvaRio.Service.Infra;
 using DalvaRio.Service.Services;
 using DalvaRio.Views;

@@ -1,6 +1,5 @@
 namespace DalvaRio.Views
 {
-    [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/AddAllergyPage.xaml")]
     public partial class AddAllergyPage : Xamarin.Forms.ContentPage
     {
         /// <summary>

@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using DalvaRio.Infra;
 using DalvaRio.ViewModels;
 using DalvaRio.Controls;

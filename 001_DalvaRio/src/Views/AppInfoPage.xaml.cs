@@ -2,7 +2,7 @@ using Prism.Mvvm;
 using Xamarin.Forms;
 using DalvaRio.Infra;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

@@ -5,7 +5,8 @@ using DalvaRio.Models;
 using DalvaRio.ViewModels;
 using Prism.Services;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views

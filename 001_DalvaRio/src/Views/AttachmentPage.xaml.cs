@@ -3,7 +3,7 @@ using DalvaRio.Models;
 using DalvaRio.ViewModels;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

@@ -1,7 +1,6 @@
 using DalvaRio.Infra;
 using DalvaRio.Models;
 using DalvaRio.Service.Infra;
-using DalvaRio.Service.ServiceAgent;
 using DalvaRio.ViewModels;
 using Prism.Mvvm;
 using Prism.Navigation;
@@ -12,7 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

@@ -1,8 +1,9 @@
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
 using DalvaRio.Models;
 using DalvaRio.ViewModels;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Prism.Navigation;
 
 namespace DalvaRio.Views

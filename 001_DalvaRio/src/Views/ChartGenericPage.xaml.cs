@@ -2,10 +2,11 @@ using System;
 using DalvaRio.Converters;
 using DalvaRio.Infra;
 using DalvaRio.ViewModels;
+using Microcharts;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views

@@ -1,7 +1,8 @@
 using System.Linq;
 using DalvaRio.Infra;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Prism.Mvvm;
 using DalvaRio.ViewModels;
 using Prism.Navigation;

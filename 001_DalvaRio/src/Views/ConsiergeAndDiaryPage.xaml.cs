@@ -3,7 +3,7 @@ using DalvaRio.Infra;
 using DalvaRio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Thickness = Xamarin.Forms.Thickness;
 
 namespace DalvaRio.Views

@@ -1,17 +1,13 @@
 using System;
-using DalvaRio.Common.Infraestructure.Resources;
-using DalvaRio.Common.Model.Domains;
 using DalvaRio.Controls;
-using DalvaRio.Events;
 using DalvaRio.Models;
-using DalvaRio.Resources;
 using DalvaRio.ViewModels;
 using Prism.Ioc;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views

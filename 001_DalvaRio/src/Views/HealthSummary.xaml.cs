@@ -317,7 +317,9 @@ namespace DalvaRio.Views
         {
             // Only application-level resources are searched. A missing key makes the indexer
             // throw, so every style and font key used here must exist there.
-            return Application.Current.Resources[key];
+            var resource = Application.Current.Resources[key];
+            // The font keys hold OnPlatform<string>; their value for this platform is the font name.
+            return resource is OnPlatform<string> onPlatform ? (string)onPlatform : resource;
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace DalvaRio.Views
                 {
                     // CurrentPage++ passes the current value and then increments the field, so
                     // with CurrentPage at 2 this loads page 2 and leaves CurrentPage at 3.
-                    await viewModel.LoadDataAsync(viewModel.CurrentPage++, isLoadMorePage: true);
+                    await viewModel.LoadDataAsync(viewModel.CurrentPage++, fromPagination: true);
                 }
             }
         }

@@ -3,8 +3,7 @@ using Prism.Navigation;
 using System.CodeDom.Compiler;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using DalvaRio.Services;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using System;
 using DalvaRio.Infra;
 

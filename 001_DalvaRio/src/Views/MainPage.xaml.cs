@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views
 {
-	[XamlFilePath("Views/MainPage.xaml")]
 	public partial class MainPage : ContentPage
 	{
 		public MainPage()

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PartnerPage : ContentPage
     {
     }

@@ -16,14 +16,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DalvaRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PartnerPage : ContentPage
     {
-        public PartnerPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Opens the device map app with directions to one partner address. GetAddres must return 5
         /// or 4 parts; any other count does nothing.

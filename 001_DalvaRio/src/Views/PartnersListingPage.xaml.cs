@@ -4,7 +4,7 @@ using DalvaRio.Service.APIObjects;
 using DalvaRio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using DalvaRio.Service.Infra;

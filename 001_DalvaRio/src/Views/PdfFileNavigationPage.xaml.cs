@@ -2,7 +2,8 @@ using DalvaRio.Infra;
 using DalvaRio.Models;
 using DalvaRio.ViewModels;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

@@ -4,7 +4,8 @@ using DalvaRio.ViewModels;
 using System;
 using System.Net.NetworkInformation;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

@@ -2,7 +2,7 @@ using DalvaRio.Infra;
 using DalvaRio.ViewModels;
 using Prism.Navigation;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

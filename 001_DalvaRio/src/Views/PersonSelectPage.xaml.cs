@@ -3,7 +3,7 @@ using DalvaRio.Models;
 using DalvaRio.ViewModels;
 using Prism.Navigation;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Device = Xamarin.Forms.Device;
 
 namespace DalvaRio.Views

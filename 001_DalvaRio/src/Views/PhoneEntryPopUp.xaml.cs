@@ -9,7 +9,6 @@ using Rg.Plugins.Popup.Services;
 
 using DalvaRio.Utils;
 using DalvaRio.Service;
-using DalvaRio.Model;
 
 using Acr.UserDialogs;
 

@@ -7,9 +7,9 @@ using XamForms.Controls;
 using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using Prism.Navigation;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using SkiaSharp;
 
 namespace DalvaRio.Views

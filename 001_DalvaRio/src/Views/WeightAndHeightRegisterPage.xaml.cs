@@ -3,7 +3,7 @@ using DalvaRio.ViewModels;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
 namespace DalvaRio.Views
 {

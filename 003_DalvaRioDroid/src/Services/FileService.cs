@@ -7,7 +7,7 @@ using Android.Support.V4.App;
 using Android.Support.V4.Content;
 using Java.IO;
 using DalvaRio.Infra;
-using DalvaRio.Utils.Enums;
+using static DalvaRio.Utils.Enums;
 using Xamarin.Forms;
 
 namespace DalvaRio.Droid.Services

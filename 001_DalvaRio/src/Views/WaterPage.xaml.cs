@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DalvaRio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class WaterPage : ContentPage
+    {
+        public WaterPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
