@@ -46,7 +46,7 @@ namespace DalvaRio.StubServer
             if (_app != null)
                 return BaseUrl;
 
-            Store.Open(dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DalvaRioServer"),
+            Store.Open(dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "DalvaRioServer"),
                        Path.Combine(AppContext.BaseDirectory, "data"));
             Router.Routes.Clear();
             Accounts.Map();

@@ -13,9 +13,12 @@ namespace DalvaRio.Utils
     /// </summary>
     public class DateTimeMethods
     {
+        // TimeSpan prints no sign for a zero or positive offset; the compact form needs one ("+0000").
+        static string SignedOffset(DateTime date) => (TimeZoneInfo.Local.GetUtcOffset(date) < TimeSpan.Zero ? "" : "+") + TimeZoneInfo.Local.GetUtcOffset(date).ToString();
+
         public string ConvertDateTimeToISOStringFormat(DateTime date, bool isEndDate = false)
         {
-            var cult = TimeZoneInfo.Local.GetUtcOffset(date).ToString();
+            var cult = SignedOffset(date);
             string isoDate = null;
             if (isEndDate == false)
             {
@@ -40,7 +43,7 @@ namespace DalvaRio.Utils
 
         public string ConvertDateTimeToISOStringFormatStart(DateTime date, bool isStartDate)
         {
-            var cult = TimeZoneInfo.Local.GetUtcOffset(date).ToString();
+            var cult = SignedOffset(date);
             string isoDate = null;
             if (isStartDate == false)
             {
@@ -69,7 +72,7 @@ namespace DalvaRio.Utils
                 == DateTime.Now.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture);
             if (tempDate)
             {
-                var cult = TimeZoneInfo.Local.GetUtcOffset(date).ToString();
+                var cult = SignedOffset(date);
                 cult = cult.Replace(":", "");
                 cult = cult.Remove(cult.Length - 2);
 
@@ -129,7 +132,7 @@ namespace DalvaRio.Utils
         /// </summary>
         public string GetTimeZone()
         {
-            var cult = TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).ToString();
+            var cult = SignedOffset(DateTime.Now);
             cult = cult.Replace(":", "");
             return cult.Remove(cult.Length - 2);
 
