@@ -2,29 +2,10 @@
 // whether the phone has one (the Android stand-in may set it; default true).
 namespace Xamarin.Essentials
 {
-    public static class Gyroscope
+    public sealed class Gyroscope : SensorMonitor<Gyroscope>
     {
-        private static readonly Sensor _sensor = new Sensor("gyroscope");
-
-        public static bool IsSupported
+        private Gyroscope()
         {
-            get { return _sensor.IsSupported; }
-            set { _sensor.IsSupported = value; }
-        }
-
-        public static bool IsMonitoring
-        {
-            get { return _sensor.IsMonitoring; }
-        }
-
-        public static void Start(SensorSpeed sensorSpeed)
-        {
-            _sensor.Start(sensorSpeed);
-        }
-
-        public static void Stop()
-        {
-            _sensor.Stop();
         }
     }
 }

@@ -24,10 +24,15 @@ namespace DalvaRio.Behaviors
         private void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
             var entry = (Entry)sender;
-            var masked = Mask(e.NewTextValue);
+            var masked = ApplyMask(e.NewTextValue);
             // Setting Text raises TextChanged again; the second pass finds the text already masked.
             if (entry.Text != masked)
                 entry.Text = masked;
+        }
+
+        protected virtual string ApplyMask(string text)
+        {
+            return Mask(text);
         }
 
         public static string Mask(string text)

@@ -1,5 +1,4 @@
 using System.Linq;
-using Xamarin.Forms;
 
 namespace DalvaRio.Behaviors
 {
@@ -7,30 +6,14 @@ namespace DalvaRio.Behaviors
     /// Masks a phone number with area code while it is typed: the first two digits go in
     /// parentheses, the rest is masked like MobileEntryBehavior, e.g. "(11) 91234-5678".
     /// </summary>
-    public class MobileEntryBehaviorWithDDD : Behavior<Entry>
+    public class MobileEntryBehaviorWithDDD : MobileEntryBehavior
     {
-        protected override void OnAttachedTo(Entry entry)
+        protected override string ApplyMask(string text)
         {
-            entry.TextChanged += OnEntryTextChanged;
-            base.OnAttachedTo(entry);
+            return Mask(text);
         }
 
-        protected override void OnDetachingFrom(Entry entry)
-        {
-            entry.TextChanged -= OnEntryTextChanged;
-            base.OnDetachingFrom(entry);
-        }
-
-        private void OnEntryTextChanged(object sender, TextChangedEventArgs e)
-        {
-            var entry = (Entry)sender;
-            var masked = Mask(e.NewTextValue);
-            // Setting Text raises TextChanged again; the second pass finds the text already masked.
-            if (entry.Text != masked)
-                entry.Text = masked;
-        }
-
-        public static string Mask(string text)
+        public static new string Mask(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return text;

@@ -95,16 +95,7 @@ namespace Prism.Common
         /// <summary>Runs <paramref name="action"/> on the UI thread (inline when already there or when no platform is set up).</summary>
         public static Task RunOnMainThreadAsync(Func<Task> action)
         {
-            bool invokeRequired;
-            try
-            {
-                invokeRequired = Device.IsInvokeRequired;
-            }
-            catch (InvalidOperationException)
-            {
-                invokeRequired = false;
-            }
-            if (!invokeRequired)
+            if (!IsInvokeRequired())
             {
                 return action();
             }
@@ -113,20 +104,23 @@ namespace Prism.Common
 
         public static Task<T> RunOnMainThreadAsync<T>(Func<Task<T>> action)
         {
-            bool invokeRequired;
-            try
-            {
-                invokeRequired = Device.IsInvokeRequired;
-            }
-            catch (InvalidOperationException)
-            {
-                invokeRequired = false;
-            }
-            if (!invokeRequired)
+            if (!IsInvokeRequired())
             {
                 return action();
             }
             return Device.InvokeOnMainThreadAsync(action);
+        }
+
+        private static bool IsInvokeRequired()
+        {
+            try
+            {
+                return Device.IsInvokeRequired;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
     }
 }
