@@ -75,7 +75,6 @@ namespace DalvaRio.Utils
                 var cult = SignedOffset(date);
                 cult = cult.Replace(":", "");
                 cult = cult.Remove(cult.Length - 2);
-                if (!cult.StartsWith("-")) cult = "+" + cult;
 
                 var isoDate = date.ToString("yyyyMMdd") + DateTime.Now.ToString("'T'HHmmss,") + date.Millisecond.ToString() + cult;
                 return ConvertStringToISODateTimeFormat(isoDate);
