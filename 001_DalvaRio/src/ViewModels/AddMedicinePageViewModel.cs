@@ -205,7 +205,7 @@ namespace DalvaRio.ViewModels
                         // The trailing % follows the typed name, and only the first page of 10
                         // entries is requested.
                         var uri = "https://consultas.anvisa.gov.br/api/consulta/medicamento/produtos/?filter[nomeProduto]=" + MedicineName + "%&count=10&page=1&filter[situacaoRegistro]=V";
-                        response = await Requests.RetryOnFault(() => client.GetAsync(uri), 2);
+                        response = await Requests.RetryOnFault(() => client.GetAsync(DalvaRioConfiguration.ServerUrl(uri)), 2);
                     }
                     // Cleared even when the response fails, so a failed request leaves Medicines
                     // empty and SearchReturn false.
@@ -315,7 +315,7 @@ namespace DalvaRio.ViewModels
                     {
                         client.DefaultRequestHeaders.Add("Authorization", "guest");
                         var uri = "https://consultas.anvisa.gov.br/api/consulta/medicamento/produtos/?filter[nomeProduto]=" + SecondSugestion + "%&count=20&page=1&filter[situacaoRegistro]=V";
-                        response = await Requests.RetryOnFault(() => client.GetAsync(uri), 2);
+                        response = await Requests.RetryOnFault(() => client.GetAsync(DalvaRioConfiguration.ServerUrl(uri)), 2);
                     }
                 }
                 anvisa_Medicines.Clear();
@@ -333,7 +333,7 @@ namespace DalvaRio.ViewModels
                             {
                                 client.DefaultRequestHeaders.Add("Authorization", "guest");
                                 var uri = "https://consultas.anvisa.gov.br/api/consulta/medicamento/produtos/" + (string)id_ref.SelectToken("processo").SelectToken("numero");
-                                response2 = await Requests.RetryOnFault(() => client.GetAsync(uri), 2);
+                                response2 = await Requests.RetryOnFault(() => client.GetAsync(DalvaRioConfiguration.ServerUrl(uri)), 2);
                             }
                         }
                         if (response2.IsSuccessStatusCode)
@@ -459,7 +459,7 @@ namespace DalvaRio.ViewModels
                     {
                         if (!string.IsNullOrEmpty(uriLeaflet))
                         {
-                            Device.OpenUri(new Uri(uriLeaflet));
+                            Device.OpenUri(new Uri(DalvaRioConfiguration.ServerUrl(uriLeaflet)));
                         }
                     }
                     else

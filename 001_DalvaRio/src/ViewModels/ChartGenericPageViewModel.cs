@@ -1227,6 +1227,7 @@ namespace DalvaRio.ViewModels
                 var newFavoriteStatus = new FavoriteStatus();
                 newFavoriteStatus.InfoType = _type;
                 newFavoriteStatus.UserUuid = DalvaRioApplication.LoginUserInfo.Uuid;
+                newFavoriteStatus.Status = IsToogled;
 
                 await App.Database.SaveFavoriteStatusAsync(newFavoriteStatus);
             }

@@ -781,7 +781,8 @@ namespace DalvaRio.ViewModels
           FavoriteStatus favoriteStatus = new FavoriteStatus
           {
             InfoType = "Steps",
-            UserUuid = DalvaRioApplication.LoginUserInfo.Uuid
+            UserUuid = DalvaRioApplication.LoginUserInfo.Uuid,
+            Status = IsToogled
           };
           await App.Database.SaveFavoriteStatusAsync(favoriteStatus);
         }

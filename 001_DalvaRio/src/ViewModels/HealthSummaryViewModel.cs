@@ -15,8 +15,8 @@ using Xamarin.Forms;
 namespace DalvaRio.ViewModels
 {
     /// <summary>
-    /// Builds the health summary page from the local database and DalvaRioApplication state. The
-    /// navigation hooks below are empty, so nothing is shown until LoadInfo is called.
+    /// Builds the health summary page from the local database and DalvaRioApplication state.
+    /// LoadInfo runs when the page is navigated to.
     /// </summary>
     public class HealthSummaryViewModel : BindableBase, INavigationAware
     {
@@ -365,7 +365,7 @@ namespace DalvaRio.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-
+            LoadInfo();
         }
 
         public void OnNavigatingTo(INavigationParameters parameters)
