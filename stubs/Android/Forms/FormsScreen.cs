@@ -15,7 +15,8 @@ namespace Xamarin.Forms.Platform.Android
     internal static class FormsScreen
     {
         static readonly List<Page> shown = new List<Page>();
-        static readonly ConditionalWeakTable<Cell, object> appearedCells = new ConditionalWeakTable<Cell, object>();
+        // A row appears once: keyed by its cell, or by its item where the list recycles (a new cell each time it is read).
+        static readonly ConditionalWeakTable<object, object> appearedCells = new ConditionalWeakTable<object, object>();
         static readonly ConditionalWeakTable<Application, object> hooked = new ConditionalWeakTable<Application, object>();
         static FormsAppCompatActivity activity;
         static Application application;
@@ -203,9 +204,10 @@ namespace Xamarin.Forms.Platform.Android
                 var model = ScreenModel.Build(top, isPopup);
                 foreach (var pair in model.VisibleCells)
                 {
-                    if (appearedCells.TryGetValue(pair.Value, out _))
+                    var row = pair.Key.CachingStrategy == ListViewCachingStrategy.RetainElement ? pair.Value : pair.Value.BindingContext ?? pair.Value;
+                    if (appearedCells.TryGetValue(row, out _))
                         continue;
-                    appearedCells.Add(pair.Value, null);
+                    appearedCells.Add(row, null);
                     var list = pair.Key;
                     var cell = pair.Value;
                     Safe(() =>
