@@ -145,7 +145,8 @@ namespace DalvaRio.StubServer
                 ["ssoId"] = info["ssoId"],
                 ["userAgent"] = info["userAgent"],
                 ["domainUsed"] = string.IsNullOrEmpty((string)info["domainUsed"]) ? Mpi.DefaultDomain : (string)info["domainUsed"],
-                ["activationDate"] = null,
+                // An account made with Google or Facebook has its e-mail proven by them: active at once (its sign-up skips the phone code).
+                ["activationDate"] = social ? Stamp(DateTimeOffset.Now) : (JToken)null,
                 ["registered"] = Stamp(DateTimeOffset.Now)
             };
             Store.Table("users")[(string)user["uuid"]] = user;

@@ -5,6 +5,7 @@
 //
 //   SignIn.CreateAccount(email, password)     // an activated account with the terms accepted, made on the server
 //                                             // through the calls the app's registration makes; returns its user id
+//                                             // (terms: false / activated: false / ssoSource: "google" for the others)
 //   app.LogIn(email, password)                // LoginPage: types E-mail and Senha, taps Entrar; returns the screen
 //
 // The account is made on the server the way Criar Conta ... PhoneValidationPage makes it (token, Register, terms,
@@ -55,25 +56,34 @@ namespace DalvaRio.Tests
             return app.Tap("Entrar");
         }
 
-        /// <summary>An activated account with the terms accepted (phone (11) 98765-4321, female); returns its user id.</summary>
-        public static string CreateAccount(string email, string password, string name = Name) =>
+        /// <summary>An account (phone (11) 98765-4321, female) made as the app's registration makes it: with the terms
+        /// accepted and the phone code checked unless told otherwise; ssoSource "google"/"facebook" makes it for the
+        /// stand-in's Google/Facebook account (AndroidHost.Account). Returns its user id.</summary>
+        public static string CreateAccount(string email, string password, bool terms = true, bool activated = true, string ssoSource = "guardian") =>
             Task.Run(async () =>
             {
+                var social = ssoSource != "guardian";
                 var token = (await APIHelper.GetAccessToken("my-mobile-passport-register")).Response;
                 var registered = await UserServices.Register(new UserInfo
                 {
-                    Name = name, Email = email, Username = email, Password = password, BirthDay = "1990-03-07", Gender = "Female",
-                    Country = "BR", CountryCodeArea = "+55", Local = "11", Number = "987654321", SsoSource = "guardian", SsoId = "",
-                    DomainUsed = "", ImgProfileUrl = "",
+                    Name = Name, Email = email, Username = email, Password = password, BirthDay = "1990-03-07", Gender = "Female",
+                    Country = "BR", CountryCodeArea = "+55", Local = "11", Number = "987654321", SsoSource = ssoSource,
+                    SsoId = social ? Android.Host.AndroidHost.Account.Id : "", DomainUsed = "", ImgProfileUrl = "",
                 }, token);
                 Assert.Null(registered.Error);
                 var userId = registered.Response.UserId;
-                token = (await APIHelper.GetAccessToken("my-mobile-passport-implicit")).Response;
-                Assert.Equal(201, (int)(await UserServices.SetOilOfTermsOfUse(userId, token.AccessTokenKey)).StatusCode);
-                token = (await APIHelper.GetAccessToken("my-mobile-passport-validationcodegenerate")).Response;
-                Assert.True(await APIHelper.GenerateCodeValidation(new GenerateCodeRequest { UserName = email, OwnerUuid = userId, OwnerType = "UserEntity" }, token));
-                token = (await APIHelper.GetAccessToken("my-mobile-passport-validationcodecheck")).Response;
-                Assert.True(await APIHelper.ValidateCode(new ValidateCodeRequest { UserName = email, CodeValidation = LastCode(), OwnerUuid = userId, OwnerType = "UserEntity" }, token));
+                if (terms)
+                {
+                    token = (await APIHelper.GetAccessToken("my-mobile-passport-implicit")).Response;
+                    Assert.Equal(201, (int)(await UserServices.SetOilOfTermsOfUse(userId, token.AccessTokenKey)).StatusCode);
+                }
+                if (activated && !social)
+                {
+                    token = (await APIHelper.GetAccessToken("my-mobile-passport-validationcodegenerate")).Response;
+                    Assert.True(await APIHelper.GenerateCodeValidation(new GenerateCodeRequest { UserName = email, OwnerUuid = userId, OwnerType = "UserEntity" }, token));
+                    token = (await APIHelper.GetAccessToken("my-mobile-passport-validationcodecheck")).Response;
+                    Assert.True(await APIHelper.ValidateCode(new ValidateCodeRequest { UserName = email, CodeValidation = LastCode(), OwnerUuid = userId, OwnerType = "UserEntity" }, token));
+                }
                 return userId;
             }).GetAwaiter().GetResult();
 

@@ -200,6 +200,10 @@ namespace DalvaRio.ViewModels
                         // page. Otherwise the person data is fetched and phone validation follows.
                         if (DalvaRioApplication.LoginUserInfo.ActivationDate != null)
                         {
+                            IUserPreferences userPreferences = DependencyService.Get<IUserPreferences>();
+                            userPreferences.PutString("UserLogin", _loginInfo.Username);
+                            userPreferences.PutString("UserPassword", _loginInfo.Password);
+                            userPreferences.PutString("UserUuid", DalvaRioApplication.LoginUserInfo.Uuid);
                             if (Device.RuntimePlatform == Device.iOS)
                                 await _navigationService.NavigateAsync("/HoldingPage/MainPageIOS");
                             else
@@ -238,7 +242,7 @@ namespace DalvaRio.ViewModels
                                     Sex = peopleResponse.Response.Gender,
                                     Ethnicity = peopleResponse.Response.Ethnicity,
                                     SocialName = peopleResponse.Response.NameSocial,
-                                    UserImage = peopleResponse.Response.ImageProfile.AbsoluteUri +
+                                    UserImage = (peopleResponse.Response.ImageProfile == null) ? string.Empty : peopleResponse.Response.ImageProfile.AbsoluteUri +
                                         "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey
                                 });
                                 // Credentials for phone validation are rebuilt from _loginInfo
