@@ -1,6 +1,7 @@
 // Stands in for a phone's display and touch input (not an Android API): prints the top page of the Forms app as
 // indented text when the UI is idle, and carries out the user's commands on it, read from standard input one per
-// line or called as methods by the tests: tap, type, pick, date, time, toggle, back, sensor, push, boot, wait, quit.
+// line or called as methods by the tests: tap, type, pick, date, time, toggle, back, sensor, push, boot, network,
+// wait, quit.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -348,6 +349,12 @@ namespace Android.Host
             return Command(() => AndroidHost.Boot(), onUiThread: false);
         }
 
+        /// <summary>The device's network on or off (AndroidHost.Connected).</summary>
+        public static string Network(bool on)
+        {
+            return Command(() => AndroidHost.Connected = on, onUiThread: false);
+        }
+
         /// <summary>Lets time pass (timers, the app's own delays), then waits for the UI to be idle.</summary>
         public static string Wait(double seconds)
         {
@@ -420,6 +427,11 @@ namespace Android.Host
                     }
                 case "boot":
                     return Boot();
+                case "network":
+                    Need(args, 1, "network on|off");
+                    if (args[0] != "on" && args[0] != "off")
+                        throw new ScreenException("network on|off");
+                    return Network(args[0] == "on");
                 case "wait":
                     Need(args, 1, "wait SECONDS");
                     return Wait(Number(args[0]));
@@ -430,7 +442,7 @@ namespace Android.Host
                     Quit();
                     return "";
                 default:
-                    throw new ScreenException("unknown command \"" + words[0] + "\" (tap, type, pick, date, time, toggle, back, sensor, push, boot, wait, quit)");
+                    throw new ScreenException("unknown command \"" + words[0] + "\" (tap, type, pick, date, time, toggle, back, sensor, push, boot, network, wait, quit)");
             }
         }
 

@@ -7,6 +7,8 @@ using System.Diagnostics;
 using Activity = Android.App.Activity;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using Android.App;
@@ -15,6 +17,7 @@ using Android.Content.PM;
 using Android.Hardware;
 using Android.Net;
 using Android.Provider;
+using Xamarin.Essentials;
 
 namespace Android.Host
 {
@@ -46,14 +49,31 @@ namespace Android.Host
         static int startId;
         static int mediaCount;
         static TextWriter output;
+        static bool connected = true;
+        static readonly IWebProxy systemProxy = HttpClient.DefaultProxy;
 
         // ---- device settings ----
 
-        /// <summary>Whether the device has a step-counter sensor (default: yes).</summary>
-        public static bool HasStepCounter { get; set; } = true;
+        /// <summary>Whether the device has a step-counter sensor (default: yes; the setting DALVARIO_STEP_COUNTER=none: no).</summary>
+        public static bool HasStepCounter { get; set; } = System.Environment.GetEnvironmentVariable("DALVARIO_STEP_COUNTER") != "none";
 
-        /// <summary>Whether the device has a network (default: yes).</summary>
-        public static bool Connected { get; set; } = true;
+        /// <summary>Whether the device has a network (default: yes). Without one, HTTP requests fail to connect and
+        /// Xamarin.Essentials' Connectivity reports no access (ConnectivityChanged on the main thread), as on a phone.</summary>
+        public static bool Connected
+        {
+            get => connected;
+            set
+            {
+                connected = value;
+                HttpClient.DefaultProxy = value ? systemProxy : new WebProxy("http://127.0.0.1:9");
+                UiThread.Post(ReportNetwork);
+            }
+        }
+
+        /// <summary>Xamarin.Essentials' Android part reads the network state (at Platform.Init and on each change).</summary>
+        internal static void ReportNetwork()
+            => Connectivity.SetState(connected ? NetworkAccess.Internet : NetworkAccess.None,
+                connected ? new[] { ConnectionProfile.WiFi } : new ConnectionProfile[0]);
 
         public static StandInAccount Account { get; set; } = new StandInAccount
         {

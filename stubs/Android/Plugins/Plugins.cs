@@ -4,7 +4,8 @@
 // and Xamarin.Essentials' Platform.Init. On Android these hook activity callbacks or make sure the linker keeps
 // the plugin's renderers; the stand-in's dialogs, popups and screen work from the Forms side and the stand-in
 // already knows the current activity (AndroidHost.CurrentActivity), so the calls have nothing left to do;
-// PermissionsImplementation hands the activity's permission answers on to the Plugin.Permissions stand-in.
+// PermissionsImplementation hands the activity's permission answers on to the Plugin.Permissions stand-in, and
+// Platform.Init gives the Xamarin.Essentials stand-in the device's network state (AndroidHost.Connected).
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -97,6 +98,7 @@ namespace Xamarin.Essentials
     {
         public static void Init(Activity activity, Bundle bundle)
         {
+            Android.Host.AndroidHost.ReportNetwork();
         }
     }
 }

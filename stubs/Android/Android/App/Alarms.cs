@@ -92,6 +92,17 @@ namespace Android.App
         public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
             => Schedule(type, triggerAtMillis, intervalMillis, operation);
 
+        /// <summary>Removes the alarm set for an equal pending intent, if any.</summary>
+        public void Cancel(PendingIntent operation)
+        {
+            lock (alarms)
+            {
+                if (alarms.TryGetValue(operation, out var alarm))
+                    alarm.Cancelled = true;
+                alarms.Remove(operation);
+            }
+        }
+
         void Schedule(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
         {
             var alarm = new Alarm();
