@@ -88,6 +88,14 @@ namespace DalvaRio.Droid
             XamForms.Controls.Droid.Calendar.Init();
             CrossCurrentActivity.Current.Init(this, bundle);
 
+            // The home load asks for the pedometer: the step counter where the device has one,
+            // else the accelerometer.
+            Xamarin.Forms.MessagingCenter.Subscribe<object>(this, "StartSteps", (sender) =>
+            {
+                if (!Xamarin.Forms.DependencyService.Get<IPedometer>().StartService())
+                    StartService(new Intent(this, typeof(Services.ServiceNoSensor)));
+            });
+
             LoadApplication(new App(new AndroidInitializer()));
         }
 

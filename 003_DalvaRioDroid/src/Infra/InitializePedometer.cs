@@ -28,13 +28,15 @@ namespace DalvaRio.Droid.Infra
 
         public void StopService()
         {
-            // Stop checks the same sensor, so it acts only where start could have succeeded.
+            // Stop checks the same sensor, so it stops the service that start chose.
             _sensorManager = (SensorManager)Forms.Context.GetSystemService("sensor");
             if (_sensorManager.GetDefaultSensor(SensorType.StepCounter) != null)
             {
                 var intent = new Intent(Forms.Context, typeof(ServiceWithSensor));
                 Forms.Context.StopService(intent);
             }
+            else
+                Forms.Context.StopService(new Intent(Forms.Context, typeof(ServiceNoSensor)));
         }
     }
 }

@@ -167,6 +167,8 @@ namespace DalvaRio.Droid.Services
         {
             _sensorManager.UnregisterListener(_startNoSensor, _countSensor);
             _startNoSensor = null;
+            // A stop also ends the hourly restart that OnStartCommand keeps queued.
+            ((AlarmManager)ApplicationContext.GetSystemService(AlarmService)).Cancel(PendingIntent.GetService(ApplicationContext, 10, new Intent(this, typeof(ServiceNoSensor)), PendingIntentFlags.UpdateCurrent));
             base.OnDestroy();
         }
 

@@ -1,5 +1,7 @@
 using Android.App;
 using Android.Content;
+using Android.Hardware;
+using DalvaRio.Droid.Services;
 using Xamarin.Forms;
 using DalvaRio.Droid.Data;
 
@@ -14,6 +16,13 @@ namespace DalvaRio.Droid.StepControlNoSensor
     {
         public override void OnReceive(Context context, Intent intent)
         {
+            // Counting starts again as the home load starts it: the step counter where the device
+            // has one, else the accelerometer.
+            var sensorManager = (SensorManager)context.GetSystemService(Context.SensorService);
+            if (sensorManager.GetDefaultSensor(SensorType.StepCounter) != null)
+                context.StartService(new Intent(context, typeof(ServiceWithSensor)));
+            else
+                context.StartService(new Intent(context, typeof(ServiceNoSensor)));
         }
     }
 }
