@@ -507,6 +507,11 @@ namespace DalvaRio.ViewModels
                     var images = await App.Database.GetAttachmentFileBySituationAndEhrAsync(false, DalvaRioApplication.EHRInfo.Id);
                     foreach (var image in images)
                     {
+                        // The picture kept in "temp" goes out again as it was filed; the old row gives way to the new one.
+                        await App.Database.DeleteAttachmentAsync(image.Id);
+                        UserImage = ImageSource.FromStream(() => new MemoryStream(_saveImageService.GetPicture(image.FileName)));
+                        _type = (FileType)Enum.Parse(typeof(FileType), image.FileType);
+                        _description = image.Description;
                         UploadDocumentAsync(image.FileName, image.FileName.Split('.').LastOrDefault());
                     }
                 }
@@ -618,6 +623,7 @@ namespace DalvaRio.ViewModels
                         Description = _description,
                     };
 
+                    image = file;
                     var result = await DocsUpServices.DocsUpUploadAsync(file, fileInfo, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                     string folderAttachment = null;
@@ -713,6 +719,8 @@ namespace DalvaRio.ViewModels
                     ImageOriginDate = date.ConvertDateTimeToISOStringFormat(DateTime.Now, false)
                 };
                 await App.Database.SaveAttachmentAsync(attachmentInfo);
+                // Kept as not persisted, so SendErrorImages sends it once the connection is back.
+                SaveFileLocaly(fileName, image, _type, false, "", "");
             }
             catch (Exception e)
             {

@@ -247,7 +247,9 @@ namespace DalvaRio.ViewModels
             NavigationService = navigationService;
             _fcmService = DependencyService.Get<IFcmService>();
             this.ListOfAnotations = new ObservableCollection<NotificationsObject>();
-            Device.BeginInvokeOnMainThread(async () => await LoadDataAsync());
+            // Android's MainPage loads on each appearance; a second load here would run its jobs twice.
+            if (Device.RuntimePlatform == Device.iOS)
+                Device.BeginInvokeOnMainThread(async () => await LoadDataAsync());
         }
 
         /// <summary>
@@ -841,7 +843,7 @@ namespace DalvaRio.ViewModels
                         NetworkOptions = 0
                     });
                 }
-                else
+                else if (Device.RuntimePlatform == Device.iOS)
                 {
                     var configtime = await App.Database.GetConnectionAsync(DalvaRioApplication.People.Uuid.ToString());
 

@@ -1128,7 +1128,8 @@ namespace DalvaRio.Service.Services
 
                         requestMessage.Content = multiPartContent;
 
-                        using (var response = await Requests.RetryOnFault(() => client.SendAsync(requestMessage)))
+                        // A request message is sent only once, so each try sends a new one with the same content.
+                        using (var response = await Requests.RetryOnFault(() => client.SendAsync(new HttpRequestMessage(HttpMethod.Post, requestMessage.RequestUri) { Content = requestMessage.Content })))
                         {
                             if (response.StatusCode == System.Net.HttpStatusCode.Created)
                             {
