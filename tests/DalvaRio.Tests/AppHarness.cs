@@ -29,6 +29,8 @@ namespace DalvaRio.Tests
             "XamForms.", "CarouselView.", "XamEffects", "SkiaRate.", "Plugin.", "Microsoft.AppCenter", "Xamarin.Essentials",
         };
 
+        static readonly string RunId = Guid.NewGuid().ToString("N").Substring(0, 12);
+
         readonly Dictionary<string, string> savedEnvironment = new Dictionary<string, string>();
         bool disposed;
 
@@ -46,7 +48,13 @@ namespace DalvaRio.Tests
         /// <summary>Starts the server stand-in and the app with empty data, and waits until LoginPage (or the first page) is shown.</summary>
         public static AppHarness Start()
         {
-            var home = Path.Combine(Path.GetTempPath(), "dalvario-test-" + Guid.NewGuid().ToString("N").Substring(0, 12));
+            // The same folder for each start of this test run, emptied first (and the pooled SQLite connections to it
+            // closed): a path the app keeps in a static readonly field (DbData.DbFilePath), which no reset reaches,
+            // stays the new "process"'s own.
+            var home = Path.Combine(Path.GetTempPath(), "dalvario-test-" + RunId);
+            SQLite.SQLiteAsyncConnection.ResetPool();
+            if (Directory.Exists(home))
+                Directory.Delete(home, true);
             Directory.CreateDirectory(home);
             var harness = new AppHarness(home);
             harness.PointAt(home);
@@ -149,11 +157,19 @@ namespace DalvaRio.Tests
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, null);
             Application.ClearCurrent();
             ClearDependencyInstances();
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            // The runtime runs a type initializer once only, so the initial values are taken before the first launch.
+            if (initialValues == null)
+                initialValues = InitialStatics();
+            foreach (var entry in initialValues)
             {
-                var name = assembly.GetName().Name;
-                if (AppSideAssemblies.Contains(name) || StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
-                    ResetStatics(assembly);
+                try
+                {
+                    entry.Key.SetValue(null, entry.Value);
+                }
+                catch (Exception)
+                {
+                    // A field that cannot be set keeps its value.
+                }
             }
         }
 
@@ -173,46 +189,45 @@ namespace DalvaRio.Tests
             }
         }
 
-        /// <summary>
-        /// Static state back to its start: a type without static readonly fields has its settable statics cleared and
-        /// its static initializer run again; a type with some (bindable properties, locks) keeps those and its
-        /// auto-property values, and has its other settable statics (singletons, events, counters) cleared.
-        /// </summary>
-        static void ResetStatics(Assembly assembly)
+        static Dictionary<FieldInfo, object> initialValues;
+
+        /// <summary>The settable statics of the app's assemblies and the stand-ins, as their type initializers left them.</summary>
+        static Dictionary<FieldInfo, object> InitialStatics()
         {
-            Type[] types;
+            var values = new Dictionary<FieldInfo, object>();
+            foreach (var file in Directory.EnumerateFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                var name = Path.GetFileNameWithoutExtension(file);
+                if (!AppSideAssemblies.Contains(name) && !StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
+                    continue;
+                foreach (var type in Types(Assembly.Load(new AssemblyName(name))))
+                {
+                    if (type.IsInterface || type.IsEnum || type.ContainsGenericParameters)
+                        continue;
+                    try
+                    {
+                        foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                            if (!field.IsLiteral && !field.IsInitOnly)
+                                values[field] = field.GetValue(null);
+                    }
+                    catch (Exception)
+                    {
+                        // A type whose initializer fails here has nothing to put back.
+                    }
+                }
+            }
+            return values;
+        }
+
+        static Type[] Types(Assembly assembly)
+        {
             try
             {
-                types = assembly.GetTypes();
+                return assembly.GetTypes();
             }
             catch (ReflectionTypeLoadException e)
             {
-                types = e.Types.Where(t => t != null).ToArray();
-            }
-            foreach (var type in types)
-            {
-                if (type.IsInterface || type.IsEnum || type.ContainsGenericParameters || type.FullName == null || type.FullName.Contains("<"))
-                    continue;
-                var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral).ToList();
-                if (fields.Count == 0)
-                    continue;
-                bool hasReadonly = fields.Any(f => f.IsInitOnly);
-                try
-                {
-                    foreach (var field in fields.Where(f => !f.IsInitOnly))
-                    {
-                        if (hasReadonly && field.Name.Contains("k__BackingField"))
-                            continue;
-                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                    }
-                    if (!hasReadonly)
-                        type.TypeInitializer?.Invoke(null, null);
-                }
-                catch (Exception)
-                {
-                    // A type whose state cannot be reset keeps it.
-                }
+                return e.Types.Where(t => t != null).ToArray();
             }
         }
 

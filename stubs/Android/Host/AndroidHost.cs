@@ -289,6 +289,8 @@ namespace Android.Host
                 appAssembly = app;
             var type = FindLauncherType() ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] class found.");
             appAssembly = type.Assembly;
+            // The device's locale: a Brazilian phone (the app reads numbers, money and dates in its culture).
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new System.Globalization.CultureInfo("pt-BR");
             return UiThread.Send(() =>
             {
                 var context = Application;
