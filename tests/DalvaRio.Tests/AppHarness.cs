@@ -157,13 +157,19 @@ namespace DalvaRio.Tests
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, null);
             Application.ClearCurrent();
             ClearDependencyInstances();
-            if (stubInitialValues == null)
-                stubInitialValues = StubStatics();
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            // The runtime runs a type initializer once only, so the initial values are taken before the first launch.
+            if (initialValues == null)
+                initialValues = InitialStatics();
+            foreach (var entry in initialValues)
             {
-                var name = assembly.GetName().Name;
-                if (AppSideAssemblies.Contains(name) || StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
-                    ResetStatics(assembly);
+                try
+                {
+                    entry.Key.SetValue(null, entry.Value);
+                }
+                catch (Exception)
+                {
+                    // A field that cannot be set keeps its value.
+                }
             }
         }
 
@@ -183,51 +189,16 @@ namespace DalvaRio.Tests
             }
         }
 
-        /// <summary>
-        /// Static state back to its start: a type without static readonly fields has its settable statics put back; a
-        /// type with some (bindable properties, locks) keeps those and its auto-property values, and has its other
-        /// settable statics (singletons, events, counters) put back. Put back: a stand-in's to the value its type
-        /// initializer gave (the runtime runs an initializer once only, so these are taken before the first launch),
-        /// the app's cleared.
-        /// </summary>
-        static void ResetStatics(Assembly assembly)
-        {
-            foreach (var type in Types(assembly))
-            {
-                if (type.IsInterface || type.IsEnum || type.ContainsGenericParameters || type.FullName == null || type.FullName.Contains("<"))
-                    continue;
-                var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral).ToList();
-                if (fields.Count == 0)
-                    continue;
-                bool hasReadonly = fields.Any(f => f.IsInitOnly);
-                try
-                {
-                    foreach (var field in fields.Where(f => !f.IsInitOnly))
-                    {
-                        if (hasReadonly && field.Name.Contains("k__BackingField"))
-                            continue;
-                        field.SetValue(null, stubInitialValues.TryGetValue(field, out var initial) ? initial
-                            : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                    }
-                }
-                catch (Exception)
-                {
-                    // A type whose state cannot be reset keeps it.
-                }
-            }
-        }
+        static Dictionary<FieldInfo, object> initialValues;
 
-        static Dictionary<FieldInfo, object> stubInitialValues;
-
-        /// <summary>The stand-ins' settable statics as their type initializers left them.</summary>
-        static Dictionary<FieldInfo, object> StubStatics()
+        /// <summary>The settable statics of the app's assemblies and the stand-ins, as their type initializers left them.</summary>
+        static Dictionary<FieldInfo, object> InitialStatics()
         {
             var values = new Dictionary<FieldInfo, object>();
             foreach (var file in Directory.EnumerateFiles(AppContext.BaseDirectory, "*.dll"))
             {
                 var name = Path.GetFileNameWithoutExtension(file);
-                if (!StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
+                if (!AppSideAssemblies.Contains(name) && !StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
                     continue;
                 foreach (var type in Types(Assembly.Load(new AssemblyName(name))))
                 {
