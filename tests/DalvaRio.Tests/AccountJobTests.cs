@@ -117,8 +117,8 @@ namespace DalvaRio.Tests
                 var person = (string)user["uuidPerson"];
                 var ehr = Store.Table("ehrs").Properties().Select(p => (JObject)p.Value).Single(e => (string)e["subjectId"] == person);
                 var folders = Store.Table("folders").Properties().Select(p => p.Value).Where(f => (string)f["ehrId"] == (string)ehr["ehrId"]).ToList();
-                // diseases, blood type, height and weight
-                Assert.All(new[] { "TXA-1319", "TXA-0922", "TXA-0803" },
+                // blood type, height and weight (the disease waits in the health history for the sync)
+                Assert.All(new[] { "TXA-0922", "TXA-0803" },
                     code => Assert.NotEmpty(folders.Single(f => ((string)f["name"]).EndsWith(code))["compositions"]));
             }
         }
