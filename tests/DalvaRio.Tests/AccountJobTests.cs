@@ -267,6 +267,23 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A Google session whose Google token has expired is renewed at the next start with its refresh token.</summary>
+        [Fact]
+        public void GoogleResumeAfterItsGoogleTokenExpiredRefreshesIt()
+        {
+            using (var app = AppHarness.Start())
+            {
+                SignIn.CreateAccount(AndroidHost.Account.Email, null, ssoSource: "google");
+                Assert.Contains("=== MainPage", app.Tap("TapGoogleLogin"));
+                Assert.False(string.IsNullOrEmpty(Pref("RefreshToken")));
+                UiThread.Send(() => DependencyService.Get<IUserPreferences>().PutString("ExpireIn", DateTime.Now.AddHours(-1).ToString()));
+                app.Restart();
+                Assert.Contains("=== MainPage", app.Screen);
+                Assert.Equal("google", Pref("SsoSource"));
+                Assert.NotNull(DalvaRioApplication.AccessTokenToLogin);
+            }
+        }
+
         [Fact]
         public void TokenCheckWithoutSavedLoginGoesBackToLoginPage()
         {
@@ -319,34 +336,46 @@ namespace DalvaRio.Tests
             }
         }
 
-        /// <summary>PersonalDataRegisterPage's checks, in the order the page makes them; each stops on the page.</summary>
+        /// <summary>PersonalDataRegisterPage's checks, in the order the page makes them: the form is filled a field at a
+        /// time, and each check stops on the page with its toast.</summary>
         [Fact]
         public void PersonalDataChecksPasswordNameAndPhone()
         {
             using (var app = AppHarness.Start())
             {
                 ToPersonalData(app);
-                var cases = new[]
+                var steps = new[]
                 {
-                    ("", "abc12345", "abc12345", "Ana Souza", "11", "É necessário preencher o e-mail para prosseguir."),
-                    ("a@b.com", "", "abc12345", "Ana Souza", "11", "É necessário preencher uma senha para prosseguir."),
-                    ("a@b.com", "abc12345", "", "Ana Souza", "11", "É necessário preencher a confirmação de senha para prosseguir."),
-                    ("a@b.com", "abc1234", "abc1234", "Ana Souza", "11", "O campo senha deve conter pelo menos 8 digitos."),
-                    ("a@b.com", "abc12345", "abc12346", "Ana Souza", "11", "Os campos senha e confirmar senha devem ser iguais."),
-                    ("a@b.com", "abcdefgh", "abcdefgh", "Ana Souza", "11", "A Senha deve conter pelo menos uma letra e número."),
-                    ("a@b.com", "12345678", "12345678", "Ana Souza", "11", "A Senha deve conter pelo menos uma letra e número."),
-                    ("a@b.com", "abc12345", "abc12345", "Ana", "11", "É necessário preencher o Nome Completo para prosseguir."),
-                    ("a@b.com", "abc12345", "abc12345", "Ana Souza2", "11", "O campo Nome Completo possui algum caractere ou palavra não permitida."),
-                    ("a@b.com", "abc12345", "abc12345", "Ana Teste", "11", "O campo Nome Completo possui algum caractere ou palavra não permitida."),
-                    ("a@b.com", "abc12345", "abc12345", "Ana Souza", "", "É necessário preencher o DDD e Celular para prosseguir."),
+                    (null, null, "É necessário preencher o e-mail para prosseguir."),
+                    ("Email:", "a@b.com", "É necessário preencher uma senha para prosseguir."),
+                    ("entryPass", "abc1234", "É necessário preencher a confirmação de senha para prosseguir."),
+                    ("entryConfirm", "abc1234", "O campo senha deve conter pelo menos 8 digitos."),
+                    ("entryPass", "abc12345", null),
+                    ("entryConfirm", "abc12346", "Os campos senha e confirmar senha devem ser iguais."),
+                    ("entryPass", "abcdefgh", null),
+                    ("entryConfirm", "abcdefgh", "A Senha deve conter pelo menos uma letra e número."),
+                    ("entryPass", "12345678", null),
+                    ("entryConfirm", "12345678", "A Senha deve conter pelo menos uma letra e número."),
+                    ("entryPass", "abc12345", null),
+                    ("entryConfirm", "abc12345", "É necessário preencher o Nome Completo para prosseguir."),
+                    ("Nome Completo:", "Ana", "É necessário preencher o Nome Completo para prosseguir."),
+                    ("Nome Completo:", "Ana Souza2", "O campo Nome Completo possui algum caractere ou palavra não permitida."),
+                    ("Nome Completo:", "Ana Teste", "O campo Nome Completo possui algum caractere ou palavra não permitida."),
+                    ("Nome Completo:", "Ana Souza", "É necessário preencher o DDD e Celular para prosseguir."),
+                    ("EntryDDD", "11", "É necessário preencher o DDD e Celular para prosseguir."),
                 };
-                foreach (var (email, password, confirm, name, ddd, message) in cases)
+                foreach (var (field, value, message) in steps)
                 {
-                    FillPersonalData(app, email, password, confirm, name, ddd, "987654321");
+                    if (field != null)
+                        app.Type(field, value);
+                    if (message == null)
+                        continue;
                     var screen = app.Tap("TapGoForward");
                     Assert.Contains("=== PersonalDataRegisterPage", screen);
                     Assert.Contains("toast: " + message, screen);
                 }
+                app.Type("EntryCellPhone", "987654321");
+                Assert.Contains("=== SexSelectRegisterPage", app.Tap("TapGoForward"));
             }
         }
 

@@ -164,7 +164,7 @@ namespace DalvaRio.Helpers
 
                     var content = new FormUrlEncodedContent(values);
                     HttpClient httpClient = new HttpClient();
-                    var response = await Requests.RetryOnFault(() => httpClient.PostAsync("https://www.googleapis.com/oauth2/v4/token", content), 2);
+                    var response = await Requests.RetryOnFault(() => httpClient.PostAsync(DalvaRioConfiguration.ServerUrl("https://www.googleapis.com/oauth2/v4/token"), content), 2);
 
                     if (response.IsSuccessStatusCode)
                     {

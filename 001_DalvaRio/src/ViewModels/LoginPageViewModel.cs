@@ -117,6 +117,7 @@ namespace DalvaRio.ViewModels
                                     Username = "google_" + user.SsoId,
                                     ExternalSsoID = user.SsoId,
                                     ExternalSsoAccessToken = user.AccessToken,
+                                    RefreshToken = user.RefreshToken,
                                     Picture = user.Picture.ToString(),
                                     ExpireIn = user.ExpireTime.ToString(),
                                     Format = "json"
