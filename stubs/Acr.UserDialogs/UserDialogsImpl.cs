@@ -89,7 +89,10 @@ namespace Acr.UserDialogs
         public Task<bool> ConfirmAsync(ConfirmConfig config, CancellationToken? cancelToken = null)
         {
             return OnTopPage(
-                page => page.DisplayAlert(config.Title, config.Message, config.OkText ?? ConfirmConfig.DefaultOkText, config.CancelText ?? ConfirmConfig.DefaultCancelText),
+                // An empty cancel text shows no cancel button, as on Android: the dialog has only its OK.
+                page => config.CancelText == string.Empty
+                    ? page.DisplayAlert(config.Title, config.Message, config.OkText ?? ConfirmConfig.DefaultOkText).ContinueWith(t => true)
+                    : page.DisplayAlert(config.Title, config.Message, config.OkText ?? ConfirmConfig.DefaultOkText, config.CancelText ?? ConfirmConfig.DefaultCancelText),
                 () =>
                 {
                     Console.WriteLine("confirm: " + Join(config.Title, config.Message) + " -> " + (config.CancelText ?? ConfirmConfig.DefaultCancelText));

@@ -229,9 +229,9 @@ namespace DalvaRio.ViewModels
         /// </summary>
         private int ConvertEnumToIndex(int i)
         {
-            if (i == (int)Frequency.Daily) return (int)PeriodOptions.Daily;
-            else if (i == (int)Frequency.Weekly) return (int)PeriodOptions.Weekly;
-            else return (int)PeriodOptions.Monthly;
+            if (i == (int)Frequency.Daily) return 0;
+            else if (i == (int)Frequency.Weekly) return 1;
+            else return 2;
         }
 
         /// <summary>
