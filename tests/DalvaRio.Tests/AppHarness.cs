@@ -155,6 +155,8 @@ namespace DalvaRio.Tests
                 if (AppSideAssemblies.Contains(name) || StubPrefixes.Any(p => name.StartsWith(p, StringComparison.Ordinal)))
                     ResetStatics(assembly);
             }
+            // The network state lives beside a static lock, so the reset left it "unknown": a phone starts on Wi-Fi.
+            Xamarin.Essentials.Connectivity.SetState(Xamarin.Essentials.NetworkAccess.Internet, new[] { Xamarin.Essentials.ConnectionProfile.WiFi });
         }
 
         /// <summary>DependencyService keeps one instance per implementation once asked: dropped, as a new process has none.</summary>
@@ -207,13 +209,26 @@ namespace DalvaRio.Tests
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                     }
                     if (!hasReadonly)
-                        type.TypeInitializer?.Invoke(null, null);
+                        RunTypeInitializer(type);
                 }
                 catch (Exception)
                 {
                     // A type whose state cannot be reset keeps it.
                 }
             }
+        }
+
+        /// <summary>Runs a type's static initializer again. (TypeInitializer.Invoke does nothing once the runtime has
+        /// run it, which left every static with an initializer null.)</summary>
+        static void RunTypeInitializer(Type type)
+        {
+            if (type.TypeInitializer == null)
+                return;
+            var method = new System.Reflection.Emit.DynamicMethod("cctor", null, System.Type.EmptyTypes, type, true);
+            var il = method.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            ((Action)method.CreateDelegate(typeof(Action)))();
         }
 
         public void Dispose()

@@ -618,6 +618,7 @@ namespace DalvaRio.ViewModels
                         Description = _description,
                     };
 
+                    image = file;
                     var result = await DocsUpServices.DocsUpUploadAsync(file, fileInfo, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                     string folderAttachment = null;

@@ -1128,7 +1128,7 @@ namespace DalvaRio.Service.Services
 
                         requestMessage.Content = multiPartContent;
 
-                        using (var response = await Requests.RetryOnFault(() => client.SendAsync(requestMessage)))
+                        using (var response = await Requests.RetryOnFault(() => client.PostAsync(requestMessage.RequestUri, requestMessage.Content)))
                         {
                             if (response.StatusCode == System.Net.HttpStatusCode.Created)
                             {
