@@ -178,7 +178,8 @@ namespace DalvaRio.Tests
         /// <summary>
         /// Static state back to its start: a type without static readonly fields has its settable statics cleared and
         /// its static initializer run again; a type with some (bindable properties, locks) keeps those and its
-        /// auto-property values, and has its other settable statics (singletons, events, counters) cleared.
+        /// auto-property values, and has its other settable statics (singletons, events, counters) cleared. Bindable
+        /// properties are kept even where not declared readonly (the controls' XAML reads them).
         /// </summary>
         static void ResetStatics(Assembly assembly)
         {
@@ -196,7 +197,7 @@ namespace DalvaRio.Tests
                 if (type.IsInterface || type.IsEnum || type.ContainsGenericParameters || type.FullName == null || type.FullName.Contains("<"))
                     continue;
                 var fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly)
-                    .Where(f => !f.IsLiteral).ToList();
+                    .Where(f => !f.IsLiteral && !typeof(BindableProperty).IsAssignableFrom(f.FieldType)).ToList();
                 if (fields.Count == 0)
                     continue;
                 bool hasReadonly = fields.Any(f => f.IsInitOnly);

@@ -34,6 +34,10 @@ namespace DalvaRio.Tests
         internal static Service.AsyncOff.Models.AttachmentFile Row(string description) =>
             App.Database.GetAttachmentFileAsync().Result.Single(a => a.Description == description);
 
+        /// <summary>The local copy of an attachment (named by its DocsUp hash and its extension).</summary>
+        internal static byte[] LocalCopy(Service.AsyncOff.Models.AttachmentFile row) =>
+            new Utils.Images().GetByteArrayImageByName(row.DocsUpHashValue + "." + row.FileName.Split('.').Last());
+
         internal static bool OnServer(string compositionUuid)
         {
             lock (StubServer.Store.Gate)
@@ -70,7 +74,7 @@ namespace DalvaRio.Tests
                 Assert.True(OnServer(row.CompositionUuid));
                 lock (StubServer.Store.Gate)
                     Assert.Contains(StubServer.Store.Table("folders").Properties(), f => f.Value["compositions"].Any(c => (string)c == row.CompositionUuid));
-                Assert.True(new Utils.Images().GetByteArrayImageByName(row.DocsUpHashValue + "." + row.FileName.Split('.').Last())?.Length > 0);
+                Assert.True(LocalCopy(row)?.Length > 0);
                 Assert.Equal(3, App.Database.GetScoreAsyncByScoreOf("Others").Result.Sum(s => s.ScoreValue));
             }
         }
