@@ -1,5 +1,5 @@
 // Attachment jobs (JOBS.md §G, 69-73): attach a photo or a PDF, browse by category, view and share an image or a
-// PDF, delete one and several; then the rules they rest on (an empty description, an upload without connection).
+// PDF, delete one and several; then the rule of the description (the upload kept offline is BackgroundJobTests' 102).
 using System;
 using System.IO;
 using System.Linq;
@@ -177,24 +177,6 @@ namespace DalvaRio.Tests
                 Assert.DoesNotContain("Abrir Galeria de Imagens", screen);
                 var popup = (EntryAndSelectPopUp)PopupNavigation.Instance.PopupStack.Last();
                 Assert.Equal(Color.Red, popup.FindByName<Label>("attachementDescription").TextColor);
-            }
-        }
-
-        [Fact]
-        public void UploadWithoutConnectionIsKeptForLater()
-        {
-            using (var app = SignIn.Start())
-            {
-                app.Tap("Anexos");
-                StartAttaching(app, "Outros", "Sem rede");
-                StubServer.StubServer.StopAsync().GetAwaiter().GetResult();
-
-                var screen = app.Tap("Abrir Galeria de Imagens");
-                Assert.Contains("Parece que você está sem acesso à internet. Iremos armazenar as informações para enviá-las ao servidor quando possível.", screen);
-                app.Tap("Ok");
-                var kept = Assert.Single(App.Database.GetAttachmentInfoAsync().Result);
-                Assert.True(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "temp", kept.FileName)));
-                Assert.Empty(App.Database.GetAttachmentFileAsync().Result);
             }
         }
     }
