@@ -1,0 +1,253 @@
+// Diary and measurement jobs (JOBS.md §E, 37-58, and 68 the timeline): the diary day by day, sync now, recording
+// each measurement from its chart with its points, the charts over a period, all records by day → hour → detail,
+// favourites; then the rules they rest on: what each form refuses and the period arithmetic of the charts.
+using System;
+using System.Globalization;
+using System.Linq;
+using DalvaRio.Service.AsyncOff.Models;
+using Xunit;
+using static DalvaRio.Tests.Records;
+
+namespace DalvaRio.Tests
+{
+    public class DiaryJobTests
+    {
+        static string Day(DateTime date) => date.ToString("dd/MM/yyyy");
+
+        /// <summary>From a chart: "+", the form's input, ADICIONAR; back on the chart.</summary>
+        static string Add(AppHarness app, string input)
+        {
+            app.Tap("TapPlusIcon");
+            app.Run(input);
+            return app.Tap("ADICIONAR");
+        }
+
+        [Fact]
+        public void DiaryShowsTheRecordsOfTheDayPickedOnTheWeekStrip()
+        {
+            using (var app = SignIn.Start())
+            {
+                var day = DateTime.Today.AddDays(-9);
+                app.OpenChart("Água");
+                Add(app, "date \"Adicionar Consumo de Água\" " + day.ToString("yyyy-MM-dd"));
+                app.Back();
+                app.Tap("Hoje");
+                app.Date("picker", day.ToString("yyyy-MM-dd"));
+
+                app.Tap(day.ToString("dd"));
+                var diary = app.Until(Day(day));
+                Assert.Contains("- Água\n    0,25\n    L", diary);
+                Assert.Contains("- Peso\n    --", diary);
+                Assert.Contains(Day(day), app.Tap("Água"));
+            }
+        }
+
+        [Fact]
+        public void SyncSendsTheUnsyncedRowsAndReceivesTheServersOnes()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.OpenChart("Água");
+                Add(app, "");
+                app.Back();
+                app.Tap("Hoje");
+
+                app.Tap("sincIcon");
+                var sent = OnServer("fluid_input").Single();
+                var water = Db(d => d.GetListOfLiquidInfoByUserUuidAndStatusAsync(User, false)).Single();
+                Assert.True(water.SyncStatus);
+                Assert.Equal((string)sent["compositionUuid"], water.ObjectUuid);
+
+                // A phone without the row (a new install) gets it back from the server.
+                Db(d => d.DeleteInfoByIdAsync<LiquidInfo>(water.Id));
+                app.Tap("sincIcon");
+                var received = Db(d => d.GetListOfLiquidInfoByUserUuidAndStatusAsync(User, false)).Single();
+                Assert.Equal(250, received.Value);
+                Assert.Equal(water.ObjectUuid, received.ObjectUuid);
+                Assert.Single(OnServer("fluid_input"));
+                app.Until("- Água\n    0,25");
+            }
+        }
+
+        [Theory]
+        [InlineData("Água", "Água", "tap TapPlusButton", "Água adicionada com Sucesso.", "0,5\n  L", "Liquid", 1)]
+        [InlineData("Peso", "Peso", "type WeightEntry 72.5", "Peso adicionado com Sucesso.", "72,5\n  kg", "Weight", 3)]
+        [InlineData("Atividades Físicas", "Exercícios Físicos", "type \"Entre com a atividade\" Corrida\ntype 60 30", "Exercício adicionado com Sucesso.", "30\n  MIN", "PhysicalActivity", 1)]
+        [InlineData("Glicemia", "Glicemia", "type TempEntry 95\npick addGlucosePicker JEJUM", "Glicemia adicionada com sucesso.", "95\n  mg/DL", "Glucose", 1)]
+        [InlineData("Pressão Arterial", "Pressão", "tap \"Braço esquerdo\"\ntap Sentado", "Pressão adicionada com sucesso.", "100x80\n  mmHg", "BloodPressure", 1)]
+        [InlineData("Sono", "Sono", "tap GreyStar", "Novo registro de sono adicionado com sucesso.", "8:0\n  h", "Sleep", 1)]
+        [InlineData("Temperatura", "Temperatura", "type TempEntry 36.5", "Temperatura adicionada com sucesso.", "36,5\n  °C", "Temperature", 1)]
+        [InlineData("Batimentos", "Batimentos Cardiacos", "type TempEntry 72", "Frequencia cardiaca adicionada com sucesso.", "72\n  bpm", "HeartRate", 1)]
+        public void EachMeasurementIsAddedFromItsChartWithItsPoints(string tile, string title, string input, string toast, string last, string scoreOf, int points)
+        {
+            using (var app = SignIn.Start())
+            {
+                var chart = app.OpenChart(tile);
+                Assert.Contains("=== ChartGenericPage", chart);
+                Assert.Contains("<" + title + ">", chart);
+                Assert.Contains("Nenhum Registro Adicionado", chart);
+
+                chart = Add(app, input);
+                Assert.Contains("=== ChartGenericPage", chart);
+                Assert.Contains("toast: " + toast, chart);
+                Assert.Contains("Último Registro\n  " + last, chart);
+                var score = Db(d => d.GetListOfScoresAsync()).Single(s => s.ScoreOf == scoreOf);
+                Assert.Equal(points, score.ScoreValue);
+            }
+        }
+
+        [Fact]
+        public void EachFormRefusesWhatItsCodeRefuses()
+        {
+            var cases = new[]
+            {
+                ("Peso", "type WeightEntry 0", "O peso informado é inválido."),
+                ("Atividades Físicas", "type 60 30", "O campo tipo de exercício deve ser preenchido."),
+                ("Atividades Físicas", "type \"Entre com a atividade\" Corrida\ntype 60 4", "A duração informada é inválida."),
+                ("Glicemia", "type TempEntry 95", "Selecione o tipo de GLICEMIA."),
+                ("Glicemia", "type TempEntry 0\npick addGlucosePicker JEJUM", "A quantidade informada é inválida."),
+                ("Pressão Arterial", "tap Sentado", "Selecione uma localização."),
+                ("Pressão Arterial", "tap \"Braço esquerdo\"", "Selecione uma postura."),
+                ("Sono", "", "Por favor, informe a qualidade do sono"),
+                ("Temperatura", "type TempEntry 20", "A temperatura informada é inválida."),
+                ("Temperatura", "type TempEntry 50", "A temperatura informada é inválida."),
+                ("Batimentos", "type TempEntry 0", "O valor informado é inválido."),
+            };
+            using (var app = SignIn.Start())
+            {
+                app.Tap("DiaryImage");
+                app.Tap("Diário");
+                foreach (var (tile, input, message) in cases)
+                {
+                    app.Tap(tile);
+                    var form = Add(app, input);
+                    Assert.Contains("--- alert \"Alerta\" ---\n  " + message, form);
+                    app.Tap("Ok");
+                    app.Back();
+                    app.Back();
+                }
+                Assert.DoesNotContain(Db(d => d.GetListOfScoresAsync()), s => s.ScoreOf != "DailyAccess");
+            }
+        }
+
+        [Fact]
+        public void ChartShowsTheRecordsOfThePeriodAndTheChevronsMoveIt()
+        {
+            using (var app = SignIn.Start())
+            {
+                var weekAgo = DateTime.Today.AddDays(-7);
+                app.OpenChart("Glicemia");
+                Add(app, "type TempEntry 95\npick addGlucosePicker JEJUM");
+                Add(app, "date \"Novo Registro de Glicemia\" " + weekAgo.ToString("yyyy-MM-dd") + "\ntype TempEntry 140\npick addGlucosePicker JEJUM");
+
+                var week = app.Tap("S");
+                Assert.Contains(" 95", Line(week, "chart:"));
+                Assert.DoesNotContain(" 140", Line(week, "chart:"));
+                week = app.Tap("TapLeftChevron");
+                Assert.Contains(" 140", Line(week, "chart:"));
+                Assert.DoesNotContain(" 95", Line(week, "chart:"));
+                Assert.Contains("=== AddGlucosePage", app.Tap("TapPlusIcon"));
+            }
+        }
+
+        [Fact]
+        public void PeriodsAreDayWeekFromSundayMonthAndYearAndTheChevronsStepOneBackAndForth()
+        {
+            var today = DateTime.Today;
+            var sunday = today.AddDays(-(int)today.DayOfWeek);
+            var periods = new[]
+            {
+                ("D", Day(today), Day(today.AddDays(-1))),
+                ("S", Day(sunday) + " a " + Day(sunday.AddDays(6)), Day(sunday.AddDays(-7)) + " a " + Day(sunday.AddDays(-1))),
+                ("M", today.ToString("MMMM"), today.AddMonths(-1).ToString("MMMM")),
+                ("A", today.ToString("yyyy"), today.AddYears(-1).ToString("yyyy")),
+            };
+            using (var app = SignIn.Start())
+            {
+                app.OpenChart("Peso");
+                foreach (var (tab, current, previous) in periods)
+                {
+                    var chart = app.Tap(tab);
+                    Assert.Contains("<TapLeftChevron>\n  " + current + "\n", chart);
+                    Assert.Contains("<TapLeftChevron>\n  " + previous + "\n  <TapRightChevron>\n", app.Tap("TapLeftChevron"));
+                    Assert.Contains("<TapLeftChevron>\n  " + current + "\n  <TapRightChevron> [disabled]", app.Tap("TapRightChevron"));
+                }
+            }
+        }
+
+        [Fact]
+        public void StepsAndDistanceChartsShowTheDaysSteps()
+        {
+            using (var app = SignIn.Start())
+            {
+                // The rows the pedometer saves (job 96): 1000 steps, 0.82 m each.
+                Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 1000, StepDistance = 820, StepUnit = "m", UserUuid = User, RegisterDate = DateTime.Now }));
+                app.Tap("DiaryImage");
+
+                var steps = app.Tap("Passos");
+                Assert.Contains("=== ChartGenericPointPage", steps);
+                Assert.Contains(" 1000", Line(steps, "chart:"));
+                Assert.Contains(" 820", Line(app.Tap("TapTab2"), "chart:"));
+                app.Back();
+                Assert.Contains("Distancia Total\n  820\n  m", app.Tap("Distância"));
+            }
+        }
+
+        [Fact]
+        public void AllRecordsAreListedByDayThenHourThenDetail()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.OpenChart("Batimentos");
+                Add(app, "type TempEntry 72");
+
+                Assert.Contains("- 1 registro\n    " + Day(DateTime.Today), app.Tap("Mostrar Todos os Dados"));
+                Assert.Contains("- 72 bpm", app.Tap("1 registro"));
+                app.Tap("72 bpm");
+                var detail = app.Until("Fabricante\n  Google");
+                Assert.Contains("=== ChartDataDetailPage", detail);
+                Assert.Contains("Fonte\n  Android", detail);
+            }
+        }
+
+        [Fact]
+        public void FavouriteSwitchIsKeptForTheMeasurement()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.OpenChart("Temperatura");
+                Add(app, "type TempEntry 37");
+
+                Assert.Contains("{_switch} on", app.Toggle("_switch"));
+                app.Back();
+                app.Tap("Temperatura");
+                app.Until("{_switch} on");
+                Assert.True(Db(d => d.GetFavoriteStatusByUserUuidandTypeAsync(User, "Temperature")).Status);
+                Assert.True(Db(d => d.GetListOfTemperatureInfoByUserUuidAndStatusAsync(User, false)).Single().Favorite);
+            }
+        }
+
+        [Fact]
+        public void TimelineMergesTheRecordsByMonth()
+        {
+            using (var app = SignIn.Start())
+            {
+                var lastMonth = DateTime.Today.AddMonths(-1);
+                app.OpenChart("Água");
+                Add(app, "");
+                app.Back();
+                app.Tap("Glicemia");
+                Add(app, "date \"Novo Registro de Glicemia\" " + lastMonth.ToString("yyyy-MM-dd") + "\ntype TempEntry 100\npick addGlucosePicker JEJUM");
+                app.Back();
+
+                var timeline = app.Tap("Timeline");
+                Assert.Contains("=== TimelineNewPage", timeline);
+                Assert.Contains("- " + DateTime.Today.ToString("MMM") + "\n    Água 0,25L\n    " + Day(DateTime.Today), timeline);
+                Assert.Contains("- " + lastMonth.ToString("MMM") + "\n    Glicose 100 mg/dl\n    " + Day(lastMonth), timeline);
+            }
+        }
+
+        static string Line(string screen, string start) =>
+            screen.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith(start, StringComparison.Ordinal)) ?? "";
+    }
+}
