@@ -111,7 +111,7 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The browser or app that would open the address: printed.</summary>
         public void OpenUriAction(Uri uri)
         {
-            AndroidHost.Out.WriteLine("open " + uri);
+            AndroidHost.Print("open", "open " + uri);
         }
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
