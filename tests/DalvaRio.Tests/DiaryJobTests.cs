@@ -96,35 +96,27 @@ namespace DalvaRio.Tests
             }
         }
 
-        [Fact]
-        public void EachFormRefusesWhatItsCodeRefuses()
+        [Theory]
+        [InlineData("Peso", "type WeightEntry 0", "O peso informado é inválido.", null, null)]
+        [InlineData("Atividades Físicas", "type 60 30", "O campo tipo de exercício deve ser preenchido.",
+            "type \"Entre com a atividade\" Corrida\ntype 60 4", "A duração informada é inválida.")]
+        [InlineData("Glicemia", "type TempEntry 95", "Selecione o tipo de GLICEMIA.",
+            "type TempEntry 0\npick addGlucosePicker JEJUM", "A quantidade informada é inválida.")]
+        [InlineData("Pressão Arterial", "", "Selecione uma localização.", "tap \"Braço esquerdo\"", "Selecione uma postura.")]
+        [InlineData("Sono", "", "Por favor, informe a qualidade do sono", null, null)]
+        [InlineData("Temperatura", "type TempEntry 20", "A temperatura informada é inválida.", "type TempEntry 50", "A temperatura informada é inválida.")]
+        [InlineData("Batimentos", "type TempEntry 0", "O valor informado é inválido.", null, null)]
+        public void EachFormRefusesWhatItsCodeRefuses(string tile, string input, string message, string input2, string message2)
         {
-            var cases = new[]
-            {
-                ("Peso", "type WeightEntry 0", "O peso informado é inválido."),
-                ("Atividades Físicas", "type 60 30", "O campo tipo de exercício deve ser preenchido."),
-                ("Atividades Físicas", "type \"Entre com a atividade\" Corrida\ntype 60 4", "A duração informada é inválida."),
-                ("Glicemia", "type TempEntry 95", "Selecione o tipo de GLICEMIA."),
-                ("Glicemia", "type TempEntry 0\npick addGlucosePicker JEJUM", "A quantidade informada é inválida."),
-                ("Pressão Arterial", "tap Sentado", "Selecione uma localização."),
-                ("Pressão Arterial", "tap \"Braço esquerdo\"", "Selecione uma postura."),
-                ("Sono", "", "Por favor, informe a qualidade do sono"),
-                ("Temperatura", "type TempEntry 20", "A temperatura informada é inválida."),
-                ("Temperatura", "type TempEntry 50", "A temperatura informada é inválida."),
-                ("Batimentos", "type TempEntry 0", "O valor informado é inválido."),
-            };
             using (var app = SignIn.Start())
             {
-                app.Tap("DiaryImage");
-                app.Tap("Diário");
-                foreach (var (tile, input, message) in cases)
+                app.OpenChart(tile);
+                Assert.Contains("--- alert \"Alerta\" ---\n  " + message, Add(app, input));
+                if (input2 != null)
                 {
-                    app.Tap(tile);
-                    var form = Add(app, input);
-                    Assert.Contains("--- alert \"Alerta\" ---\n  " + message, form);
                     app.Tap("Ok");
-                    app.Back();
-                    app.Back();
+                    app.Run(input2);
+                    Assert.Contains("--- alert \"Alerta\" ---\n  " + message2, app.Tap("ADICIONAR"));
                 }
                 Assert.DoesNotContain(Db(d => d.GetListOfScoresAsync()), s => s.ScoreOf != "DailyAccess");
             }
