@@ -274,7 +274,8 @@ namespace DalvaRio.StubServer
 
         /// <summary>
         /// Professionals (one entry per professional, with the calendars that fit) by q, city/state,
-        /// serviceId (id or uuid), modalityId, provider, performer; slots for dateStart..dateEnd.
+        /// serviceId (id or uuid), modalityId, provider, performer; slots for dateStart..dateEnd
+        /// (onlyWithSchedule=1: only the calendars with a free slot on those days).
         /// </summary>
         private static Reply Search(Call call)
         {
@@ -301,6 +302,7 @@ namespace DalvaRio.StubServer
                     .Where(c => service == null || (string)c["serviceId"] == (string)service["id"])
                     .Where(c => performer == "" || (string)c["performer"] == performer)
                     .Where(c => Has((string)p["name"], q) || Has((string)p["businessName"], q) || Has((string)Service((string)c["serviceId"])?["name"], q))
+                    .Where(c => call.Query("onlyWithSchedule") != "1" || FreeSlots(c, from, to).Any())
                     .ToList();
                 if (calendars.Count > 0)
                     found.Add(Info(call, p, calendars, from, to));

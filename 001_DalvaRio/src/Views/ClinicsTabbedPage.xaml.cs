@@ -57,6 +57,7 @@ namespace DalvaRio.Views
                 if (!viewModel.isFirst)
                 {
                     viewModel.WeekDayFull = viewModel.DayToStringFull((int)viewModel.ClinicDate.DayOfWeek);
+                    viewModel.ProfessionalCurrentPage = 0;
                     await viewModel.GetProfessionalInformationAsyncForOnline(viewModel.ProfessionalCurrentPage, false, null);
                 }
             }
