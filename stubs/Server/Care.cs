@@ -83,8 +83,20 @@ namespace DalvaRio.StubServer
             (string.IsNullOrWhiteSpace(city) || Same((string)professional["location"]["cityName"], city))
             && (string.IsNullOrWhiteSpace(state) || Same((string)professional["location"]["stateIdAlternative"], state));
 
-        private static bool Accepts(JObject professional, string modality) =>
-            string.IsNullOrWhiteSpace(modality) || professional["modalities"].Any(m => (string)m == modality.Trim());
+        /// <summary>
+        /// Whether the professional takes the modality: a payment mode's id or uuid, or the uuid of one of
+        /// the professional's health operators or agreements (the name search sends those).
+        /// </summary>
+        private static bool Accepts(JObject professional, string modality)
+        {
+            if (string.IsNullOrWhiteSpace(modality))
+                return true;
+            modality = modality.Trim();
+            var payment = Store.SeedList("payments").Cast<JObject>().FirstOrDefault(p => (string)p["uuid"] == modality);
+            var id = payment != null ? (string)payment["id"] : modality;
+            return professional["modalities"].Any(m => (string)m == id)
+                || professional["healthOperators"].Any(o => (string)o["uuid"] == modality || o["agreementHealth"].Any(a => (string)a["uuid"] == modality));
+        }
 
         // ---- cities, payment modes, services ----
 
@@ -220,8 +232,8 @@ namespace DalvaRio.StubServer
                 ["nextSchedule"] = next?.ToString(DateTimeForm, CultureInfo.InvariantCulture) ?? "",
                 ["responseTime"] = calendar["responseTime"],
                 ["price"] = Price(calendar),
-                ["allowConcomitantSchedule"] = "0",
-                ["concomitantScheduleLimit"] = "1",
+                ["allowConcomitantSchedule"] = (string)calendar["allowConcomitantSchedule"] ?? "0",
+                ["concomitantScheduleLimit"] = (string)calendar["concomitantScheduleLimit"] ?? "1",
                 ["fitting"] = calendar["fitting"],
                 ["providerProfessional"] = ProviderProfessional(professional, service)
             };
@@ -273,9 +285,11 @@ namespace DalvaRio.StubServer
             DateTime.TryParseExact(text ?? "", "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) ? day : otherwise;
 
         /// <summary>
-        /// Professionals (one entry per professional, with the calendars that fit) by q, city/state,
+        /// Professionals (one entry per professional with the calendars that fit; the calendars search: one
+        /// entry per calendar that fits) by q, city/state,
         /// serviceId (id or uuid), modalityId, provider, performer; slots for dateStart..dateEnd
-        /// (onlyWithSchedule=1: only the calendars with a free slot on those days).
+        /// (onlyWithSchedule=1: only the calendars booked online, i.e. with a free slot on those days or a
+        /// next one, as nextSchedule; a calendar without weekly hours is by phone only).
         /// </summary>
         private static Reply Search(Call call)
         {
@@ -302,9 +316,11 @@ namespace DalvaRio.StubServer
                     .Where(c => service == null || (string)c["serviceId"] == (string)service["id"])
                     .Where(c => performer == "" || (string)c["performer"] == performer)
                     .Where(c => Has((string)p["name"], q) || Has((string)p["businessName"], q) || Has((string)Service((string)c["serviceId"])?["name"], q))
-                    .Where(c => call.Query("onlyWithSchedule") != "1" || FreeSlots(c, from, to).Any())
+                    .Where(c => call.Query("onlyWithSchedule") != "1" || FreeSlots(c, from, to.AddDays(60)).Any())
                     .ToList();
-                if (calendars.Count > 0)
+                if (calendars.Count > 0 && call.Path.Contains("/calendars/search/"))
+                    found.AddRange(calendars.Select(c => Info(call, p, new List<JObject> { c }, from, to)));
+                else if (calendars.Count > 0)
                     found.Add(Info(call, p, calendars, from, to));
             }
             return Reply.Json(200, Page(found, Number(call, "page", 0), 10));
@@ -426,7 +442,7 @@ namespace DalvaRio.StubServer
                 ["scheduleName"] = service["name"] + " - " + professional["name"],
                 ["typeAttendance"] = exam ? "Exame" : "Consulta",
                 ["typeAttendanceColor"] = exam ? "#43A047" : "#1E88E5",
-                ["stateI18nCode"] = schedule["state"],
+                ["stateI18nCode"] = StateCode(schedule),
                 ["stateI18nText"] = active ? "Agendado" : "Cancelado",
                 ["mayCancel"] = active && when > DateTime.Now ? "1" : "0",
                 ["datetimeSchedule"] = schedule["datetimeSchedule"],
@@ -512,8 +528,15 @@ namespace DalvaRio.StubServer
             schedule["cancelReason"] = call.FormValue("reason");
             schedule["cancelBy"] = call.FormValue("cancelBy");
             schedule["dateCancel"] = Clinical.Iso(DateTimeOffset.Now);
-            return Reply.Json(200, new JObject { ["uuid"] = schedule["uuid"], ["stateI18nCode"] = "CANCELED" });
+            return Reply.Json(200, new JObject { ["uuid"] = schedule["uuid"], ["stateI18nCode"] = StateCode(schedule) });
         }
+
+        /// <summary>
+        /// The state's terminology code: a cancelled schedule has TXA-0810 (by the client) or TXA-0811
+        /// (by the provider), the codes the app's calendar leaves out.
+        /// </summary>
+        private static string StateCode(JObject schedule) =>
+            (string)schedule["state"] != "CANCELED" ? (string)schedule["state"] : (string)schedule["cancelBy"] == "client" ? "TXA-0810" : "TXA-0811";
 
         private static Reply StatusHistory(Call call)
         {

@@ -73,7 +73,7 @@ namespace DalvaRio.Controls
                         returnType: typeof(int),
                         declaringType: typeof(int),
                         defaultValue: 0,
-                        defaultBindingMode: BindingMode.OneWay);
+                        defaultBindingMode: BindingMode.TwoWay);
 
         public void LoadCalendar()
         {

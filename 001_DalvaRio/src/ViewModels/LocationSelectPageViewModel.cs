@@ -281,6 +281,15 @@ namespace DalvaRio.ViewModels
                     {
                         States.Add(GetStateByStateAcronym(p));
                     }
+
+                    // The pickers drop a choice made before their items were there, so the city
+                    // matched above is chosen again now: the state first, which fills CityName.
+                    var myPlace = Cities.LastOrDefault(p => p.StateAcronym == MyState && stringFunctions.RemoveAll(p.Name).Contains(stringFunctions.RemoveAll(MyCity)));
+                    if (myPlace != null)
+                    {
+                        StateSelected = GetStateByStateAcronym(myPlace.StateAcronym);
+                        CitySelected = myPlace.Name;
+                    }
                 }
 
                 UserDialogs.Instance.HideLoading();

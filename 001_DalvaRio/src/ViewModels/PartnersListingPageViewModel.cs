@@ -101,7 +101,7 @@ namespace DalvaRio.ViewModels
                         var navParams = new NavigationParameters();
                         navParams.Add("PartnerSelected", _partnerSelected);
                         navParams.Add("FireImage", Color.Gray.ToString());
-                        navParams.Add(_PartnersSalesHtml, "PartnerSalesHtml");
+                        navParams.Add("PartnerSalesHtml", _PartnersSalesHtml);
                         _navigationService.NavigateAsync($"PartnerPage", navParams);
                     }
                 }

@@ -1,13 +1,16 @@
 // Stands in for the part of Xamarin.Forms.Platform.Android that puts pages on the display (its Platform and page
 // renderers): which page is on top (a Rg.Plugins.Popup popup, else the top modal, else the main page with its
 // navigation, tab and flyout pages), pages made platform-enabled so their dialogs are raised, Appearing and
-// Disappearing sent as pages come and go, and the first rows of a list sent ItemAppearing as they are shown.
+// Disappearing sent as pages come and go (a pushed page has had Appearing before its push completes, as when a
+// phone's page transition ends), the first rows of a list sent ItemAppearing as they are shown, and a picker's
+// dialog opened by Focus(), hidden picker or not.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Android.Host;
 
 namespace Xamarin.Forms.Platform.Android
@@ -17,6 +20,8 @@ namespace Xamarin.Forms.Platform.Android
         static readonly List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<Cell, object> appearedCells = new ConditionalWeakTable<Cell, object>();
         static readonly ConditionalWeakTable<Application, object> hooked = new ConditionalWeakTable<Application, object>();
+        static readonly ConditionalWeakTable<NavigationPage, object> hookedNavigation = new ConditionalWeakTable<NavigationPage, object>();
+        static readonly ConditionalWeakTable<VisualElement, object> hookedPickers = new ConditionalWeakTable<VisualElement, object>();
         static FormsAppCompatActivity activity;
         static Application application;
         static bool syncPosted;
@@ -166,7 +171,12 @@ namespace Xamarin.Forms.Platform.Android
                 return false;
             bool changed = false;
             foreach (var page in AllPages())
+            {
                 ((IVisualElementController)page).IsPlatformEnabled = true;
+                if (page is NavigationPage navigation)
+                    HookPushes(navigation);
+                HookPickers(page);
+            }
 
             var displayed = new List<Page>();
             if (IsShown)
@@ -240,6 +250,51 @@ namespace Xamarin.Forms.Platform.Android
                 if (page is NavigationPage nav)
                     foreach (var p in nav.Navigation.NavigationStack)
                         stack.Push(p);
+            }
+        }
+
+        /// <summary>
+        /// The navigation renderer's push: the new page is shown (Appearing sent) once the UI thread's queue has run,
+        /// and only then does PushAsync complete, as a phone's push ends after its page transition.
+        /// </summary>
+        static void HookPushes(NavigationPage navigation)
+        {
+            if (hookedNavigation.TryGetValue(navigation, out _))
+                return;
+            hookedNavigation.Add(navigation, null);
+            ((INavigationPageController)navigation).PushRequested += (s, e) =>
+            {
+                var shown = new TaskCompletionSource<bool>();
+                UiThread.Post(() =>
+                {
+                    Safe(() => Sync());
+                    shown.SetResult(true);
+                });
+                e.Task = shown.Task;
+            };
+        }
+
+        /// <summary>
+        /// The picker renderers' Focus(): the picker's dialog opens (the picker is focused, and shown on the screen
+        /// even when the picker itself is hidden) until an item is picked; Unfocus() closes it.
+        /// </summary>
+        static void HookPickers(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                if ((child is Picker || child is DatePicker || child is TimePicker) && !hookedPickers.TryGetValue((VisualElement)child, out _))
+                {
+                    var picker = (VisualElement)child;
+                    hookedPickers.Add(picker, null);
+                    ((IVisualElementController)picker).FocusChangeRequested += (s, e) =>
+                    {
+                        ((IElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
+                        e.Result = true;
+                        RequestSync();
+                    };
+                }
+                if (!(child is Page))
+                    HookPickers(child);
             }
         }
 

@@ -242,7 +242,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (element == null)
                 return;
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element is VisualElement visual && !visual.IsVisible && !(visual.IsFocused && (visual is Picker || visual is DatePicker || visual is TimePicker)))
                 return;
             CollectNames(element);
 
