@@ -229,6 +229,22 @@ namespace Xamarin.Forms.Platform.Android
             return changed;
         }
 
+        /// <summary>The list scrolled down to a row: the rows up to it that had not appeared yet get ItemAppearing. UI thread.</summary>
+        public static void ScrollTo(ListView list, IEnumerable<Cell> rows)
+        {
+            foreach (var cell in rows)
+            {
+                if (appearedCells.TryGetValue(cell, out _))
+                    continue;
+                appearedCells.Add(cell, null);
+                Safe(() =>
+                {
+                    cell.SendAppearing();
+                    ((IListViewController)list).SendCellAppearing(cell);
+                });
+            }
+        }
+
         /// <summary>Every page the app holds: main page with its navigation stacks and children, modals, popups.</summary>
         static IEnumerable<Page> AllPages()
         {

@@ -214,7 +214,12 @@ namespace Android.Host
                 if (!node.Enabled)
                     throw new ScreenException("\"" + text + "\" is disabled");
                 var tap = node.Tap;
-                UiThread.Post(tap);
+                var scroll = node.ScrolledTo;
+                UiThread.Post(() =>
+                {
+                    scroll?.Invoke();
+                    tap();
+                });
             });
         }
 

@@ -27,6 +27,8 @@ namespace Xamarin.Forms.Platform.Android
         public bool Enabled = true;
         public readonly List<string> Keys = new List<string>();
         public PageDialog Dialog;
+        /// <summary>A list row's: the user scrolls the list down to it (the rows up to it appear) before the touch.</summary>
+        public Action ScrolledTo;
 
         /// <summary>A name the line answers to; a label's trailing colon is optional ("Nome:" answers to "Nome").</summary>
         public void Key(string key)
@@ -68,6 +70,7 @@ namespace Xamarin.Forms.Platform.Android
         public string Header;
 
         readonly Dictionary<object, string> names = new Dictionary<object, string>(ReferenceComparer.Instance);
+        readonly Dictionary<ListView, List<Cell>> rowsOf = new Dictionary<ListView, List<Cell>>();
         string labelBefore;
         bool full;
 
@@ -611,6 +614,14 @@ namespace Xamarin.Forms.Platform.Android
             int first = Nodes.Count;
             VisitCell(cell, depth + 1, rowTap);
             MarkRow(first, depth, rowTap, cell.BindingContext, cell);
+            if (!rowsOf.TryGetValue(list, out var rows))
+                rowsOf[list] = rows = new List<Cell>();
+            rows.Add(cell);
+            var upTo = rows.ToArray();
+            Action scroll = () => FormsScreen.ScrollTo(list, upTo);
+            for (int i = first; i < Nodes.Count; i++)
+                if (Nodes[i].Tap == rowTap.Do)
+                    Nodes[i].ScrolledTo = scroll;
         }
 
         void MarkRow(int first, int depth, TapTarget rowTap, object item, Element element)
