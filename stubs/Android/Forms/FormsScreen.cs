@@ -18,7 +18,7 @@ namespace Xamarin.Forms.Platform.Android
     internal static class FormsScreen
     {
         static readonly List<Page> shown = new List<Page>();
-        static readonly ConditionalWeakTable<Cell, object> appearedCells = new ConditionalWeakTable<Cell, object>();
+        static readonly ConditionalWeakTable<ListView, HashSet<object>> appearedRows = new ConditionalWeakTable<ListView, HashSet<object>>();
         static readonly ConditionalWeakTable<Application, object> hooked = new ConditionalWeakTable<Application, object>();
         static readonly ConditionalWeakTable<NavigationPage, object> hookedNavigation = new ConditionalWeakTable<NavigationPage, object>();
         static readonly ConditionalWeakTable<VisualElement, object> hookedPickers = new ConditionalWeakTable<VisualElement, object>();
@@ -213,9 +213,8 @@ namespace Xamarin.Forms.Platform.Android
                 var model = ScreenModel.Build(top, isPopup);
                 foreach (var pair in model.VisibleCells)
                 {
-                    if (appearedCells.TryGetValue(pair.Value, out _))
+                    if (!FirstAppearance(pair.Key, pair.Value))
                         continue;
-                    appearedCells.Add(pair.Value, null);
                     var list = pair.Key;
                     var cell = pair.Value;
                     Safe(() =>
@@ -229,14 +228,23 @@ namespace Xamarin.Forms.Platform.Android
             return changed;
         }
 
+        /// <summary>
+        /// Whether the row is shown for the first time: rows are told apart by their item, as a list that recycles
+        /// its cells (CachingStrategy RecycleElement) makes new cells each time it is laid out.
+        /// </summary>
+        static bool FirstAppearance(ListView list, Cell cell)
+        {
+            var rows = appearedRows.GetValue(list, l => new HashSet<object>(ReferenceEqualityComparer.Instance));
+            return rows.Add(cell.BindingContext ?? cell);
+        }
+
         /// <summary>The list scrolled down to a row: the rows up to it that had not appeared yet get ItemAppearing. UI thread.</summary>
         public static void ScrollTo(ListView list, IEnumerable<Cell> rows)
         {
             foreach (var cell in rows)
             {
-                if (appearedCells.TryGetValue(cell, out _))
+                if (!FirstAppearance(list, cell))
                     continue;
-                appearedCells.Add(cell, null);
                 Safe(() =>
                 {
                     cell.SendAppearing();
