@@ -26,13 +26,20 @@ namespace DalvaRio.StubServer
             {
                 Folder = folder;
                 Directory.CreateDirectory(FilesFolder);
-                State = File.Exists(StatePath) ? JObject.Parse(File.ReadAllText(StatePath)) : new JObject();
+                State = File.Exists(StatePath) ? (JObject)Read(StatePath) : new JObject();
 
                 Seed.Clear();
                 if (Directory.Exists(seedFolder))
                     foreach (var file in Directory.GetFiles(seedFolder, "*.json"))
-                        Seed[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file));
+                        Seed[Path.GetFileNameWithoutExtension(file)] = Read(file);
             }
+        }
+
+        /// <summary>A JSON file as it is written: date-like strings stay strings.</summary>
+        private static JToken Read(string path)
+        {
+            using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(path))) { DateParseHandling = DateParseHandling.None })
+                return JToken.Load(reader);
         }
 
         public static void Save()

@@ -69,6 +69,15 @@ namespace DalvaRio.Tests
             Launch();
         }
 
+        /// <summary>Ends the app and the server stand-in and starts both again on the same data, as a second start of the example does.</summary>
+        public void RestartWithServer()
+        {
+            var port = new Uri(ServerUrl).Port;
+            StubServer.StubServer.StopAsync().GetAwaiter().GetResult();
+            ServerUrl = StubServer.StubServer.StartAsync(port, Path.Combine(Home, ".local", "share", "DalvaRioServer")).GetAwaiter().GetResult();
+            Launch();
+        }
+
         // ---- the screen ----
 
         public string Screen => Android.Host.Screen.Render();

@@ -54,6 +54,25 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>The server stand-in reads its saved schedules back at its next start (dates stay as written).</summary>
+        [Fact]
+        public void BookingIsListedAfterASecondStart()
+        {
+            using (var app = SignIn.Start())
+            {
+                var when = app.Book();
+                app.RestartWithServer();
+                var screen = app.NewScheduling("Últimos agendamentos");
+                Assert.Contains("Consultório Dra. Helena Martins", screen);
+                Assert.Contains(when.ToString("dd/MM/yyyy"), screen);
+                app.Tap("TapBack");
+                screen = app.Tap("CalendarImage");
+                if (when.Month != DateTime.Today.Month)
+                    screen = app.Tap("TapGoNextMonth");
+                Assert.Contains("Consultório Dra. Helena Martins", screen);
+            }
+        }
+
         [Fact]
         public void TappingTheBookingOpensItsDetails()
         {
