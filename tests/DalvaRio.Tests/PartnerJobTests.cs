@@ -30,6 +30,23 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>Located in Belo Horizonte, where no partner is: the list falls back to Ribeirão Preto's.</summary>
+        [Fact]
+        public void LocatedCityWithoutPartnersFallsBackToRibeiraoPreto()
+        {
+            var position = System.Environment.GetEnvironmentVariable("DALVARIO_POSITION");
+            System.Environment.SetEnvironmentVariable("DALVARIO_POSITION", "-19.92,-43.94");
+            try
+            {
+                using (var app = SignIn.Start())
+                    Assert.Contains(Farmacia, OpenPartners(app));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("DALVARIO_POSITION", position);
+            }
+        }
+
         [Fact]
         public void SearchByNameShowsTheMatchingPartners()
         {
@@ -146,6 +163,18 @@ namespace DalvaRio.Tests
                 Assert.Contains("Nenhum estabelecimento encontrado", app.Screen);
                 var reaction = StubServer.Store.List("reactions").Cast<JObject>().Single();
                 Assert.Equal(0, (int)reaction["reactionValueNumeric"]);
+            }
+        }
+
+        [Fact]
+        public void SecondTapOnTheHeartTakesTheFavouriteBack()
+        {
+            using (var app = SignIn.Start())
+            {
+                OpenPartners(app);
+                app.Run("tap \"" + Farmacia + "\"\ntap TapHeart\ntap TapHeart\ntap BackTap");
+                Assert.Contains("Nenhum estabelecimento encontrado", app.Tap("TapHeart"));
+                Assert.Equal(0, (int)StubServer.Store.List("reactions").Cast<JObject>().Single()["reactionValueNumeric"]);
             }
         }
 

@@ -335,8 +335,8 @@ namespace DalvaRio.ViewModels
                     {
                         UserDialogs.Instance.ShowLoading();
                         // When a favourite reaction came with the partner, it is updated by its
-                        // uuid; otherwise a new one is created. _existingReaction is set only in
-                        // OnNavigatedTo.
+                        // uuid; otherwise a new one is created. _existingReaction is set in
+                        // OnNavigatedTo and when a new one is created.
                         if (_existingReaction != null)
                         {
                             ReactionResponse responseUpdateReaction =
@@ -396,6 +396,7 @@ namespace DalvaRio.ViewModels
                                 DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
                             if (response.Error == null)
                             {
+                                _existingReaction = response.Response;
                                 if (response.Response.reactionValueNumeric == 1)
                                 {
                                     HeartSolid = true;

@@ -402,7 +402,7 @@ namespace DalvaRio.ViewModels
                     MyLocalizationName = City;
 
                     Device.BeginInvokeOnMainThread(() => { UserDialogs.Instance.ShowLoading(); });
-                    await LoadPartners(CurrentPage);
+                    await LoadPartners(0);
                     Device.BeginInvokeOnMainThread(() => { UserDialogs.Instance.HideLoading(); });
                 }
             }
