@@ -216,6 +216,12 @@ namespace DalvaRio.Tests
                 app.Until("{_switch} on");
                 Assert.True(Db(d => d.GetFavoriteStatusByUserUuidandTypeAsync(User, "Temperature")).Status);
                 Assert.True(Db(d => d.GetListOfTemperatureInfoByUserUuidAndStatusAsync(User, false)).Single().Favorite);
+
+                // Switched off, it stays off at the next opening.
+                app.Toggle("_switch");
+                app.Back();
+                Assert.Contains("{_switch} off", app.Tap("Temperatura"));
+                Assert.Null(Db(d => d.GetFavoriteStatusByUserUuidandTypeAsync(User, "Temperature")));
             }
         }
 

@@ -50,6 +50,22 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>Made on return from the form, the report lists each record once: the same file as on a new opening.</summary>
+        [Fact]
+        public void ChartReportAfterTheFormListsEachRecordOnce()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.Run("tap CardImage\ntap DiaryImage\ntap Glicemia");
+                foreach (var value in new[] { "137", "92" })
+                    app.Run("tap TapPlusIcon\ntype TempEntry " + value + "\npick addGlucosePicker JEJUM\ntap ADICIONAR");
+                app.Run("tap \"Gerar Relatório\"\ntap Depois\nback\ntap Glicemia\ntap \"Gerar Relatório\"\ntap Depois");
+                var reports = App.Database.GetAttachmentFileAsync().Result.Where(a => a.FileType == "Report").Select(AttachmentJobTests.LocalCopy).ToList();
+                Assert.Equal(2, reports.Count);
+                Assert.Equal(reports[1], reports[0]);
+            }
+        }
+
         [Theory]
         [InlineData("tap Relatórios\ntap GERAR", "Nenhum Item foi selecionado")]
         [InlineData("tap Glicemia\ntap \"Gerar Relatório\"", "toast: Não há dados.")]

@@ -2022,14 +2022,15 @@ namespace DalvaRio.ViewModels
 
         #region OnNavigatedTo
         /// <summary>
-        /// Each of the three checks runs on its own, in this order. FeedLists is async void and
+        /// The first check loads on arrival and the last reloads on return, so a return that
+        /// passes the configuration back loads once. FeedLists is async void and
         /// awaits the database before it calls LoadData. If that call completes asynchronously, the
         /// currentDate block below has already set CurrentDate and _startDateDay by the time the
         /// chart is built, so the first chart uses the passed date rather than today.
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (parameters.ContainsKey("chartPageConfiguration") && parameters.GetValue<ChartPageConfiguration>("chartPageConfiguration") != null)
+            if (parameters.GetNavigationMode() != NavigationMode.Back && parameters.ContainsKey("chartPageConfiguration") && parameters.GetValue<ChartPageConfiguration>("chartPageConfiguration") != null)
             {
                 FeedLists(parameters.GetValue<ChartPageConfiguration>("chartPageConfiguration").Origin, parameters);
             }
@@ -2063,7 +2064,7 @@ namespace DalvaRio.ViewModels
         /// _globalList and _type, build the PDF series, then call LoadData. LoadData dispatches on
         /// _type and reads _globalList, so calling it before those assignments would chart the
         /// previous type or nothing. A type string that matches no case below leaves the page as it
-        /// was, apart from emptying _genericInformations.
+        /// was, apart from _type and emptying _genericInformations.
         /// </summary>
         public async void FeedLists(string type, INavigationParameters parameters)
         {
@@ -2074,6 +2075,8 @@ namespace DalvaRio.ViewModels
             // Recreated on every call, so the reload after back navigation rebuilds the PDF series
             // instead of appending duplicates.
             _genericInformations = new List<SoloInformation>();
+            // Set before the cases set IsToogled, whose Toggled handler saves the favourite under _type.
+            _type = type;
             switch (type)
             {
                 case "Water":
