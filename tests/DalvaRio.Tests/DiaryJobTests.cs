@@ -181,7 +181,9 @@ namespace DalvaRio.Tests
                 Assert.Contains(" 1000", Line(steps, "chart:"));
                 Assert.Contains(" 820", Line(app.Tap("TapTab2"), "chart:"));
                 app.Back();
-                Assert.Contains("Distancia Total\n  820\n  m", app.Tap("Distância"));
+                var distance = app.Tap("Distância");
+                Assert.Contains("Distancia Total\n  820\n  m", distance);
+                Assert.Contains(" 820", Line(distance, "chart:"));
             }
         }
 

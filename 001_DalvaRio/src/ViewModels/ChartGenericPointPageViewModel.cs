@@ -188,11 +188,11 @@ namespace DalvaRio.ViewModels
       var tempMonthDate = new DateTime();
       var tempYearDate = new DateTime();
 
-      // Entries are built only when _type is "Steps". For any other type both lists stay empty and
-      // the empty state below is shown.
-      if (this._type == "Steps")
+      // Entries are built only when _type is "Steps" or "Distance". For any other type both lists
+      // stay empty and the empty state below is shown.
+      if (this._type == "Steps" || this._type == "Distance")
       {
-        IsStepAndDistance = true;
+        IsStepAndDistance = this._type == "Steps";
 
 
         // Stays true once set, and is also set whenever distance mode is off.
@@ -203,6 +203,8 @@ namespace DalvaRio.ViewModels
           // Both "Steps" and "Distance" origins store a List<StepTable> in _globalList, so this
           // cast holds for either.
           var _steps = ((List<StepTable>)this._globalList).Where(arg => arg.RegisterDate.Date >= startDate.Date && arg.RegisterDate.Date <= endDate.Date).ToList();
+          // The totals below are steps: the distance page keeps the distance FeedLists wrote.
+          var distanceTotal = LastRegisterValue;
 
           switch (_period)
           {
@@ -342,6 +344,8 @@ namespace DalvaRio.ViewModels
             default:
               break;
           }
+          if (this._type == "Distance")
+            LastRegisterValue = distanceTotal;
         }
       }
       #endregion
@@ -910,6 +914,7 @@ namespace DalvaRio.ViewModels
 
           _globalList = distance;
           _type = "Distance";
+          IsDistance = true;
 
           LoadData(CurrentDate, CurrentDate);
           break;
