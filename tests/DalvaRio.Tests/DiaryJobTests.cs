@@ -181,7 +181,9 @@ namespace DalvaRio.Tests
                 Assert.Contains(" 1000", Line(steps, "chart:"));
                 Assert.Contains(" 820", Line(app.Tap("TapTab2"), "chart:"));
                 app.Back();
-                Assert.Contains("Distancia Total\n  820\n  m", app.Tap("Distância"));
+                var distance = app.Tap("Distância");
+                Assert.Contains("Distancia Total\n  820\n  m", distance);
+                Assert.Contains(" 820", Line(distance, "chart:"));
             }
         }
 
@@ -216,6 +218,12 @@ namespace DalvaRio.Tests
                 app.Until("{_switch} on");
                 Assert.True(Db(d => d.GetFavoriteStatusByUserUuidandTypeAsync(User, "Temperature")).Status);
                 Assert.True(Db(d => d.GetListOfTemperatureInfoByUserUuidAndStatusAsync(User, false)).Single().Favorite);
+
+                // Switched off, it stays off at the next opening.
+                app.Toggle("_switch");
+                app.Back();
+                Assert.Contains("{_switch} off", app.Tap("Temperatura"));
+                Assert.Null(Db(d => d.GetFavoriteStatusByUserUuidandTypeAsync(User, "Temperature")));
             }
         }
 
