@@ -1,6 +1,7 @@
 // Settings jobs (JOBS.md §I, 82-89): settings, profile, invite, talk to us, app info, device data, sync options and
 // sync now; then the sync refused on a network the options do not allow.
 using System;
+using System.IO;
 using System.Linq;
 using DalvaRio.Service.Infra;
 using DalvaRio.StubServer;
@@ -125,6 +126,25 @@ namespace DalvaRio.Tests
                 Assert.False(DalvaRioApplication.IsSync);
                 Assert.True(DateTime.Now - SyncConfig().LastSync < TimeSpan.FromMinutes(1));
                 Assert.Contains(DateTime.Now.ToString("dd/MM/yyyy"), screen);
+            }
+        }
+
+        /// <summary>A blood type set on home goes with the sync; a new phone (no local data) logging in gets it.</summary>
+        [Fact]
+        public void SyncNowSendsTheBloodTypeThatANewPhoneGets()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.Run("tap \"Tipo: Adicionar\"\ntap AB-\ntap Sim\ntap TapSettings\ntap \"Opções de rede\"\ntap \"SINCRONIZAR AGORA\"");
+                Assert.True(Records.Db(d => d.GetListOfBloodTypeByUserUuidAsync(Records.User)).Single().SyncStatus);
+                Assert.Single(Records.OnServer("blood_match"));
+
+                app.Run("back\ntap Sair");
+                SQLite.SQLiteAsyncConnection.ResetPool();
+                File.Delete(Path.Combine(app.Home, ".local", "share", "MySaudeSQLite.db"));
+                app.Restart();
+                app.LogIn(SignIn.Email, SignIn.Password);
+                app.Until("<Tipo: AB->");
             }
         }
 

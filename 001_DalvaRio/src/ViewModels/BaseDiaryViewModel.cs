@@ -369,6 +369,31 @@ namespace DalvaRio.ViewModels
                     uploads.Add(() => SendRecordAsync(healthHistory, healthHistory.RegisterDate, (start, end) => ClinicalServices.DailyHealthHealthHistory(request, start, end, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.EHRInfo), id => { healthHistory.ObjectUuid = id; healthHistory.SendDate = DateTime.Now; healthHistory.SyncStatus = true; }));
                 }
 
+                foreach (var blood in (await App.Database.GetListOfBloodTypeByUserUuidAsync(userUuid)).Where(arg => !arg.SyncStatus && arg.RegisterDate.Date <= date.Date))
+                {
+                    var request = new BloodMatchRequest
+                    {
+                        UuidPerson = personUuid,
+                        UuidDomain = _config.PeploGrouUuid,
+                        RefType = "PERSON",
+                        LifeCycle = "true",
+                        JsonFormat = "JSON_FLAT",
+                        PartySelf = "true",
+                        BloodType = blood.Blood.Remove(blood.Blood.Length - 1),
+                        RhesusType = blood.Blood.Last().ToString(),
+                        EventTime = dateTimeMethods.ConvertDateTimeToISOStringFormat(blood.RegisterDate)
+                    };
+                    uploads.Add(async () =>
+                    {
+                        var response = await ClinicalServices.CreateBloodMatch(request, dateTimeMethods.ConvertDateTimeToISOStringFormat(blood.RegisterDate), dateTimeMethods.ConvertDateTimeToISOStringFormat(blood.RegisterDate, true), DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.EHRInfo);
+                        if (response.Error != null)
+                            return false;
+                        blood.ObjectUuid = response.Response.CompositionUid; blood.SendDate = DateTime.Now; blood.SyncStatus = true;
+                        await App.Database.UpdateBloodTypeAsync(blood);
+                        return true;
+                    });
+                }
+
                 // Deletions of synced records: these lists hold the records marked IsDeleted.
                 foreach (var allergy in (await App.Database.GetListOfAllergyAndStatusAsync(userUuid, true)).Where(arg => arg.SyncStatus))
                     uploads.Add(() => DeleteRecordAsync<AllergyTable>(allergy.Id, allergy.ObjectUuid));
