@@ -39,7 +39,8 @@ namespace DalvaRio.Tests
                 Assert.Contains("toast: Perfil atualizado com sucesso.", app.Tap("Salvar"));
                 var party = Mpi.Party(DalvaRioApplication.People.UuidPerson.ToString());
                 Assert.Equal("Ana S.", Mpi.Data(party, Mpi.SocialNameKey));
-                Assert.Equal("Parda", Mpi.Data(party, Mpi.EthnicityKey));
+                Assert.Equal("03", Mpi.Data(party, Mpi.EthnicityKey));
+                Assert.Equal("5511987654321", Mpi.Phone(party));
 
                 var screen = app.Run("tap TapBack\ntap TapBack\ntap TapSettings\ntap \"Ana S.\"");
                 Assert.Contains("=== AccountPage", screen);

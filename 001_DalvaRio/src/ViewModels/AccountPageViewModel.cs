@@ -90,6 +90,7 @@ namespace DalvaRio.ViewModels
             set => SetProperty(ref _sexSelected, value);
         }
 
+        // In the order of their codes, as on phone validation: Branca 01 ... Indígena 05 (99: none).
         public ObservableCollection<string> Ethnicitys { get; } = new ObservableCollection<string> { "Branca", "Preta", "Parda", "Amarela", "Indígena" };
 
         private string _ethnicitySelected;
@@ -195,7 +196,7 @@ namespace DalvaRio.ViewModels
                 UserBirthDayDate = people.BirthDay ?? DateTime.Now;
                 UserTelephone = people.Number;
                 SexSelected = people.Gender == "F" ? "Feminino" : people.Gender == "M" ? "Masculino" : null;
-                EthnicitySelected = people.Ethnicity;
+                EthnicitySelected = int.TryParse(people.Ethnicity, out var ethnicity) && ethnicity >= 1 && ethnicity <= Ethnicitys.Count ? Ethnicitys[ethnicity - 1] : null;
 
                 var bloodTypes = await App.Database.GetListOfBloodTypeByUserUuidAsync(DalvaRioApplication.LoginUserInfo.Uuid);
                 _storedBlood = bloodTypes.OrderByDescending(arg => arg.RegisterDate).FirstOrDefault()?.Blood;
@@ -208,7 +209,7 @@ namespace DalvaRio.ViewModels
         }
 
         /// <summary>
-        /// The whole record is sent, phone with the "55" prefix as on phone validation. A new
+        /// The whole record is sent, phone as "55" + area code + number, race as its code. A new
         /// blood type is stored as a new record to be synced, as on the home page.
         /// </summary>
         public async Task SaveProfileAsync()
@@ -230,7 +231,7 @@ namespace DalvaRio.ViewModels
                     StatusCode = "ac007",
                     Contacts = new Contact
                     {
-                        Telephone2 = $"55{UserTelephone}",
+                        Telephone2 = $"55{people.Local}{UserTelephone}",
                         Email = DalvaRioApplication.LoginUserInfo.Username
                     },
                     HealthProviderIdenti = new Domain
@@ -239,7 +240,7 @@ namespace DalvaRio.ViewModels
                         Value = people.DomainUsed,
                         ValueText = people.DomainUsed
                     },
-                    Ethnicity = EthnicitySelected,
+                    Ethnicity = Ethnicitys.Contains(EthnicitySelected) ? (Ethnicitys.IndexOf(EthnicitySelected) + 1).ToString("00") : "99",
                     Genre = SexSelected == "Feminino" ? "F" : SexSelected == "Masculino" ? "M" : null,
                     CEP = UserCEP,
                     Street = UserAddress,
@@ -260,7 +261,7 @@ namespace DalvaRio.ViewModels
                     people.NameSocial = UserSocialName;
                     people.BirthDay = UserBirthDayDate;
                     people.Number = UserTelephone;
-                    people.Ethnicity = EthnicitySelected;
+                    people.Ethnicity = patient.Ethnicity;
                     people.Gender = patient.Genre;
 
                     if (!string.IsNullOrEmpty(BloodSelected) && BloodSelected != _storedBlood)
