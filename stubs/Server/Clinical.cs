@@ -117,7 +117,9 @@ namespace DalvaRio.StubServer
         /// Compositions of one template, filtered by EHR (or namespace), status, and a period on the
         /// event time (periodAttribute=dateRegister: on the registration time), or registered after
         /// AfterDateComposition; paged by page/size. With resultList (the "with URLs" form) each
-        /// content is a JSON object, otherwise a JSON string.
+        /// content is a JSON object, otherwise a JSON string; that form lists the caller's EHR:
+        /// resultList=shared what someone else composed there (shared with the caller), any other
+        /// value what the caller composed, their file URLs on this server's current address.
         /// </summary>
         private static Reply ListCompositions(Call call)
         {
@@ -129,10 +131,13 @@ namespace DalvaRio.StubServer
             var end = ParseIso(call.Query("endPeriod"));
             var after = ParseIso(call.Query("AfterDateComposition"));
             var asObject = call.Query("resultList") != null;
+            var person = (string)Accounts.UserOf(call)?["uuidPerson"];
 
             var items = Store.List("compositions").Cast<JObject>()
                 .Where(c => (string)c["templateId"] == call["template"])
-                .Where(c => !string.IsNullOrEmpty(ehrId) ? (string)c["ehrId"] == ehrId : string.IsNullOrEmpty(ns) || (string)c["namespace"] == ns)
+                .Where(c => asObject ? (string)Store.Table("ehrs")[(string)c["ehrId"]]?["subjectId"] == person
+                                       && ((string)JObject.Parse((string)c["content"])["composer/external_ref/id/value"] == person) != (call.Query("resultList") == "shared")
+                    : !string.IsNullOrEmpty(ehrId) ? (string)c["ehrId"] == ehrId : string.IsNullOrEmpty(ns) || (string)c["namespace"] == ns)
                 .Where(c => string.IsNullOrEmpty(status) || string.Equals((string)c["status"], status, StringComparison.OrdinalIgnoreCase))
                 .Where(c =>
                 {
@@ -149,7 +154,11 @@ namespace DalvaRio.StubServer
                 var item = (JObject)c.DeepClone();
                 item.Remove("templateId");
                 if (asObject)
+                {
                     item["content"] = JObject.Parse((string)c["content"]);
+                    foreach (var uri in ((JObject)item["content"]).Properties().Where(x => x.Name.EndsWith("/value/uri")))
+                        uri.Value = External.Rebase(call, (string)uri.Value);
+                }
                 return item;
             }));
             return Reply.Json(200, new JObject

@@ -97,6 +97,22 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>Sair clears the local attachments: at the next login each category downloads the user's own again, and
+        /// none of them is shared with the user.</summary>
+        [Fact]
+        public void AfterLogoutAndLoginTheCategoriesDownloadTheOwnDocuments()
+        {
+            using (var app = SignIn.Start())
+            {
+                Attach(app, "Outros", "Raio X");
+                app.Run("back\ntap TapSettings\ntap Sair");
+                app.LogIn(SignIn.Email, SignIn.Password);
+                Assert.Contains("Não há compartilhamentos.", app.Run("tap Anexos\ntap \"Compartilhados Comigo\""));
+                Assert.Contains("Raio X", app.Run("back\ntap Outros"));
+                Assert.Equal("Others", Row("Raio X").FileType);
+            }
+        }
+
         [Fact]
         public void ViewImageAndShareIt()
         {

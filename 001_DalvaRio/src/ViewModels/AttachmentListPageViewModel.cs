@@ -178,19 +178,20 @@ namespace DalvaRio.ViewModels
 
         /// <summary>
         /// Fills the grid with the documents of fileType kept for the user's record, one at a time
-        /// so that each tile gets its tap. Documents shared with the user are fetched from the
-        /// server first. An empty type shows the grid's placeholder.
+        /// so that each tile gets its tap. Online, the user's own documents (SharedWithMe: those
+        /// shared with the user) are fetched from the server first. An empty type shows the grid's
+        /// placeholder.
         /// </summary>
         public async Task LoadDataAsync(FileType fileType, SyncDataToAnalize syncDataToAnalize = null)
         {
             _fileType = fileType;
             var images = new Images();
 
-            if (fileType == FileType.SharedWithMe && InternetInfo.HasInternet())
+            if (InternetInfo.HasInternet())
             {
                 try
                 {
-                    await images.DownloadClinicalImagesAsync("f4188d9c-ea30-4647-b6f6-9ead7d07e4fe", "shared");
+                    await images.DownloadClinicalImagesAsync("f4188d9c-ea30-4647-b6f6-9ead7d07e4fe", fileType == FileType.SharedWithMe ? "shared" : "own");
                 }
                 catch (Exception)
                 {
