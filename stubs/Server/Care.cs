@@ -444,7 +444,7 @@ namespace DalvaRio.StubServer
                 ["typeAttendanceColor"] = exam ? "#43A047" : "#1E88E5",
                 ["stateI18nCode"] = StateCode(schedule),
                 ["stateI18nText"] = active ? "Agendado" : "Cancelado",
-                ["mayCancel"] = active && when > DateTime.Now ? "1" : "0",
+                ["mayCancel"] = active && when > DateTime.Now ? "true" : "false",
                 ["datetimeSchedule"] = schedule["datetimeSchedule"],
                 ["provider"] = new JObject
                 {

@@ -86,6 +86,8 @@ namespace DalvaRio.Tests
                 var schedule = Assert.Single(CareSteps.Schedules());
                 Assert.Equal("CANCELED", (string)schedule["state"]);
                 Assert.Equal("Viagem marcada", (string)schedule["cancelReason"]);
+                Assert.DoesNotContain("CANCELAR CONSULTA", app.Tap("Consultório Dra. Helena Martins"));
+                app.Tap("TapBack");
                 app.Tap("TapBack");
                 Assert.DoesNotContain("Consultório Dra. Helena Martins", app.Tap("CalendarImage"));
             }
