@@ -102,14 +102,18 @@ namespace DalvaRio.Tests
             using (var app = SignIn.Start())
             {
                 app.Run("tap TapSettings\ntap \"Opções de rede\"");
-                app.Pick("networkPicker", "Wi-Fi ou Celular");
-                app.Pick("backupPicker", "Semanal");
-                Assert.Equal(2, SyncConfig().NetworkOptions);
-                Assert.Equal(7, SyncConfig().BackupOptions);
+                app.Pick("networkPicker", "Somente Celular");
+                app.Pick("backupPicker", "Mensal");
+                Assert.Equal((1, 30), (SyncConfig().NetworkOptions, SyncConfig().BackupOptions));
 
-                var screen = app.Run("back\ntap \"Opções de rede\"");
-                Assert.Contains("{networkPicker} Wi-Fi ou Celular", screen);
-                Assert.Contains("{backupPicker} Semanal", screen);
+                // each reopening shows the choice and leaves it stored (its pickers' first writes raced)
+                for (int i = 0; i < 5; i++)
+                {
+                    var screen = app.Run("back\ntap \"Opções de rede\"");
+                    Assert.Contains("{networkPicker} Somente Celular", screen);
+                    Assert.Contains("{backupPicker} Mensal", screen);
+                    Assert.Equal((1, 30), (SyncConfig().NetworkOptions, SyncConfig().BackupOptions));
+                }
             }
         }
 

@@ -34,12 +34,12 @@ namespace DalvaRio.ViewModels
                                
         private List<string> _listNetworkOptions;
         private List<string> _listPeriodOptions;
-        private int _networkItemSelected;
+        private int _networkItemSelected = -1;
         private string _textSync;
         private string _lastSyncDate;
         private bool _showErrorMessage;
         private string _errorMessage;
-        private int _periodItemSelected;
+        private int _periodItemSelected = -1;
         private Color _dateColor;
         private Color _colorButtonSync;
         public INavigationService _navigationService { get; private set; }
@@ -62,7 +62,8 @@ namespace DalvaRio.ViewModels
                 ListPeriodOptions.Add(ChangePeriodEnumName((PeriodOptions)item));
             }
 
-            // Not awaited, so the labels fill in only when the database read completes.
+            // Not awaited, so the labels fill in only when the database read completes. The pickers
+            // stay at -1 until then, so their handlers write back only the stored choice.
             CheckSyncLabel();
             _navigationService = navigationService;
         }
