@@ -88,9 +88,12 @@ namespace DalvaRio
             try
             {
                 // OnSubscribe is static, so the "Step" subscription is made once per process. A
-                // second App instance in the same process does not subscribe again.
+                // second App instance in the same process does not subscribe again. The home load's
+                // flags for its push and step handlers are cleared here too: a new process has none.
                 if (!OnSubscribe)
                 {
+                    prefs.PutString("UPDATEFCMMSGISACTIVE", null);
+                    prefs.PutString("UPDATEPEDOMETERMSGISACTIVE", null);
                     MessagingCenter.Subscribe<Models.Step>(this, "Step", (sender) =>
                     {
                         try

@@ -102,11 +102,16 @@ namespace DalvaRio.Tests
 
         // ---- 94, 95 push messages ----
 
-        [Fact]
-        public void PushIsShownAndStored()
+        /// <summary>Also at the next start with the session resumed (the handler is this process's own).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PushIsShownAndStored(bool restarted)
         {
             using (var app = SignIn.Start())
             {
+                if (restarted)
+                    app.Restart();
                 app.Push(new Dictionary<string, string> { ["title"] = "Lembrete", ["body"] = "Consulta amanhã" });
                 Assert.Contains("Lembrete — Consulta amanhã", AndroidHost.Notifications.Values);
                 Assert.Equal(new[] { "Consulta amanhã" }, Db(() => App.Database.GetListOfNotificationsActiveAsync()).Select(n => n.NotificationValue));
@@ -169,15 +174,27 @@ namespace DalvaRio.Tests
             }
         }
 
-        [Fact]
-        public void BootRestartsCounting()
+        /// <summary>Counting goes on at the next start with the session resumed, after Sair and logging in again, and
+        /// when the phone has booted (the service stopped first, as a reboot leaves it).</summary>
+        [Theory]
+        [InlineData("restart")]
+        [InlineData("log out and in")]
+        [InlineData("boot")]
+        public void CountingStartsAgain(string after)
         {
             using (var app = SignIn.Start())
             {
-                app.Restart();
+                if (after == "restart")
+                    app.Restart();
+                else if (after == "log out and in")
+                    app.Run("tap TapSettings\ntap Sair\ntype E-mail " + SignIn.Email + "\ntype Senha " + SignIn.Password + "\ntap Entrar");
+                else
+                {
+                    UiThread.Send(() => Xamarin.Forms.DependencyService.Get<DalvaRio.Infra.IPedometer>().StopService());
+                    Assert.False(Running<ServiceWithSensor>());
+                    app.Boot();
+                }
                 Assert.Contains("=== MainPage", app.Screen);
-                Assert.False(Running<ServiceWithSensor>());
-                app.Boot();
                 Assert.True(Running<ServiceWithSensor>());
                 Readings(app, "500 | 500 | 620");
                 Assert.Equal(new[] { 120f }, StepRows());

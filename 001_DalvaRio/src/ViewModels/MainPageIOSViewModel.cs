@@ -824,9 +824,10 @@ namespace DalvaRio.ViewModels
                 }
                 
 
-                // A null preference means the step handlers have not been registered yet. The
-                // preference is set to "false" once they are, and SwitchToggle clears it back to
-                // null when it sends the user to settings.
+                // A null preference means the step handlers have not been registered yet in this
+                // process. The preference is set to "false" once they are; App clears it at each
+                // start, Sair when it stops the pedometer, and SwitchToggle when it sends the user
+                // to settings.
                 bool updateMsgIsActive2 = DependencyService.Get<IUserPreferences>().GetString("UPDATEPEDOMETERMSGISACTIVE") == null ? true : false;
 
                 // A missing connection config is created with defaults: a 1-day backup interval
@@ -972,8 +973,8 @@ namespace DalvaRio.ViewModels
                 }
 
 
-                // The push message handler is registered only once per install, controlled by the
-                // "UPDATEFCMMSGISACTIVE" preference.
+                // The push message handler is registered only once per process, controlled by the
+                // "UPDATEFCMMSGISACTIVE" preference, which App clears at each start.
                 if (userPreferences.GetString("UPDATEFCMMSGISACTIVE") == null)
                 {
                     MessagingCenter.Unsubscribe<String>("pushNotification", "UpdateMsg");

@@ -242,6 +242,7 @@ namespace DalvaRio.ViewModels
                     // Each key is overwritten with null rather than removed.
                     // StopUpdateHealthHistory is reset to false.
                     preferences.PutString("UPDATEFCMMSGISACTIVE", null);
+                    preferences.PutString("UPDATEPEDOMETERMSGISACTIVE", null);
                     preferences.PutString("AccessToken", null);
                     preferences.PutString("RefreshToken", null);
                     preferences.PutString("ExpireIn", null);
