@@ -200,13 +200,26 @@ namespace DalvaRio.Tests
             }
         }
 
-        [Fact]
-        public void PhoneCorrectedInThePopUpGetsTheCode()
+        /// <summary>Reached by logging in to an account not yet activated, or right after signing up (nobody logged in).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PhoneCorrectedInThePopUpGetsTheCode(bool signUp)
         {
             using (var app = AppHarness.Start())
             {
-                SignIn.CreateAccount(SignIn.Email, SignIn.Password, activated: false);
-                app.LogIn(SignIn.Email, SignIn.Password);
+                if (signUp)
+                {
+                    ToPersonalData(app);
+                    FillPersonalData(app, SignIn.Email, SignIn.Password, SignIn.Password, SignIn.Name, "11", "987654321");
+                    app.Run("tap TapGoForward\ntap TapFemaleImage\ntap TapGoForward\ntype \"Altura (cm):\" 165\ntype WeightEntry 60\n" +
+                        "tap TapGoForward\ntap TapGoForward\ntap unselectedbox.png\ntap CONFIRMAR");
+                }
+                else
+                {
+                    SignIn.CreateAccount(SignIn.Email, SignIn.Password, activated: false);
+                    app.LogIn(SignIn.Email, SignIn.Password);
+                }
                 app.Tap("Ok");
                 Assert.Contains("(SALVAR) [disabled]", app.Tap("Editar"));
                 app.Type("ddd", "21");
@@ -214,6 +227,9 @@ namespace DalvaRio.Tests
                 Assert.Contains("Sucesso ao vincular numero", app.Tap("SALVAR"));
                 Assert.Contains("<(21) 91234-5678>", app.Tap("Ok"));
                 Assert.Contains(StubServer.StubServer.Outbox, m => m.StartsWith("SMS to +5521912345678"));
+                app.Tap("Ok");
+                app.Type("Digite o código enviado", SignIn.LastCode());
+                Assert.Contains("=== MainPage", app.Tap("Validar"));
             }
         }
 

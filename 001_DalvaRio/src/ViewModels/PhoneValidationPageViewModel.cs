@@ -117,6 +117,13 @@ namespace DalvaRio.ViewModels
                 EditPhoneIsEnable = false;
                 try
                 {
+                    // PhoneEntry.Save needs the logged-in person, and right after sign-up nobody
+                    // is logged in: log in with the e-mail and password this page holds.
+                    var tokenInfo = await APIHelper.GetAccessToken("my-mobile-passport-implicit");
+                    var loginResponse = await UserServices.Login(new LoginInfo { Username = _userInfo.Username, Password = _userInfo.Password, Format = "json" }, tokenInfo.Response);
+                    UserHelper.UpdateAccessTokenInfo(tokenInfo.Response);
+                    UserHelper.UpdateUserLogged(loginResponse.Response.UserInfo);
+                    await DalvaRio.Helpers.LoginHelper.CheckAndUpdatePeople(DalvaRioApplication.AccessTokenToLogin);
                     await PopupNavigation.Instance.PushAsync(new PhoneEntryPopUp(), true);
                 }
                 catch (Exception) { }
