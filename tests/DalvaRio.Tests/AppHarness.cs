@@ -72,9 +72,7 @@ namespace DalvaRio.Tests
         /// <summary>Ends the app and the server stand-in and starts both again on the same data, as a second start of the example does.</summary>
         public void RestartWithServer()
         {
-            var port = new Uri(ServerUrl).Port;
-            StubServer.StubServer.StopAsync().GetAwaiter().GetResult();
-            ServerUrl = StubServer.StubServer.StartAsync(port, Path.Combine(Home, ".local", "share", "DalvaRioServer")).GetAwaiter().GetResult();
+            StartServer(new Uri(ServerUrl).Port);
             Launch();
         }
 
@@ -138,10 +136,10 @@ namespace DalvaRio.Tests
             Environment.SetEnvironmentVariable(name, value);
         }
 
-        void StartServer()
+        void StartServer(int port = 0)
         {
             StubServer.StubServer.StopAsync().GetAwaiter().GetResult();
-            ServerUrl = StubServer.StubServer.StartAsync(0, Path.Combine(Home, ".local", "share", "DalvaRioServer")).GetAwaiter().GetResult();
+            ServerUrl = StubServer.StubServer.StartAsync(port, Path.Combine(Home, ".local", "share", "DalvaRioServer")).GetAwaiter().GetResult();
             Set("DALVARIO_SERVER", ServerUrl);
         }
 
