@@ -34,7 +34,7 @@ namespace DalvaRio.Controls
             }
             // The next-date button is shown only when the first entry has no slots left and has a
             // NextSchedule.
-            if(propertyName == "TapNextSchedule" && ScheduleList != null && ScheduleList.FirstOrDefault()?.ServiceSchedules.Count == 0 && ScheduleList.FirstOrDefault().NextSchedule != null)
+            if((propertyName == "TapNextSchedule" || propertyName == "ScheduleList") && ScheduleList != null && ScheduleList.FirstOrDefault()?.ServiceSchedules.Count == 0 && ScheduleList.FirstOrDefault().NextSchedule != null)
             {
                 ShowNextSchedule();
             }
