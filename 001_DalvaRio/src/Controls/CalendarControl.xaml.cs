@@ -30,7 +30,10 @@ namespace DalvaRio.Controls
                 LoadCalendar();
                 // Adding or removing events then redraws the grid without replacing the
                 // collection.
-                EventList.CollectionChanged += EventList_CollectionChanged;
+                if (EventList != null)
+                {
+                    EventList.CollectionChanged += EventList_CollectionChanged;
+                }
             }
             else if (propertyName == "MarkedDate")
             {
