@@ -584,6 +584,7 @@ namespace DalvaRio.Controls
             }
 
             grid.RowDefinitions = new RowDefinitionCollection();
+            grid.Children.Clear();
 
             // An empty or null source leaves the grid with columns and no rows.
             if (ItemSource != null && ItemSource.Count > 0)
