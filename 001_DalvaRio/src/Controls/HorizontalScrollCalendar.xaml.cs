@@ -98,7 +98,7 @@ namespace DalvaRio.Controls
                                 // is moved by DayPosition minus its own weekday number, with
                                 // Sunday as 0. For example, a start date of Sunday the 10th with
                                 // DayPosition 3 gives the 13th, so 13 is passed.
-                                context.ChangeDay((context.AllWeeks[e.NewValue].StartDate.AddDays(context.DayPosition - (int)context.AllWeeks[e.NewValue].StartDate.DayOfWeek).Day));
+                                context.ChangeDay((context.AllWeeks[1].StartDate.AddDays(context.DayPosition - (int)context.AllWeeks[1].StartDate.DayOfWeek).Day));
                                 // Returning to index 1 leaves a week on each side for the next
                                 // swipe.
                                 carousel.Position = 1;
@@ -114,7 +114,7 @@ namespace DalvaRio.Controls
                                 context.AllWeeks.Insert(0, new WeekCalendarModel { StartDate = context.AllWeeks[e.NewValue].StartDate.AddDays(-7), TapCommand = context.TapCommand });
                                 context.AllWeeks.RemoveAt(context.AllWeeks.Count - 1);
                                 context.SelectedWeek = context.AllWeeks[1];
-                                context.ChangeDay((context.AllWeeks[e.NewValue].StartDate.AddDays(context.DayPosition - (int)context.AllWeeks[e.NewValue].StartDate.DayOfWeek).Day));
+                                context.ChangeDay((context.AllWeeks[1].StartDate.AddDays(context.DayPosition - (int)context.AllWeeks[1].StartDate.DayOfWeek).Day));
                                 carousel.Position = 1;
                             }
 
@@ -157,7 +157,7 @@ namespace DalvaRio.Controls
                                     contextAndroid.AllWeeks.Add(new WeekCalendarModel { StartDate = contextAndroid.AllWeeks[e.NewValue].StartDate.AddDays(7), TapCommand = contextAndroid.TapCommand });
                                     contextAndroid.AllWeeks.RemoveAt(0);
                                     contextAndroid.SelectedWeek = contextAndroid.AllWeeks[1];
-                                    contextAndroid.ChangeDay((contextAndroid.AllWeeks[e.NewValue].StartDate.AddDays(contextAndroid.DayPosition - (int)contextAndroid.AllWeeks[e.NewValue].StartDate.DayOfWeek).Day));
+                                    contextAndroid.ChangeDay((contextAndroid.AllWeeks[1].StartDate.AddDays(contextAndroid.DayPosition - (int)contextAndroid.AllWeeks[1].StartDate.DayOfWeek).Day));
                                     carousel.Position = 1;
                                 }
 
@@ -168,7 +168,7 @@ namespace DalvaRio.Controls
                                     contextAndroid.AllWeeks.Insert(0, new WeekCalendarModel { StartDate = contextAndroid.AllWeeks[e.NewValue].StartDate.AddDays(-7), TapCommand = contextAndroid.TapCommand });
                                     contextAndroid.AllWeeks.RemoveAt(contextAndroid.AllWeeks.Count - 1);
                                     contextAndroid.SelectedWeek = contextAndroid.AllWeeks[1];
-                                    contextAndroid.ChangeDay((contextAndroid.AllWeeks[e.NewValue].StartDate.AddDays(contextAndroid.DayPosition - (int)contextAndroid.AllWeeks[e.NewValue].StartDate.DayOfWeek).Day));
+                                    contextAndroid.ChangeDay((contextAndroid.AllWeeks[1].StartDate.AddDays(contextAndroid.DayPosition - (int)contextAndroid.AllWeeks[1].StartDate.DayOfWeek).Day));
                                     carousel.Position = 1;
                                 }
 
