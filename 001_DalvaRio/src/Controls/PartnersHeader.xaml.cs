@@ -14,7 +14,7 @@ namespace DalvaRio.Controls
             InitializeComponent();
 
             // Any "EntryFocused" string message focuses the search entry.
-            MessagingCenter.Subscribe<string>("EntryFocused", "EntryFocused", sender =>
+            MessagingCenter.Subscribe<string>(this, "EntryFocused", sender =>
             {
                 EntryName.Focus();
             });
@@ -42,6 +42,7 @@ namespace DalvaRio.Controls
         {
             // Detaches the Completed handler wired in the XAML.
             EntryName.Completed -= Handle_Completed;
+            MessagingCenter.Unsubscribe<string>(this, "EntryFocused");
         }
     }
 }
