@@ -27,8 +27,8 @@ namespace DalvaRio.Controls
         }
         public DateTime? SelectedDate
         {
-            get { return (DateTime?)GetValue(StartDateProperty); }
-            set { SetValue(StartDateProperty, value); }
+            get { return (DateTime?)GetValue(SelectedDateProperty); }
+            set { SetValue(SelectedDateProperty, value); }
         }
         public readonly BindableProperty SelectedDateProperty = BindableProperty.Create(nameof(SelectedDate), typeof(DateTime?), typeof(CarouselViewControl), null, BindingMode.TwoWay);
 
@@ -130,6 +130,7 @@ namespace DalvaRio.Controls
                         })
                     });
                     firstStackLayout.Children.Add(auxGrid);
+                    weekGrid.Children.Clear();
                     weekGrid.Children.Add(firstStackLayout, 0, 0);
                     // The first cell is built before the loop, so the loop starts one day later
                     // and fills columns 1 to 6.
