@@ -174,7 +174,7 @@ namespace DalvaRio.Helpers
 
                         var loginInfo = new LoginInfo();                        
                         login.ExpireTime = System.DateTime.Now.AddSeconds((int)jsonObject.SelectToken("expires_in"));
-                        login.AccessToken = (string)jsonObject.SelectToken("refresh_token");
+                        login.AccessToken = (string)jsonObject.SelectToken("access_token");
                         loginInfo.ExternalSsoAccessToken = login.AccessToken;
                         loginInfo.ExternalSsoID = login.SsoId;
                         loginInfo.SsoSource = login.SsoSource;
@@ -404,7 +404,7 @@ namespace DalvaRio.Helpers
                 var updatePatient = new Patient
                 {
                     FullName = user.Name,
-                    SocialName = pbu.Response.NameSocial.Value,
+                    SocialName = pbu.Error == null ? pbu.Response.NameSocial.Value : null,
                     Idenifiers = new Identifier { CPF = responsePeople.Response.Cpf },
                     InfoCode = infoCode,
                     HealthProviderIdenti = new Domain
