@@ -587,7 +587,8 @@ namespace DalvaRio.Models
         {
             NotificationsObject teste = e as NotificationsObject;
             Notifications test = await App.Database.GetNotificationByValueAsync(teste.NotificationValue);
-            await App.Database.DeleteNotificationByIdAsync(test.Id);
+            if (test != null)
+                await App.Database.DeleteNotificationByIdAsync(test.Id);
             await LoadNotifications();
         }
         #endregion
