@@ -26,10 +26,11 @@ namespace DalvaRio.Models
         private Schedule _scheduleClinicTabbedPage;
         private List<ScheduleTime> _serviceCalendars;
         /// <summary>
-        /// Shared by TapAtShowPhone and TapAtShowValue. Once either runs without an exception, this
-        /// turns false and both commands do nothing on later taps.
+        /// Used by TapAtShowPhone. Once it runs without an exception, this turns false and the
+        /// command does nothing on later taps.
         /// </summary>
         private bool isShow = true;
+        private bool isShowValue = true;
         /// <summary>
         /// Defaults to the moment this item is built.
         /// </summary>
@@ -218,7 +219,7 @@ namespace DalvaRio.Models
                 {
                     try
                     {
-                        if (isShow)
+                        if (isShowValue)
                         {
                             UserDialogs.Instance.ShowLoading("");
                             var result = await Service.UserServices.ShowPrice(this.UuidServiceCalendar, Service.Infra.DalvaRioApplication.AccessTokenToLogin);
@@ -226,7 +227,7 @@ namespace DalvaRio.Models
                             {
                                 ShowValueText = ClinicFullPrice;
                             }
-                            isShow = false;
+                            isShowValue = false;
                         }
                     }
                     catch (Exception ex)
@@ -251,6 +252,8 @@ namespace DalvaRio.Models
             {
                 return new Command(async (value) =>
                 {
+                    try
+                    {
                     Schedule = new Schedule();
                     ScheduleDuration _theScheduleDuration = null;
 
@@ -274,6 +277,11 @@ namespace DalvaRio.Models
                     // This command always sends ScheduleDuration as null.
                     npClinic.Add("ScheduleDuration", _theScheduleDuration);
                     await _navigationService.NavigateAsync("ClinicDetailPage", npClinic);
+                    }
+                    catch (Exception ex)
+                    {
+                        await UserDialogs.Instance.AlertAsync(new AlertConfig() { Title = "Alerta", Message = ex.Message });
+                    }
                 });
             }
         }
