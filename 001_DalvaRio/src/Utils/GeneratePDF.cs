@@ -15,7 +15,7 @@ namespace DalvaRio.Utils
 {
     public class GeneratePDF
     {
-        List<ChartInformation> chartInformation;
+        List<ChartInformation> chartInformation = new List<ChartInformation>();
         float MaxVerticalChart;
         float MinVerticalChart = 0;
         float DistanceVerticalInformations;
@@ -138,6 +138,13 @@ namespace DalvaRio.Utils
 
                             pdfPageCanvas.Clear(SKColors.White);
 
+                            DrawHeader(pdfPageCanvas);
+
+                            if (lastPage == 0)
+                            {
+                                DrawExtraInformation(pdfPageCanvas);
+                            }
+
                             if (!isEmpty)
                             {
                                 WriteNullMessage(pdfPageCanvas);
@@ -148,16 +155,8 @@ namespace DalvaRio.Utils
                                 CompleteLeftInformations(pdfPageCanvas);
                                 DrawLinesAndHorizontalInformations(pdfPageCanvas);
                                 // WriteTextBoxes may end this page and begin new ones inside the
-                                // document; later drawing on pdfPageCanvas still targets the first
-                                // canvas of the page.
+                                // document, so header and footnote are drawn on this canvas first.
                                 WriteTextBoxes(pdfPageCanvas, pdfDoc);
-                            }
-
-                            DrawHeader(pdfPageCanvas);
-
-                            if (lastPage == 0)
-                            {
-                                DrawExtraInformation(pdfPageCanvas);
                             }
                         }
                         // EndPage here closes whichever page is open last, including any overflow
@@ -470,6 +469,7 @@ namespace DalvaRio.Utils
                     {
                         pdfPageCanvas.Clear(SKColors.White);
                         DrawHeader(pdfPageCanvas);
+                        FillUtilsPaints();
                         WriteTextBoxes(pdfPageCanvas, pdfDoc, GraphVerticalEnd);
                     }
                     pdfDoc.EndPage();
@@ -529,8 +529,8 @@ namespace DalvaRio.Utils
             int posMultiplier = 0;
             float total = MaxVerticalChart - MinVerticalChart;
             // Values are scaled by 100 and handled as ints so that fractional steps such as 0.1
-            // still loop reliably; a step below 0.01 truncates to zero.
-            int distance = (int)((DistanceVerticalInformations) * 100);
+            // still loop reliably; a step below 0.01 is raised to 0.01.
+            int distance = Math.Max(1, (int)((DistanceVerticalInformations) * 100));
 
             // Walks from max down to min; the cast applies to MinVerticalChart before the
             // multiply, so a fractional minimum is floored.
@@ -638,12 +638,11 @@ namespace DalvaRio.Utils
                 var val = item.Informations.Where(arg => arg.RegisterDate.Date.CompareTo(firstDay.Date) >= 0
                                                       && arg.RegisterDate.Date.CompareTo(lastDay.Date) <= 0).OrderBy(o => o.RegisterDate).GroupBy(g => {
                                                           // The week branch pairs the week start with
-                                                          // RegisterDate plus 6 rather than week start plus 6,
-                                                          // so entries in the same week can still form
-                                                          // different keys.
+                                                          // the week start plus 6, so entries in the same
+                                                          // week share one key.
                                                           return totalDays > 0 ? (totalDays == 6 ? g.RegisterDate.ToString("ddd dd/MM", System.Globalization.CultureInfo.CurrentCulture) :
                                                                         totalDays > 20 ? (totalDays > 56 ? g.RegisterDate.ToString("MMM/yyyy", System.Globalization.CultureInfo.CurrentCulture) :
-                                                                                          g.RegisterDate.StartOfWeek(DayOfWeek.Sunday).ToString("dd/MM") + " a " + g.RegisterDate.AddDays(6).ToString("dd/MM")
+                                                                                          g.RegisterDate.StartOfWeek(DayOfWeek.Sunday).ToString("dd/MM") + " a " + g.RegisterDate.StartOfWeek(DayOfWeek.Sunday).AddDays(6).ToString("dd/MM")
                                                                                           ) : g.RegisterDate.ToString("dd/MMM", System.Globalization.CultureInfo.CurrentCulture)) :
                                                                        g.RegisterDate.ToString("HH:00", System.Globalization.CultureInfo.CurrentCulture);
                                                       }).Select(s =>
