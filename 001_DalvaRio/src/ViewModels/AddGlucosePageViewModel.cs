@@ -219,6 +219,10 @@ namespace DalvaRio.ViewModels
                                     await _navigationService.GoBackAsync(navParams);
 
                                 }
+                                else
+                                {
+                                    UserDialogs.Instance.HideLoading();
+                                }
                             }
                             else
                             {
