@@ -220,6 +220,9 @@ namespace DalvaRio.ViewModels {
                                     await _navigationService.GoBackAsync(navigationParams);
 
                                 }
+                                else {
+                                    UserDialogs.Instance.HideLoading();
+                                }
 
                             }
                             else {
