@@ -256,6 +256,9 @@ namespace DalvaRio.ViewModels {
                                 navigationParams.Add("currentDate", SelectedDate.ToString());
                                 await _navigationService.GoBackAsync(navigationParams);
                             }
+                            else {
+                                UserDialogs.Instance.HideLoading();
+                            }
 
                         }
                         else {
