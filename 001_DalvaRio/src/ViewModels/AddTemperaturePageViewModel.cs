@@ -150,6 +150,9 @@ namespace DalvaRio.ViewModels {
                                 navigationParams.Add("currentDate", SelectedDate.ToString());
                                 await _navigationService.GoBackAsync(navigationParams);
                             }
+                            else {
+                                UserDialogs.Instance.HideLoading();
+                            }
                         }
                         else {
                             UserDialogs.Instance.HideLoading();
