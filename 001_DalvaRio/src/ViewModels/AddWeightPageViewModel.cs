@@ -59,7 +59,7 @@ namespace DalvaRio.ViewModels
 
                 if (this.Weight.Contains("."))
                 {
-                    weight = this.Weight.Replace(".", ",");
+                    weight = this.Weight.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 }
 
                 // Zero and negative values are refused with an alert instead of being saved.
