@@ -100,7 +100,8 @@ namespace DalvaRio.ViewModels
             AllergyTable allergy = await App.Database.GetAllergyByUserUuidAndIdAsync(DalvaRioApplication.LoginUserInfo.Uuid, ListItem.Id);
 
             // Records already synced are kept and only flagged IsDeleted. Records never synced are
-            // removed outright. A null lookup result throws here.
+            // removed outright. A null lookup result means the record is already gone.
+            if (allergy == null) return;
             if (allergy.SyncStatus)
             {
                 allergy.IsDeleted = true;
