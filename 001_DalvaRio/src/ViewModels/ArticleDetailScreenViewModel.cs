@@ -18,9 +18,9 @@ namespace DalvaRio.ViewModels
         public ServiceDetail ServiceDetail
         {
             get { return _serviceDetail; }
-            // The Is*Visible flags raise no change notice of their own, so bindings to them may
-            // not refresh when ServiceDetail is replaced.
-            set { _serviceDetail = value; OnPropertyChanged(); }
+            // The Is*Visible flags raise no change notice of their own, so the setter raises it
+            // for them when ServiceDetail is replaced.
+            set { _serviceDetail = value; OnPropertyChanged(); OnPropertyChanged(nameof(BackgroundImageIsVisible)); OnPropertyChanged(nameof(TitleIsVisible)); OnPropertyChanged(nameof(DescriptionIsVisible)); }
         }
 
         public bool BackgroundImageIsVisible
