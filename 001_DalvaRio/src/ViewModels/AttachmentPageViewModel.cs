@@ -251,7 +251,8 @@ namespace DalvaRio.ViewModels
         /// Opens the option menu asynchronous.
         /// </summary>
         /// <param name="description">The description.</param>
-        public async void OpenOptionMenuAsync(string description)
+        /// <param name="ehrId">The dependent's record; null for the user's own.</param>
+        public async void OpenOptionMenuAsync(string description, string ehrId = null)
         {
             // The pop is wrapped so an empty popup stack does not stop the flow.
             try
@@ -263,6 +264,7 @@ namespace DalvaRio.ViewModels
             }
 
             _description = description;
+            dependentEhrId = ehrId;
 
             // Values 1 to 4 match the options of TapPlusIcon. Any value outside 1 to 5 leaves
             // _type as it was.
@@ -300,6 +302,7 @@ namespace DalvaRio.ViewModels
         public async void CheckEhr(DependentItem dependent, string description,
             SyncDataToAnalize syncDataToAnalize = null)
         {
+            dependentEhrId = null;
             var createdEhr = await ClinicalServices.CreateEHR(dependent.UuidtRelatedPerson,
                 DalvaRioApplication.SubjectNamespace, DalvaRioApplication.AccessTokenToLogin);
             if (createdEhr.Error == null)
@@ -313,7 +316,7 @@ namespace DalvaRio.ViewModels
                 dependentEhrId = createdEhr.Response.Id;
             }
 
-            OpenOptionMenuAsync(description);
+            OpenOptionMenuAsync(description, dependentEhrId);
         }
 
         /// <summary>
