@@ -239,6 +239,8 @@ namespace DalvaRio.ViewModels
                                     {
                                         if (CurrentDependentUuid != item.Client.UuidPerson)
                                         {
+                                            CurrentDependentUri = null;
+                                            CurrentDependentName = item.Client.Name;
                                             using (HttpResponseMessage responseMessage = await ClinicalServices.GetPersonalDocuments(item.Client.UuidPerson))
                                             {
                                                 if (responseMessage.IsSuccessStatusCode)
