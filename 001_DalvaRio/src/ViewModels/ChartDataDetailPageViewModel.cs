@@ -199,8 +199,8 @@ namespace DalvaRio.ViewModels
              // Builds the date from three culture-formatted parts joined by " de ". For example,
              // day 5 of an April at 09:30 in 2021 gives "05 de <abbreviated month> de 2021
              // 09:30:00". The month name follows CurrentCulture.
-             this.StartDate = this.Sample.StartDate.ToString("dd", CultureInfo.CurrentCulture) + " de " + this.Sample.StartDate.ToString("MMM", CultureInfo.CurrentCulture) + " de " + this.Sample.StartDate.ToString("yyyy hh:mm:ss", CultureInfo.CurrentCulture);
-             this.EndDate = this.Sample.EndDate.ToString("dd", CultureInfo.CurrentCulture) + " de " + this.Sample.EndDate.ToString("MMM", CultureInfo.CurrentCulture) + " de " + this.Sample.EndDate.ToString("yyyy hh:mm:ss", CultureInfo.CurrentCulture);
+             this.StartDate = this.Sample.StartDate.ToString("dd", CultureInfo.CurrentCulture) + " de " + this.Sample.StartDate.ToString("MMM", CultureInfo.CurrentCulture) + " de " + this.Sample.StartDate.ToString("yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+             this.EndDate = this.Sample.EndDate.ToString("dd", CultureInfo.CurrentCulture) + " de " + this.Sample.EndDate.ToString("MMM", CultureInfo.CurrentCulture) + " de " + this.Sample.EndDate.ToString("yyyy HH:mm:ss", CultureInfo.CurrentCulture);
              this.Source = this.Sample.Source;
              // "f" is the culture's long date plus short time pattern.
              this.UpdateDate = this.Sample.UpdateDate.ToString("f", CultureInfo.CurrentCulture);
