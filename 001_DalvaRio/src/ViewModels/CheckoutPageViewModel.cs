@@ -311,6 +311,7 @@ namespace DalvaRio.ViewModels
                 // The method body has no await, so it runs to completion here and UserImage is set
                 // before the Add below reads it.
                 LoadPerfilImage();
+                SelectedPeople.Clear();
                 // BirthDay.Value requires People.BirthDay to be set.
                 SelectedPeople.Add(new Person() { BirthDay = DalvaRioApplication.People.BirthDay.Value, Name = DalvaRioApplication.LoginUserInfo.Name, UuidPerson = DalvaRioApplication.LoginUserInfo.UuidPerson, UserImage = UserImage});
             }
@@ -330,15 +331,14 @@ namespace DalvaRio.ViewModels
                     // price is above zero. Otherwise HavePrice keeps its previous value.
                     if (_schedule.Payment.Id == 85001 || _schedule.Payment.Id == 85002)
                     {
-                        // The "." is swapped for "," before parsing with the current culture, so
-                        // the parse relies on "," being that culture's decimal separator. For
-                        // example, "150.50" becomes "150,50", which parses as 150.5.
-                        if (Convert.ToDouble(_schedule.Professional.ServiceCalendars.FirstOrDefault().Price.FinalPrice.Replace(".", ",")) > 0)
+                        // The price is parsed with the invariant culture, so "." is the decimal
+                        // separator. For example, "150.50" parses as 150.5.
+                        if (Convert.ToDouble(_schedule.Professional.ServiceCalendars.FirstOrDefault().Price.FinalPrice, CultureInfo.InvariantCulture) > 0)
                         {
                             // The total is the unit price times the number of attendees. For
                             // example, 150.5 for 3 people gives 451.5, which is formatted in the
                             // current culture as "R$451,5" with no fixed decimals.
-                            var value = Convert.ToDouble(_schedule.Professional.ServiceCalendars.FirstOrDefault().Price.FinalPrice.Replace(".", ",")) * SelectedPeople.Count();
+                            var value = Convert.ToDouble(_schedule.Professional.ServiceCalendars.FirstOrDefault().Price.FinalPrice, CultureInfo.InvariantCulture) * SelectedPeople.Count();
 
                             this.QueryPrice = string.Format("R${0}",value);
 
@@ -443,17 +443,19 @@ namespace DalvaRio.ViewModels
                             // When no payment type is set yet, the type and uuid are taken from
                             // the first health operator, using its first agreement when it has
                             // any. They are written onto _schedule.Payment, which OnNavigatedFrom
-                            // passes on. The request's agreement and operator uuids are set only
-                            // when a type already existed.
+                            // passes on. The matching agreement or operator uuid is also set on
+                            // the request.
                             if (_schedule.Professional.HealthOperators.FirstOrDefault().AgreementHealth.Any())
                             {
                                 _schedule.Payment.Type = "agreementHealth";
                                 _schedule.Payment.Uuid = _schedule.Professional.HealthOperators.FirstOrDefault().AgreementHealth.FirstOrDefault().Uuid;
+                                scheduleRequest.UuidAgreementHealth = _schedule.Payment.Uuid;
                             }
                             else
                             {
                                 _schedule.Payment.Type = "healthOperator";
                                 _schedule.Payment.Uuid = _schedule.Professional.HealthOperators.FirstOrDefault().Uuid;
+                                scheduleRequest.UuidHealthOperator = _schedule.Payment.Uuid;
                             }
                         }
                         else
