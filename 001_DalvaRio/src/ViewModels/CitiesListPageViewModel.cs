@@ -120,7 +120,7 @@ namespace DalvaRio.ViewModels
                 }
                 else
                 {
-                    ListCities = null;
+                    HasMorePage = false;
                 }
 
                 // With Total_pages 3 the pages sent are 0, 1 and 2. CurrentPage goes 1, 2, 3, and
