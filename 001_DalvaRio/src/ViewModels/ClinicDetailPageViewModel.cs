@@ -54,6 +54,7 @@ namespace DalvaRio.ViewModels
         #endregion
 
         bool isShow = true;
+        bool isShowPrice = true;
 
         #region Tanto faz
         DateTime _clinicDate = DateTime.Now;
@@ -126,11 +127,14 @@ namespace DalvaRio.ViewModels
                 if (Professional.ServiceCalendars.FirstOrDefault().NextSchedule == null && Professional.ServiceCalendars.FirstOrDefault().ServiceSchedules != null)
                 {
                     ShowPhoneIsVisible = true;
+                    ShowPriceIsVisible = false;
                     ScheduleTimeGridIsVisible = false;
                 }
                 else
                 {
                     ShowPriceIsVisible = true;
+                    ShowPhoneIsVisible = false;
+                    ScheduleTimeGridIsVisible = true;
 
                     // A service billed with purpose "1" that has its own FinalPrice takes priority
                     // over the calendar price. A FinalPrice of "0" is shown as "Sob-Consulta", not
@@ -245,20 +249,29 @@ namespace DalvaRio.ViewModels
         /// </summary>
         public async void SetClinicCareStatus()
         {
-            var result = await UserServices.GetProviderInfo(new ProviderInfoRequest()
+            try
             {
-                Context = "BusinessCalendarsV1SearchJson",
-                IsJustPartners = "false",
-                ProviderUuid = Professional.Uuid,
-                Format = "json+resumed"
-            });
+                var result = await UserServices.GetProviderInfo(new ProviderInfoRequest()
+                {
+                    Context = "BusinessCalendarsV1SearchJson",
+                    IsJustPartners = "false",
+                    ProviderUuid = Professional.Uuid,
+                    Format = "json+resumed"
+                });
 
-            if (result.IsSuccessStatusCode)
+                if (result.IsSuccessStatusCode)
+                {
+                    var jObject = JObject.Parse(await result.Content.ReadAsStringAsync());
+
+                    // A missing token gives null, which clears the label.
+                    ClinicCareStart = (string)jObject.SelectToken("providerObservationsTitle");
+                }
+            }
+            catch (System.Net.WebException)
             {
-                var jObject = JObject.Parse(await result.Content.ReadAsStringAsync());
-
-                // A missing token gives null, which clears the label.
-                ClinicCareStart = (string)jObject.SelectToken("providerObservationsTitle");
+            }
+            catch (System.Net.Http.HttpRequestException)
+            {
             }
         }
 
@@ -619,11 +632,11 @@ namespace DalvaRio.ViewModels
                 {
                     try
                     {
-                        // isShow is shared by TapShowPrice and TapShowPhone, so once either reveal
-                        // has run, both commands do nothing for the life of this view model. It is
+                        // isShowPrice is TapShowPrice's own, so once the reveal has run, the
+                        // command does nothing for the life of this view model. It is
                         // cleared after any call that returns, even when Error is set. If the call
                         // throws, it stays true and the user can tap again.
-                        if (isShow)
+                        if (isShowPrice)
                         {
                             UserDialogs.Instance.ShowLoading("");
 
@@ -636,7 +649,7 @@ namespace DalvaRio.ViewModels
                                 // navigation, and it stays as "VER VALOR" when Error is set.
                                 ClinicFullPrice = ClinicFullPriceTemp;
                             }
-                            isShow = false;
+                            isShowPrice = false;
                         }
                     }
                     catch (Exception e)
@@ -649,7 +662,7 @@ namespace DalvaRio.ViewModels
                     }
                     finally
                     {
-                        // Runs even when isShow was already false and no loading dialog was shown.
+                        // Runs even when isShowPrice was already false and no loading dialog was shown.
                         UserDialogs.Instance.HideLoading();
                     }
                 });
