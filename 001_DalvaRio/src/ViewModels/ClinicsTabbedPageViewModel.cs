@@ -214,6 +214,10 @@ namespace DalvaRio.ViewModels
                                 // ProviderProfessional only decides which one runs. A change to
                                 // the row mapping has to be repeated in both, in the exam branch,
                                 // and in GetProfessionalInformationAsyncForOnline.
+                                if (item.ServiceCalendars == null || !item.ServiceCalendars.Any())
+                                {
+                                    continue;
+                                }
                                 if (item.ServiceCalendars.FirstOrDefault().ProviderProfessional != null)
                                 {
                                     string ratingAvg = null;
@@ -309,7 +313,7 @@ namespace DalvaRio.ViewModels
                                     // and is left out. The address built below still uses the raw
                                     // complement. When Location is null, the chain yields null and
                                     // the short form is used.
-                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                     {
                                         // The result reads "Street, Number - Complement - City".
                                         // The else branch drops the middle part.
@@ -405,7 +409,7 @@ namespace DalvaRio.ViewModels
                                         }
                                     }
 
-                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                     {
                                         clinic.ClinicAddress = item?.Location?.Street + ", " + item?.Location?.StreetNumber + " - " + item?.Location?.StreetComplement + " - " + item?.Location?.CityName;
                                     }
@@ -489,7 +493,7 @@ namespace DalvaRio.ViewModels
                                     }
                                 }
 
-                                if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                 {
                                     clinic.ClinicAddress = item?.Location?.Street + ", " + item?.Location?.StreetNumber + " - " + item?.Location?.StreetComplement + " - " + item?.Location?.CityName;
                                 }
@@ -634,6 +638,10 @@ namespace DalvaRio.ViewModels
                             if (item.ProfessionalServices.FirstOrDefault().Type == "appointment")
                             {
                                 // Same branch split and row mapping as in the all-tab method.
+                                if (item.ServiceCalendars == null || !item.ServiceCalendars.Any())
+                                {
+                                    continue;
+                                }
                                 if (item.ServiceCalendars.FirstOrDefault().ProviderProfessional != null)
                                 {
                                     string ratingAvg = null;
@@ -693,7 +701,7 @@ namespace DalvaRio.ViewModels
                                         }
                                     }
 
-                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                     {
                                         clinic.ClinicAddress = item?.Location?.Street + ", " + item?.Location?.StreetNumber + " - " + item?.Location?.StreetComplement + " - " + item?.Location?.CityName;
                                     }
@@ -780,7 +788,7 @@ namespace DalvaRio.ViewModels
                                         }
                                     }
 
-                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                    if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                     {
                                         clinic.ClinicAddress = item?.Location?.Street + ", " + item?.Location?.StreetNumber + " - " + item?.Location?.StreetComplement + " - " + item?.Location?.CityName;
                                     }
@@ -864,7 +872,7 @@ namespace DalvaRio.ViewModels
                                     }
                                 }
 
-                                if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement.Replace('"', ' ')))
+                                if (!string.IsNullOrWhiteSpace(item?.Location?.StreetComplement?.Replace('"', ' ')))
                                 {
                                     clinic.ClinicAddress = item?.Location?.Street + ", " + item?.Location?.StreetNumber + " - " + item?.Location?.StreetComplement + " - " + item?.Location?.CityName;
                                 }
