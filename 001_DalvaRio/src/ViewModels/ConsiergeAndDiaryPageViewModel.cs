@@ -206,7 +206,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerTodayIconsIsEnable = value;
-                RaisePropertyChanged("_footerTodayIconsIsEnable");
+                RaisePropertyChanged("FooterTodayIconsIsEnable");
             }
         }
 
@@ -217,7 +217,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerInformationIconsIsEnable = value;
-                RaisePropertyChanged("_footerInformationIconsIsEnable");
+                RaisePropertyChanged("FooterInformationIconsIsEnable");
             }
         }
         private bool _footerTimeLineIconsIsEnable = true;
@@ -227,7 +227,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerTimeLineIconsIsEnable = value;
-                RaisePropertyChanged("_footerTimeLineIconsIsEnable");
+                RaisePropertyChanged("FooterTimeLineIconsIsEnable");
             }
         }
 
@@ -240,7 +240,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _title = value;
-                RaisePropertyChanged("_title");
+                RaisePropertyChanged("Title");
             }
         }
 
@@ -251,7 +251,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _todayIcon = value;
-                RaisePropertyChanged("_todayIcon");
+                RaisePropertyChanged("TodayIcon");
             }
         }
 
@@ -262,7 +262,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _informationIcon = value;
-                RaisePropertyChanged("_informationIcon");
+                RaisePropertyChanged("InformationIcon");
             }
         }
 
@@ -273,7 +273,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _timelineIcon = value;
-                RaisePropertyChanged("_timelineIcon");
+                RaisePropertyChanged("TimelineIcon");
             }
         }
 
