@@ -145,6 +145,7 @@ namespace DalvaRio.ViewModels
                 else
                 {
                     Accelerometer.Start(speedSensor);
+                    Accelerometer.Stop();
                     DeviceAccel = "Disponível";
                 }
             }
@@ -198,6 +199,7 @@ namespace DalvaRio.ViewModels
                 else
                 {
                     Gyroscope.Start(speedGyro);
+                    Gyroscope.Stop();
                     DeviceGiro = "Disponível";
                 }
             }
@@ -226,6 +228,7 @@ namespace DalvaRio.ViewModels
                 else
                 {
                     Barometer.Start(speedBaro);
+                    Barometer.Stop();
                     DeviceBaro = "Disponível";
                 }
             }
@@ -254,6 +257,7 @@ namespace DalvaRio.ViewModels
                 else
                 {
                     Magnetometer.Start(speedMag);
+                    Magnetometer.Stop();
                     DeviceMag = "Disponível";
                 }
             }
