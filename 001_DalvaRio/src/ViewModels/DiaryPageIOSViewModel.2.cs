@@ -54,6 +54,8 @@ namespace DalvaRio.ViewModels
                     }
                 }
 
+                ReceiveHasMorePage = false;
+
                 // Without a group uuid nothing is requested, and the method still returns true.
                 if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
                 {
@@ -199,6 +201,7 @@ namespace DalvaRio.ViewModels
                     }
                 }
 
+                ReceiveHasMorePage = false;
 
                 if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
                 {
@@ -576,7 +579,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerTodayIconsIsEnable = value;
-                RaisePropertyChanged("_footerTodayIconsIsEnable");
+                RaisePropertyChanged("FooterTodayIconsIsEnable");
             }
         }
 
@@ -586,7 +589,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerInformationIconsIsEnable = value;
-                RaisePropertyChanged("_footerInformationIconsIsEnable");
+                RaisePropertyChanged("FooterInformationIconsIsEnable");
             }
         }
         public bool FooterTimeLineIconsIsEnable
@@ -595,7 +598,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _footerTimeLineIconsIsEnable = value;
-                RaisePropertyChanged("_footerTimeLineIconsIsEnable");
+                RaisePropertyChanged("FooterTimeLineIconsIsEnable");
             }
         }
         public string FABImage
@@ -613,7 +616,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _todayIcon = value;
-                RaisePropertyChanged("_todayIcon");
+                RaisePropertyChanged("TodayIcon");
             }
         }
         public Color InformationIcon
@@ -622,7 +625,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 _informationIcon = value;
-                RaisePropertyChanged("_informationIcon");
+                RaisePropertyChanged("InformationIcon");
             }
         }
     }
