@@ -90,6 +90,7 @@ namespace DalvaRio.ViewModels
                 #endregion
                 if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
                 {
+                    ReceiveHasMorePage = false;
                     var response = new CompositionListResponse();
                     // A full sync filters on registration date after _afterDate, so it picks up
                     // records entered since then, whatever day they describe. Otherwise only
@@ -630,6 +631,7 @@ namespace DalvaRio.ViewModels
                     await App.Database.InsertObjectAsync(DalvaRioApplication.SyncDataToAnalizeItemsList);
                 }
 
+                ReceiveHasMorePage = false;
                 if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
                 {
                     var responseAllergy = new CompositionListResponse();
