@@ -101,8 +101,7 @@ namespace DalvaRio.ViewModels
 						}
 					}
 
-					// On an error response nothing is saved, and the paging flags keep the values
-					// they had before this call.
+					// On an error response nothing is saved, and paging stops.
 					if (responseHealthHistory.Error == null)
 					{
 						if (!fromPagination)
@@ -145,6 +144,10 @@ namespace DalvaRio.ViewModels
 								await App.Database.SaveHealthHistoryAsync(model);
 							}
 						}
+					}
+					else
+					{
+						ReceiveHasMorePage = false;
 					}
 				}
 				#endregion
@@ -286,6 +289,10 @@ namespace DalvaRio.ViewModels
 								await App.Database.SaveMedicineInfoAsync(model);
 							}
 						}
+					}
+					else
+					{
+						ReceiveHasMorePage = false;
 					}
 				}
 				#endregion
@@ -604,7 +611,7 @@ namespace DalvaRio.ViewModels
 			set
 			{
 				_footerTodayIconsIsEnable = value;
-				RaisePropertyChanged("_footerTodayIconsIsEnable");
+				RaisePropertyChanged("FooterTodayIconsIsEnable");
 			}
 		}
 
@@ -614,7 +621,7 @@ namespace DalvaRio.ViewModels
 			set
 			{
 				_footerInformationIconsIsEnable = value;
-				RaisePropertyChanged("_footerInformationIconsIsEnable");
+				RaisePropertyChanged("FooterInformationIconsIsEnable");
 			}
 		}
 
@@ -624,7 +631,7 @@ namespace DalvaRio.ViewModels
 			set
 			{
 				_footerTimeLineIconsIsEnable = value;
-				RaisePropertyChanged("_footerTimeLineIconsIsEnable");
+				RaisePropertyChanged("FooterTimeLineIconsIsEnable");
 			}
 		}
 
@@ -640,7 +647,7 @@ namespace DalvaRio.ViewModels
 			set
 			{
 				_todayIcon = value;
-				RaisePropertyChanged("_todayIcon");
+				RaisePropertyChanged("TodayIcon");
 			}
 		}
 
@@ -650,7 +657,7 @@ namespace DalvaRio.ViewModels
 			set
 			{
 				_informationIcon = value;
-				RaisePropertyChanged("_informationIcon");
+				RaisePropertyChanged("InformationIcon");
 			}
 		}
 		#endregion
