@@ -13,6 +13,7 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Input;
@@ -112,13 +113,14 @@ namespace DalvaRio.ViewModels
             var parameters = new NavigationParameters();
 
             this.GetAnswers();
-            // With an empty list, _person.Diseases goes back as a new empty list, and the entry
-            // text is added only to this view model's own list.
+            // With an empty list, the entry text, when filled in, is added to this view model's
+            // list, which _person then shares.
             this._person.Diseases = new List<string>();
 
             if (this.Diseases.Count == 0)
             {
-                this.Diseases.Add(DiseasesEntryText);
+                this.AddFirstDesease();
+                this._person.Diseases = this.Diseases;
             }
             else
             {
@@ -309,7 +311,7 @@ namespace DalvaRio.ViewModels
                         var syncOff = new WeightInfo()
                         {
                             UserUuid = registered.Response.UserId,
-                            Value = (float)Convert.ToDouble(this._person.Weight),
+                            Value = (float)Convert.ToDouble(this._person.Weight.Replace(",", "."), CultureInfo.InvariantCulture),
                             Unit = "kg",
                             RegisterDate = converter.ConvertDateTimePickerToDateTimeWithHour(DateTime.Now),
                             ImputDate = DateTime.Now,
