@@ -278,8 +278,10 @@ namespace DalvaRio.ViewModels
                                    
                                 // Second update, after the upload: it links the dependent to the
                                 // URL returned for the uploaded photo. Demographics are always
-                                // sent before the image.
-                                var updateDependentResponse = await ClinicalServices.UpdateDependent(_person.UuidtRelatedPerson, attachmentUpdateResponse.Response.Url, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
+                                // sent before the image. A failed upload (null after its alert, or
+                                // an error answer) leaves the old photo.
+                                if (attachmentUpdateResponse != null && attachmentUpdateResponse.Error == null)
+                                    await ClinicalServices.UpdateDependent(_person.UuidtRelatedPerson, attachmentUpdateResponse.Response.Url, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                                 if (DalvaRioConfiguration.IsDebug && syncDataToAnalize != null)
                                 {
@@ -304,6 +306,11 @@ namespace DalvaRio.ViewModels
                         }
                         catch (Exception ex)
                         {
+                            await UserDialogs.Instance.AlertAsync(new AlertConfig()
+                            {
+                                Title = "Alerta",
+                                Message = ex.Message
+                            });
                         }
                         finally
                         {
