@@ -126,6 +126,7 @@ namespace DalvaRio.ViewModels
                     {
                         if (ValidateFields())
                         {
+                            var saved = false;
                             try
                             {
                                 #region SyncAnalize
@@ -209,14 +210,21 @@ namespace DalvaRio.ViewModels
                                 // The local row is updated only after the service call returns
                                 // without throwing.
                                 await App.Database.UpdatePersonToNotifyTableAsync(_personEmergency);
+                                saved = true;
                             }
-                            catch (Exception) { }
+                            catch (Exception)
+                            {
+                                UserDialogs.Instance.Toast("Não foi possível salvar o contato.");
+                            }
                             finally
                             {
-                                // Runs whether the update succeeded or threw, so the page always
-                                // closes after a save attempt that passed validation.
+                                // Runs whether the update succeeded or threw; the page closes
+                                // only when the save completed.
                                 UserDialogs.Instance.HideLoading();
-                                await _navigationService.GoBackAsync();
+                                if (saved)
+                                {
+                                    await _navigationService.GoBackAsync();
+                                }
                             }
                         }
                     }
