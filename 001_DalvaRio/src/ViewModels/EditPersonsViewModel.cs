@@ -159,7 +159,7 @@ namespace DalvaRio.ViewModels
                                                 // Downloads from the full URL with the access token
                                                 // appended as a query parameter, then saves the
                                                 // bytes under the cache name.
-                                                byte[] data = webClient.DownloadData(new Uri((string)Enumerable.FirstOrDefault(documents.SelectToken("items")).SelectToken("number") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
+                                                byte[] data = await webClient.DownloadDataTaskAsync(new Uri((string)Enumerable.FirstOrDefault(documents.SelectToken("items")).SelectToken("number") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                                 _dependentImageUri = image.SaveDocument(documentName, data);
 
                                                 data = null;
