@@ -176,6 +176,7 @@ namespace DalvaRio.ViewModels
         public bool HasMorePage;
         public int CurrentPage;
         public int TotalPage;
+        private int _loadGeneration;
 
         private CityInfo _city { get; set; }
 
@@ -194,6 +195,9 @@ namespace DalvaRio.ViewModels
         {
             try
             {
+                if (!fromPagination) _loadGeneration++;
+                int generation = _loadGeneration;
+
                 if (!isAutoComplete) UserDialogs.Instance.ShowLoading("");
 
                 if (!fromPagination)
@@ -218,6 +222,7 @@ namespace DalvaRio.ViewModels
 
                 };
                 var result = await UserServices.GetProfessionalServices(filter);
+                if (generation != _loadGeneration) return;
                 if (result.Error == null)
                 {
                     if (!fromPagination)
@@ -252,6 +257,7 @@ namespace DalvaRio.ViewModels
                 }
                 else
                 {
+                    HasMorePage = false;
                     // Hidden before the alert so the loader does not cover it.
                     UserDialogs.Instance.HideLoading();
                     await UserDialogs.Instance.AlertAsync(new AlertConfig { Title = "Alerta", Message = result.Error.Description });
