@@ -130,6 +130,8 @@ namespace DalvaRio.ViewModels
         {
             var item = e as HealthHistoryItem;
             var healthHistory = await App.Database.GetHealthHistoryByUserUuidAndIdAsync(DalvaRioApplication.LoginUserInfo.Uuid, item.Id);
+            if (healthHistory == null)
+                return;
             // Records already synced are only flagged IsDeleted and kept. Unsynced ones are
             // removed from the local database.
             if (healthHistory.SyncStatus)
