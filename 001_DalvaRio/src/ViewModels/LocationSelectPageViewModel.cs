@@ -170,9 +170,9 @@ namespace DalvaRio.ViewModels
                 var parameters = new NavigationParameters();
                 parameters.Add("SelectedSearch", _selectedSearch);
                 var selectedCity = new DalvaRio.Service.APIObjects.CityInfo();
-                // The lookup is by display name only. If two states share a city name, the first
-                // in name order wins. If no name matches, null is passed.
-                selectedCity = Cities.FirstOrDefault(arg => arg.Name == CitySelected);
+                // The lookup matches the display name and the selected state. If no city matches,
+                // null is passed.
+                selectedCity = Cities.FirstOrDefault(arg => arg.Name == CitySelected && GetStateByStateAcronym(arg.StateAcronym) == StateSelected);
                 parameters.Add("SelectedCity", selectedCity);
                 await NavigationService.NavigateAsync("PaymentModePage", parameters);
 
@@ -511,9 +511,9 @@ namespace DalvaRio.ViewModels
             {
                 this._selectedSearch = parameters["SelectedSearch"].ToString();
             }
-            // This is set on every arrival and replaces any earlier state index. It counts
-            // positions in States, whose order comes from the city list.
-            SelectedStateIndex = 24;
+            // This is set on every arrival to the position of StateSelected in States, whose
+            // order comes from the city list, or -1 when it is not there.
+            SelectedStateIndex = States.IndexOf(StateSelected);
         }
 
         public void OnNavigatingTo(INavigationParameters parameters)
