@@ -15,6 +15,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
@@ -87,6 +88,16 @@ namespace DalvaRio.ViewModels
         public LoginPageViewModel(INavigationService navigationService)
         {
             _navigationService = navigationService;
+        }
+
+        private static string RandomSecret()
+        {
+            var bytes = new byte[32];
+            using (var rng = RandomNumberGenerator.Create())
+            {
+                rng.GetBytes(bytes);
+            }
+            return Convert.ToBase64String(bytes);
         }
 
         /// <summary>
@@ -178,7 +189,7 @@ namespace DalvaRio.ViewModels
 
                                         UserInfo userInfo = new UserInfo
                                         {
-                                            Password = user.SsoId + user.Email + user.SsoId + Md5Helper.Encode("teste")
+                                            Password = user.SsoId + user.Email + user.SsoId + Md5Helper.Encode(RandomSecret())
                                         };
 
                                         NavigationParameters navigationParameters = new NavigationParameters();
@@ -214,7 +225,11 @@ namespace DalvaRio.ViewModels
                     }
                     catch (Exception ex) when (ex is WebException || ex is HttpRequestException)
                     {
-                        UserDialogs.Instance.HideLoading();
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            UserDialogs.Instance.HideLoading();
+                            await UserDialogs.Instance.AlertAsync(new AlertConfig { Message = "Erro ao efetuar login com o Google" }).ConfigureAwait(true);
+                        });
                     }
                     catch (Exception e)
                     {
@@ -322,7 +337,7 @@ namespace DalvaRio.ViewModels
 
                                         UserInfo userInfo = new UserInfo
                                         {
-                                            Password = user.Id + user.Email + user.Id + Md5Helper.Encode("teste")
+                                            Password = user.Id + user.Email + user.Id + Md5Helper.Encode(RandomSecret())
                                         };
 
                                         NavigationParameters navigationParameters = new NavigationParameters();
@@ -571,8 +586,13 @@ namespace DalvaRio.ViewModels
                     await _navigationService.NavigateAsync("/HoldingPage/TermsOfUse", navigationParameters);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    UserDialogs.Instance.HideLoading();
+                    await UserDialogs.Instance.AlertAsync(new AlertConfig { Message = e.Message }).ConfigureAwait(true);
+                });
             }
         }
 
@@ -660,6 +680,8 @@ namespace DalvaRio.ViewModels
             }
             catch (Exception ex) when (ex is WebException || ex is HttpRequestException)
             {
+                UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(new AlertConfig { Title = "Alerta", Message = "Não foi possível efetuar o login. Verifique sua conexão." });
             }
             catch (Exception e)
             {
