@@ -373,13 +373,14 @@ namespace DalvaRio.ViewModels
 
             DiaryPageViewModel diaryPageViewModel = new DiaryPageViewModel(navigationService);
 
-            if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi) ||
-                profiles.Contains(ConnectionProfile.Cellular) & configsync.NetworkOptions ==
+            if ((profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi) ||
+                profiles.Contains(ConnectionProfile.Cellular)) & configsync.NetworkOptions ==
                 (int)NetworkOptions.WifiAndPhone)
             {
                 await diaryPageViewModel.SyncAll(true);
                 DependencyService.Get<IServiceSync>().StartService();
                 configsync.LastSync = DateTime.Now;
+                await App.Database.UpdateConnectionAsync(configsync);
             }
             else if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi) &
                      configsync.NetworkOptions ==
@@ -389,6 +390,7 @@ namespace DalvaRio.ViewModels
                 DependencyService.Get<IServiceSync>().StartService();
                 await diaryPageViewModel.SyncAll(true);
                 configsync.LastSync = DateTime.Now;
+                await App.Database.UpdateConnectionAsync(configsync);
             }
             else if (profiles.Contains(ConnectionProfile.Cellular) & configsync.NetworkOptions ==
                      (int)NetworkOptions
@@ -397,6 +399,7 @@ namespace DalvaRio.ViewModels
                 DependencyService.Get<IServiceSync>().StartService();
                 await diaryPageViewModel.SyncAll(true);
                 configsync.LastSync = DateTime.Now;
+                await App.Database.UpdateConnectionAsync(configsync);
             }
             else
             {
@@ -413,8 +416,8 @@ namespace DalvaRio.ViewModels
             var profiles = Connectivity.ConnectionProfiles;
             var configsync = await App.Database.GetConnectionAsync(DalvaRioApplication.People.Uuid.ToString());
             
-            if (profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi) ||
-                profiles.Contains(ConnectionProfile.Cellular) & configsync.NetworkOptions == (int)NetworkOptions.WifiAndPhone)
+            if ((profiles.Contains(Xamarin.Essentials.ConnectionProfile.WiFi) ||
+                profiles.Contains(ConnectionProfile.Cellular)) & configsync.NetworkOptions == (int)NetworkOptions.WifiAndPhone)
             {
                 DependencyService.Get<IServiceSyncIOS>().SyncIOS();
             }
