@@ -307,12 +307,16 @@ namespace DalvaRio.ViewModels
             }
             catch (WebException)
             {
+                UserDialogs.Instance.HideLoading();
             }
             catch (HttpRequestException)
             {
+                UserDialogs.Instance.HideLoading();
             }
             catch (Exception e)
             {
+                UserDialogs.Instance.HideLoading();
+
                 // Any failure other than a network one is shown to the user with its exception
                 // message.
                 await UserDialogs.Instance.AlertAsync(new AlertConfig()
