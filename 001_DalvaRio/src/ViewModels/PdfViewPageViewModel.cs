@@ -78,7 +78,7 @@ namespace DalvaRio.ViewModels
         #endregion
 
         #region Métodos Publicos
-        public override void OnNavigatedTo(INavigationParameters parameters)
+        public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
             if (parameters.ContainsKey("compositionUuid"))
@@ -125,7 +125,7 @@ namespace DalvaRio.ViewModels
                             Title = !string.IsNullOrEmpty(parameters.GetValue<string>("providerName")) ? parameters.GetValue<string>("providerName") : documentName;
                         }
 
-                        if (_image.GetByteArrayImageByName($"{parameters.GetValue<string>("imageUri").Split('/').LastOrDefault()}") != null)
+                        if (_image.GetByteArrayImageByName($"{parameters.GetValue<string>("imageUri").Split('/').LastOrDefault()}.{parameters.GetValue<string>("imageName").Split('.').LastOrDefault()}") != null)
                         {
                             // The message's sender object is the local path string itself.
                             MessagingCenter.Send(_image.GetDocumentUriByName($"{parameters.GetValue<string>("imageUri").Split('/').LastOrDefault()}.{parameters.GetValue<string>("imageName").Split('.').LastOrDefault()}"), "UpdatePdf");
@@ -138,7 +138,7 @@ namespace DalvaRio.ViewModels
                                 {
                                     // The token is appended with "?", so imageUri must not already
                                     // carry a query string.
-                                    document = _webClient.DownloadData(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
+                                    document = await _webClient.DownloadDataTaskAsync(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                     // The bytes are written to local storage before anything is
                                     // published. The viewer receives a file path, never the byte
                                     // array.
@@ -154,9 +154,12 @@ namespace DalvaRio.ViewModels
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        UserDialogs.Instance.Alert("Não foi possível carregar o arquivo.", "Atenção", "Ok");
+                    });
                 }
             }
             else if (Device.RuntimePlatform == "iOS")
@@ -186,16 +189,19 @@ namespace DalvaRio.ViewModels
                             {
                                 using (WebClient _webClient = new WebClient())
                                 {
-                                    document = _webClient.DownloadData(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
+                                    document = await _webClient.DownloadDataTaskAsync(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                     MessagingCenter.Send( _image.SaveDocument(documentUri.Split('/').LastOrDefault(), document), "UpdatePdf");
                                 }
                             }
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        UserDialogs.Instance.Alert("Não foi possível carregar o arquivo.", "Atenção", "Ok");
+                    });
                 }
             }
 
