@@ -293,8 +293,9 @@ namespace DalvaRio.ViewModels
                                         // ImageToByte returns null for any source that is not a
                                         // StreamImageSource.
                                         var imageUpdated = await ImageToByte(DependentImage);
-                                        AttachmentUploadResponse newAttachmentUploaded = await UpdateImageFunctionAsync(imageUpdated, createdDependent.Response.subjectId);
-                                        await ClinicalServices.UpdateDependent(createdDependent.Response.subjectId, newAttachmentUploaded.Response.Url, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
+                                        AttachmentUploadResponse newAttachmentUploaded = imageUpdated == null ? null : await UpdateImageFunctionAsync(imageUpdated, createdDependent.Response.subjectId);
+                                        if (newAttachmentUploaded != null && newAttachmentUploaded.Error == null)
+                                            await ClinicalServices.UpdateDependent(createdDependent.Response.subjectId, newAttachmentUploaded.Response.Url, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                                         if (DalvaRioConfiguration.IsDebug && syncDataToAnalize != null)
                                         {
@@ -322,7 +323,7 @@ namespace DalvaRio.ViewModels
                         }
                         catch (Exception)
                         {
-
+                            UserDialogs.Instance.Toast("Não foi possível criar o dependente.");
                         }
                         finally
                         {
