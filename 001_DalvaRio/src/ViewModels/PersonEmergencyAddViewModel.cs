@@ -284,6 +284,7 @@ namespace DalvaRio.ViewModels
             }
             catch (Exception ex)
             {
+                await UserDialogs.Instance.AlertAsync("Houve um erro ao tentar criar o contato", "Atenção", "OK");
 
             }
             finally
