@@ -106,7 +106,8 @@ namespace DalvaRio.ViewModels
                 {
                     if (_schedule != null
                         && _schedule.Professional != null
-                        && _schedule.Professional.ServiceCalendars != null)
+                        && _schedule.Professional.ServiceCalendars != null
+                        && _schedule.Professional.ServiceCalendars.Any())
                     {
                         // Only the first service calendar is consulted. A value of "1" allows
                         // several people at once, up to the limit.
