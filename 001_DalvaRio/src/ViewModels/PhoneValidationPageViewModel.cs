@@ -216,7 +216,7 @@ namespace DalvaRio.ViewModels
                         {
                             var gg = await APIHelper.ValidateCode(new ValidateCodeRequest { UserName = _loginSocial.Value ? _loginInfo.Username : _userInfo.Username, CodeValidation = Code, OwnerUuid = _ownerUuid, OwnerType = "UserEntity" }, tokenInfo.Response);
                             if (gg)
-                                await LoginAfterValidation(_userInfo, null, _person);
+                                await LoginAfterValidation(_userInfo, _loginSocial.Value ? _loginInfo : null, _person);
                             else
                             {
                                 UserDialogs.Instance.HideLoading();
@@ -526,7 +526,13 @@ namespace DalvaRio.ViewModels
 
                 }
                 else
-                    return true;
+                {
+                    await UserDialogs.Instance.AlertAsync(new AlertConfig
+                    {
+                        Message = "Não foi possível completar o cadastro do paciente.",
+                    });
+                    return false;
+                }
             }
             else
             {
