@@ -14,6 +14,7 @@ using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -148,7 +149,7 @@ namespace DalvaRio.ViewModels
             set
             {
                 categorys = value;
-                RaisePropertyChanged("categorys");
+                RaisePropertyChanged("Categorys");
             }
         }
 
@@ -424,9 +425,9 @@ namespace DalvaRio.ViewModels
                 if (this.GetPeriod() == Circle.Calendar)
                 {
                     // For a calendar range the strings written as dd/MM/yyyy by the date handler
-                    // are parsed back with Convert.ToDateTime, which reads them with the current
-                    // culture.
-                    demo = new GeneratePDF(this.GetPeriod(), Convert.ToDateTime(this.BeginDate), Convert.ToDateTime(this.LastDate));
+                    // are parsed back with that same format; a single tapped day serves as both
+                    // ends.
+                    demo = new GeneratePDF(this.GetPeriod(), DateTime.ParseExact(this.BeginDate, "dd/MM/yyyy", CultureInfo.CurrentCulture), DateTime.ParseExact(string.IsNullOrEmpty(this.LastDate) ? this.BeginDate : this.LastDate, "dd/MM/yyyy", CultureInfo.CurrentCulture));
                 }
                 else
                 {
@@ -558,14 +559,16 @@ namespace DalvaRio.ViewModels
                     }
                     else
                     {
-                        SaveFileLocaly(fileName, file, FileType.Report, false, result.Response.Id, name, resultado.Response.Url);
+                        SaveFileLocaly(fileName, file, FileType.Report, false, result.Response?.Id, name, resultado.Response.Url);
+                        UserDialogs.Instance.HideLoading();
                         await UserDialogs.Instance.AlertAsync(new AlertConfig { Message = result.Error.Description });
                     }
                 }
                 else
                 {
                     // On upload failure no composition id or description is stored.
-                    SaveFileLocaly(fileName, file, FileType.Report, false, "", "", resultado.Response.Url);
+                    SaveFileLocaly(fileName, file, FileType.Report, false, "", "", resultado.Response?.Url);
+                    UserDialogs.Instance.HideLoading();
                     await UserDialogs.Instance.AlertAsync(new AlertConfig { Title = "Alerta", Message = "Houve um erro ao fazer upload do documento." });
 
                 }
