@@ -315,13 +315,12 @@ namespace DalvaRio.ViewModels
                     if (item.AgreementHealth.FirstOrDefault(arg => arg.FullName == selectedHealthOperator) != null)
                     {
                         var tempUuid = item.AgreementHealth.FirstOrDefault(arg => arg.FullName == selectedHealthOperator).Uuid;
-                        // This trims the shared agreement list down to the chosen entry. It
-                        // changes the provider's ProfessionalInfo itself, so
-                        // GetProfessionalServices and the booking item can read the choice with
-                        // FirstOrDefault. It also means reopening the picker for this same entry
-                        // lists only that agreement.
-                        item.AgreementHealth.RemoveAll(arg => arg.Uuid != tempUuid);
-                        _selectedPayment = item;
+                        // This copies the operator with only the chosen agreement, leaving the
+                        // provider's ProfessionalInfo untouched, so GetProfessionalServices and
+                        // the booking item can read the choice with FirstOrDefault.
+                        var payment = new HealthOperator { Name = item.Name, Uuid = item.Uuid };
+                        payment.AgreementHealth.Add(item.AgreementHealth.FirstOrDefault(arg => arg.Uuid == tempUuid));
+                        _selectedPayment = payment;
                         break;
                     }
                 }
@@ -344,8 +343,8 @@ namespace DalvaRio.ViewModels
 
             if (_selectedPayment.AgreementHealth.Any())
             {
-                // This relies on the trim in GetSelectedHealthOperatorServiceAsync. After it, the
-                // first agreement is the one the user picked, and its Uuid becomes the modality
+                // This relies on GetSelectedHealthOperatorServiceAsync keeping only the picked
+                // agreement. The first agreement is the one the user picked, and its Uuid becomes the modality
                 // sent in both schedule searches.
                 TempSelectedPayment = _selectedPayment.AgreementHealth.FirstOrDefault().Uuid;
             }
