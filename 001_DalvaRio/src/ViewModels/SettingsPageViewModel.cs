@@ -127,7 +127,7 @@ namespace DalvaRio.ViewModels
                 {
                     // Reached when reading People throws. The name then comes from LoginUserInfo.
                     UserName = DalvaRioApplication.LoginUserInfo.Name;
-                    UserEmail = DalvaRioApplication.People.Email;
+                    UserEmail = DalvaRioApplication.People?.Email;
                 }
                 #endregion
 
