@@ -160,7 +160,7 @@ namespace DalvaRio.ViewModels
         /// local copy of the file is used first, and the file is downloaded only when no local copy
         /// exists.
         /// </summary>
-        public override void OnNavigatedTo(INavigationParameters parameters)
+        public override async void OnNavigatedTo(INavigationParameters parameters)
         {
 
             try
@@ -220,7 +220,7 @@ namespace DalvaRio.ViewModels
                         {
                             // The access token key is sent as the "accessTokenKey" query
                             // parameter.
-                            document = wc.DownloadData(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey="
+                            document = await wc.DownloadDataTaskAsync(new Uri(parameters.GetValue<string>("imageUri") + "?accessTokenKey="
                                 + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
 
                             // Saved under the local name built above, so the next visit finds the
@@ -235,7 +235,11 @@ namespace DalvaRio.ViewModels
             }
             catch (Exception ex)
             {
-
+                System.Diagnostics.Debug.WriteLine(ex);
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    UserDialogs.Instance.Alert("Não foi possível carregar o arquivo.", "Atenção", "Ok");
+                });
             }
             // Reached on every path, because exceptions above are caught inside this method.
             Device.BeginInvokeOnMainThread(() =>
