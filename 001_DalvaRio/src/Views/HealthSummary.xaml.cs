@@ -55,10 +55,15 @@ namespace DalvaRio.Views
             if (partner.ListOfAllergy != null && partner.ListOfAllergy.Length > 0)
             {
                 ((HealthSummaryViewModel)BindingContext).ListOfAllergyIsVisible = true;
-                lb1 = new Label { Text = "Medicamentos em Uso", Style = (Style)Resources["SecondTitle"], Margin = margin };
+                lb1 = new Label { Text = "Medicamentos em Uso", Style = (Style)FindResource("SecondTitle"), Margin = margin };
                 lb2 = new Label { Margin = margin};
 
                 lb2.SetBinding(Label.TextProperty, "ListOfMedicines");
+            }
+
+            if (partner.ListOfMedicines != null && partner.ListOfMedicines.Length > 0)
+            {
+                ((HealthSummaryViewModel)BindingContext).ListOfMedicinesIsVisible = true;
                 ((HealthSummaryViewModel)BindingContext).ListOfMedicines = partner.ListOfMedicines;
             }
         }
