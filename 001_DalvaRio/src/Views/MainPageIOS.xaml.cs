@@ -35,6 +35,9 @@ namespace DalvaRio.Views
         {
             base.OnAppearing();
 
+            bntSwitch.Toggled -= Handle_Toggled;
+            bntSwitch.Toggled += Handle_Toggled;
+
             DependencyService.Get<IStatusBar>()
                                         .ChangeStatusBarColor("#1b9ac8");
 
