@@ -74,6 +74,8 @@ namespace DalvaRio.Views
             DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
         }
 
+        private TapGestureRecognizer iconLocationTap;
+
         /// <summary>
         /// Moves the social links down by 75 units in landscape and resets them to zero padding
         /// otherwise, so turning back to portrait undoes the shift.
@@ -140,6 +142,11 @@ namespace DalvaRio.Views
                 // Cleared first so that each "MAPS" message rebuilds the list rather than adding
                 // to the rows from an earlier message.
                 MapStack.Children.Clear();
+                if (iconLocationTap != null)
+                {
+                    IconLocation.GestureRecognizers.Remove(iconLocationTap);
+                    iconLocationTap = null;
+                }
 
                
                 if (BindingContext is PartnerPageViewModel vm)
@@ -256,9 +263,13 @@ namespace DalvaRio.Views
                             }
                         });
 
-                        // The same recognizer is added to IconLocation for every address, so
-                        // IconLocation opens directions to each listed address it was given.
-                        IconLocation.GestureRecognizers.Add(tgrd);
+                        // Only the first address's recognizer is added to IconLocation, so
+                        // IconLocation opens directions to the first listed address.
+                        if (iconLocationTap == null)
+                        {
+                            iconLocationTap = tgrd;
+                            IconLocation.GestureRecognizers.Add(tgrd);
+                        }
                         StackLoc.GestureRecognizers.Add(tgrd);
                         MapStack.Children.Add(StackLoc);
                     }
