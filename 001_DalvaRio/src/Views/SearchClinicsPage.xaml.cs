@@ -169,10 +169,9 @@ namespace DalvaRio.Views
         {
             if (BindingContext is SearchClinicsPageViewModel viewmodel)
             {
-                // More pages load only when the last professional row comes into view. The check
-                // uses AllProfessionals even when clinics are showing, so clinic paging depends on
-                // that list too.
-                if (viewmodel.HasMorePage && (object)viewmodel.AllProfessionals.LastOrDefault() == e.Item)
+                // More pages load only when the last row of the list raising the event comes into
+                // view.
+                if (viewmodel.HasMorePage && (sender as ListView)?.ItemsSource?.Cast<object>().LastOrDefault() == e.Item)
                 {
                     if (!String.IsNullOrEmpty(ClinicSearchBar.Text))
                     {
