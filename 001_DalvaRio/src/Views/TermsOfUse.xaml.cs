@@ -48,7 +48,7 @@ namespace DalvaRio.Views
             };
             // The continuation has no scheduler given, so it may run off the UI thread after the
             // dialog closes.
-            UserDialogs.Instance.ConfirmAsync(confirmConfig).ContinueWith(task =>
+            UserDialogs.Instance.ConfirmAsync(confirmConfig).ContinueWith(async task =>
             {
                 // Cancelling the dialog leaves every session value and stored preference
                 // untouched.
@@ -91,8 +91,8 @@ namespace DalvaRio.Views
                         {
                             DependencyService.Get<IPedometer>().StopService();
                             MessagingCenter.Unsubscribe<Models.Step>(this, "Step");
-                            App.Database.ClearAttachmentFileListAsync();
-                            App.Database.DeleteConfigTableAsync();
+                            await App.Database.ClearAttachmentFileListAsync();
+                            await App.Database.DeleteConfigTableAsync();
                         }
                         catch (Exception) { }
                     }

@@ -52,12 +52,11 @@ namespace DalvaRio.Service.AsyncOff
 
         // DELETE
 
-        public void ClearAttachmentFileListAsync()
+        public Task<int> ClearAttachmentFileListAsync()
         {
-            // The delete is not awaited and the method returns void, so callers cannot wait for it
-            // or see its errors; rows may still exist right after the call returns. Only rows with
-            // Id above zero are removed.
-            database.Table<AttachmentFile>().DeleteAsync(arg => arg.Id > 0);
+            // The delete's task is handed back, so callers can wait for it and see its errors. Only
+            // rows with Id above zero are removed.
+            return database.Table<AttachmentFile>().DeleteAsync(arg => arg.Id > 0);
         }
 
         ////// WEIGHT INFO

@@ -128,14 +128,14 @@ namespace DalvaRio.Service.AsyncOff
 
         #region ConfigPedometerTable
         /// <summary>
-        /// Returns void and does not await, so callers cannot know when the rows are gone and any
-        /// failure is lost; a read right after may still see old rows.
+        /// Hands back the delete's task, so callers can wait until the rows are gone and see any
+        /// failure.
         /// </summary>
-        public void DeleteConfigTableAsync()
+        public Task<int> DeleteConfigTableAsync()
         {
             // Deletes only rows with Id above zero, so a row stored with Id zero or below
             // survives.
-            database.Table<ConfigPedometerTable>().DeleteAsync(arg => arg.Id > 0);
+            return database.Table<ConfigPedometerTable>().DeleteAsync(arg => arg.Id > 0);
         }
 
         /// <summary>
