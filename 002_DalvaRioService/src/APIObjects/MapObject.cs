@@ -27,9 +27,10 @@ namespace DalvaRio.Service.APIObjects
                     ev.ErrorContext.Handled = true;
                 }
             };
-            // Removes every backslash and outer quote so an escaped JSON string becomes plain
-            // JSON; this also removes backslashes inside values.
-            ResponseJson = ResponseJson.Replace(@"\", string.Empty);
+            // Unescapes a reply sent as a quoted JSON string and removes outer quotes so it becomes
+            // plain JSON; escapes inside values are kept.
+            if (ResponseJson.StartsWith("\"") && ResponseJson.EndsWith("\"") && ResponseJson.Length > 1)
+                ResponseJson = JsonConvert.DeserializeObject<string>(ResponseJson) ?? string.Empty;
             ResponseJson = ResponseJson.Trim('"');
 
             // Array reply: element 1 holds the payload, so fewer than two elements throw.
