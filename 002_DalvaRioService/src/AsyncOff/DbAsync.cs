@@ -62,6 +62,7 @@ namespace DalvaRio.Service.AsyncOff
                 database.CreateTableAsync<PersonToNotifyTable>().Wait();
 
                 database.CreateTableAsync<ConfigPedometerTable>().Wait();
+                database.CreateTableAsync<DistanceTable>().Wait();
 
                 database.CreateTableAsync<SyncDataToAnalize>().Wait();
                 database.CreateTableAsync<SyncDataToAnalizeItemsList>().Wait();
@@ -139,8 +140,8 @@ namespace DalvaRio.Service.AsyncOff
         }
 
         /// <summary>
-        /// DistanceTable has no CreateTableAsync above, so these distance queries rely on that
-        /// table already existing in the database file.
+        /// DistanceTable is created in the constructor along with the other tables, so these
+        /// distance queries can run on a new database file.
         /// </summary>
         public Task<List<DistanceTable>> GetListOfDistanceTableAsync(string userUuid)
         {
