@@ -44,6 +44,7 @@ namespace DalvaRio.Service
             public object RoleList { get; set; }
             //"activationDate":1531338000000,
             [JsonProperty("activationDate")]
+            [JsonConverter(typeof(EpochMillisecondsConverter))]
             public DateTime? ActivationDate { get; set; }
             [JsonProperty("nameReduced")]
             public string NameReduced { get; set; }
@@ -67,6 +68,32 @@ namespace DalvaRio.Service
             //"general_profile_view","static_page_access"]}}
             [JsonProperty("mapOptionPermissionsAccess")]
             public object MapOptionPermissionsAccess { get; set; }
+
+            /// <summary>
+            /// Reads and writes a date as epoch milliseconds (UTC).
+            /// </summary>
+            private class EpochMillisecondsConverter : JsonConverter
+            {
+                private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+                public override bool CanConvert(Type objectType)
+                {
+                    return objectType == typeof(DateTime) || objectType == typeof(DateTime?);
+                }
+
+                public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+                {
+                    if (reader.TokenType == JsonToken.Null) return null;
+                    if (reader.TokenType == JsonToken.Date) return (DateTime)reader.Value;
+                    return Epoch.AddMilliseconds(Convert.ToDouble(reader.Value));
+                }
+
+                public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+                {
+                    if (value == null) { writer.WriteNull(); return; }
+                    writer.WriteValue((long)(((DateTime)value).ToUniversalTime() - Epoch).TotalMilliseconds);
+                }
+            }
         }
         /// <summary>
         /// Wraps a LoginUserInfo, which is a different type from LoginUser.
