@@ -31,7 +31,7 @@ namespace DalvaRio.Service.Services
         private const string DEMOGRAPHICS_PARTY_URI = "demographics/party";
         private const string DEMOGRAPHICS_PARTY_UUID_UPDATE_URI = "demographics/party/{0}/update";
         private const string COMPOSITION_URI = "composition";
-        private const string NETWORKPATH = "token/execapp?accessTokenKey=\u200B";
+        private const string NETWORKPATH = "token/execapp?accessTokenKey=";
         private const string PERSONRELATIONSHIP_URI = "personRelationships/";
         private const string PERSONALDOCUMENTS_URI = "personalDocuments/search/findByPersonUuid?accessTokenKey=";
         private const string PERSONALCONTACTS_URI = "personalContacts/search/findByPersonUuid?accessTokenKey=";
@@ -148,7 +148,7 @@ namespace DalvaRio.Service.Services
                 HttpResponseMessage response;
                 // One StringContent is created outside the retry lambda and shared by all
                 // attempts. It is disposed as soon as the call returns.
-                using (var content = new StringContent(JsonConvert.SerializeObject(body)))
+                using (var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, APPLICATION_JSON))
                     response = await Requests.RetryOnFault(() => client.PostAsync(string.Format(DEMOGRAPHICS_PARTY_UUID_UPDATE_URI, dependentPersonUuid), content));
 
                 if (DalvaRioConfiguration.IsDebug)
@@ -188,7 +188,7 @@ namespace DalvaRio.Service.Services
                 };
 
                 HttpResponseMessage response;
-                using (var content = new StringContent(JsonConvert.SerializeObject(body)))
+                using (var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, APPLICATION_JSON))
                     response = await Requests.RetryOnFault(() => client.PostAsync(string.Format(DEMOGRAPHICS_PARTY_UUID_UPDATE_URI, personUuid), content));
 
                 if (DalvaRioConfiguration.IsDebug)
@@ -226,7 +226,7 @@ namespace DalvaRio.Service.Services
                 };
 
                 HttpResponseMessage response;
-                using (var content = new StringContent(JsonConvert.SerializeObject(body)))
+                using (var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, APPLICATION_JSON))
                     response = await Requests.RetryOnFault(() => client.PostAsync(string.Format(DEMOGRAPHICS_PARTY_UUID_UPDATE_URI, personUuid), content));
 
                 if (DalvaRioConfiguration.IsDebug)
@@ -341,10 +341,10 @@ namespace DalvaRio.Service.Services
                     HealthProviderIdenti = request.HealthProviderIdenti.ToString()
                 };
 
-                using (HttpResponseMessage response = await Requests.RetryOnFault(() => client.PostAsync(string.Format(DEMOGRAPHICS_PARTY_UUID_UPDATE_URI, request?.UserIdentities.PersonId), new StringContent(JsonConvert.SerializeObject(body, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), Encoding.UTF8, APPLICATION_JSON))))
+                HttpResponseMessage response = await Requests.RetryOnFault(() => client.PostAsync(string.Format(DEMOGRAPHICS_PARTY_UUID_UPDATE_URI, request?.UserIdentities.PersonId), new StringContent(JsonConvert.SerializeObject(body, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), Encoding.UTF8, APPLICATION_JSON)));
                 {
-                    // Reading the body before returning buffers it. The caller can still read the
-                    // returned response after this using block disposes it.
+                    // Reading the body before returning buffers it. The response is not disposed
+                    // here, so the caller owns it and can read it.
                     var responseserver = await response.Content.ReadAsStringAsync();
 
                     return response;
