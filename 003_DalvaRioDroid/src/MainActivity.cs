@@ -55,25 +55,9 @@ namespace DalvaRio.Droid
 
             // animação de botões
             Effects.Init();
-            // Asks for each permission at startup without waiting for the answers. The request
+            // Asks for each permission at startup, one after another as each answer arrives. The request
             // codes are the same ones CameraService uses.
-            Permission hasCameraPermission = ContextCompat.CheckSelfPermission(this, Manifest.Permission.Camera);
-            if (hasCameraPermission == Permission.Denied)
-            {
-                ActivityCompat.RequestPermissions(this, new string[] { Manifest.Permission.Camera }, 101);
-            }
-
-            Permission hasWriteStoragePermission = ContextCompat.CheckSelfPermission(this, Manifest.Permission.WriteExternalStorage);
-            Permission hasReadStoragePermission = ContextCompat.CheckSelfPermission(this, Manifest.Permission.ReadExternalStorage);
-            if (hasWriteStoragePermission == Permission.Denied)
-            {
-                ActivityCompat.RequestPermissions(this, new string[] { Manifest.Permission.WriteExternalStorage }, 103);
-            }
-
-            if (hasReadStoragePermission == Permission.Denied)
-            {
-                ActivityCompat.RequestPermissions(this, new string[] { Manifest.Permission.ReadExternalStorage }, 102);
-            }
+            RequestNextStartupPermission();
 
             // Shows unhandled exceptions as a toast. The process still goes down afterward.
             AndroidEnvironment.UnhandledExceptionRaiser += (sender, args) =>
@@ -104,6 +88,23 @@ namespace DalvaRio.Droid
             base.OnResume();
         }
 
+        private int _startupPermissionStep;
+
+        private void RequestNextStartupPermission()
+        {
+            string[] startupPermissions = { Manifest.Permission.Camera, Manifest.Permission.WriteExternalStorage, Manifest.Permission.ReadExternalStorage };
+            int[] startupCodes = { 101, 103, 102 };
+            while (_startupPermissionStep < startupPermissions.Length)
+            {
+                int i = _startupPermissionStep++;
+                if (ContextCompat.CheckSelfPermission(this, startupPermissions[i]) == Permission.Denied)
+                {
+                    ActivityCompat.RequestPermissions(this, new string[] { startupPermissions[i] }, startupCodes[i]);
+                    return;
+                }
+            }
+        }
+
         /// <summary>
         /// Holds one callback only; a new call replaces any earlier one before its result arrives.
         /// </summary>
@@ -118,6 +119,7 @@ namespace DalvaRio.Droid
         {
             PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            RequestNextStartupPermission();
         }
 
         /// <summary>
