@@ -84,7 +84,8 @@ namespace DalvaRio.Droid
 
             // The body string is the sender. Subscribers to "UpdateMsg" with a string sender
             // receive it.
-            MessagingCenter.Send(body, "UpdateMsg");
+            if (body != null)
+                MessagingCenter.Send(body, "UpdateMsg");
         }
     }
 
