@@ -55,9 +55,10 @@ namespace DalvaRio.Droid.Services
 
                     if (int.Parse(obj) == 100)
                     {
-                        // Passing true also removes the notification. The service itself keeps
-                        // running.
+                        // Passing true also removes the notification. The service then stops
+                        // itself.
                         StopForeground(true);
+                        StopSelf();
                         Xamarin.Forms.MessagingCenter.Unsubscribe<string>(this, "Progress");
                         DalvaRioApplication.IsSync = false;
                     }
@@ -92,13 +93,14 @@ namespace DalvaRio.Droid.Services
                     {
                        
                         StopForeground(true);
+                        StopSelf();
                         Xamarin.Forms.MessagingCenter.Unsubscribe<string>(this, "Progress");
                         DalvaRioApplication.IsSync = false;
                     }
                 });
             }
 
-            return StartCommandResult.Sticky;
+            return StartCommandResult.NotSticky;
         }
     }
 }

@@ -181,6 +181,9 @@ namespace Android.App
             ForegroundId = 0;
         }
 
+        /// <summary>Stops this service, as Context.StopService does for it.</summary>
+        public void StopSelf() => AndroidHost.StopService(new Intent(this, GetType()));
+
         internal int ForegroundId { get; private set; }
     }
 }
