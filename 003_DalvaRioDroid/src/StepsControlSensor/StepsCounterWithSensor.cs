@@ -51,6 +51,7 @@ namespace DalvaRio.Droid.StepsControlSensor
             // stored.
             MessagingCenter.Send<string>("SensorStepCount", "RefreshSteps");
 
+            bool firstReading = _firstApp;
             if (_firstApp)
             {
                 // The first reading becomes the baseline. Later readings are counted from it.
@@ -73,11 +74,17 @@ namespace DalvaRio.Droid.StepsControlSensor
                     // instead of the last raw reading.
                     _register = Math.Abs(e.Values[0]) - Math.Abs(step.Value);
                 }
+                else
+                {
+                    _register = 0;
+                }
 
                 step.EventValue = e.Values[0];
                 if (db != null) db.UpdateStepOfDay(step);
             }
             DateCompare(e, _register);
+            if (firstReading)
+                step.StartValue = e.Values[0];
 
             // A reading below the last one means the sensor counter restarted. The old total is
             // carried over by adding it to the new reading.
