@@ -1632,13 +1632,14 @@ namespace DalvaRio.ViewModels
                             // The upload succeeded but the composition did not, so the bytes are
                             // still kept locally, marked not persisted, together with the uploaded
                             // URL.
-                            SaveFileLocaly(fileName, file, FileType.Report, false, composition.Response.Id, name, result.Response.Url);
+                            SaveFileLocaly(fileName, file, FileType.Report, false, composition.Response?.Id, name, result.Response.Url);
 
                             #endregion
 
+                            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                             await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(new Acr.UserDialogs.AlertConfig()
                             {
-                                Message = result.Error.Description
+                                Message = composition.Error.Description
                             });
                         }
                     }
@@ -1648,10 +1649,11 @@ namespace DalvaRio.ViewModels
 
                         // The upload failed, so the local copy is saved not persisted, with no
                         // composition id and no description.
-                        SaveFileLocaly(fileName, file, FileType.Report, false, "", "", result.Response.Url);
+                        SaveFileLocaly(fileName, file, FileType.Report, false, "", "", result.Response?.Url);
 
                         #endregion
 
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                         await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(new Acr.UserDialogs.AlertConfig()
                         {
                             Title = "Alerta",
@@ -1691,7 +1693,7 @@ namespace DalvaRio.ViewModels
                 FileType = fileType.ToString(),
                 IsPersisted = isPersisted,
                 ImageOriginDate = dateTimeMethods.ConvertDateTimeToISOStringFormat(System.DateTime.Now, false),
-                DocsUpHashValue = docsUpUriHash.Split('/').LastOrDefault(),
+                DocsUpHashValue = docsUpUriHash?.Split('/').LastOrDefault(),
                 EhrID = DalvaRioApplication.EHRInfo.Id,
                 Uri = docsUpUriHash
             };
