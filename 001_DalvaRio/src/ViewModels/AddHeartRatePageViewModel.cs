@@ -190,6 +190,10 @@ namespace DalvaRio.ViewModels
                                 parameters.Add("currentDate", SelectedDate.ToString());
                                 await _navigationService.GoBackAsync(parameters);
                             }
+                            else
+                            {
+                                UserDialogs.Instance.HideLoading();
+                            }
                             #endregion
                         }
                         else
