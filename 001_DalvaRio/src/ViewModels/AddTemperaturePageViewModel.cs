@@ -81,7 +81,7 @@ namespace DalvaRio.ViewModels {
                         var temperaturaFormatada = TemperatureValue;
 
                         if(TemperatureValue.Contains(".")) {
-                            temperaturaFormatada = TemperatureValue.Replace(".", ",");
+                            temperaturaFormatada = TemperatureValue.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                         }
 
                         // Both bounds are exclusive, so 20 and 50 are rejected while 36,5 passes.
