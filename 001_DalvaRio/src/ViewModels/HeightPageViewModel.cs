@@ -136,6 +136,8 @@ namespace DalvaRio.ViewModels
             HeightItem item = e as HeightItem;
 
             HeightTable height = await App.Database.GetHeightByUserUuidAndIdAsync(DalvaRioApplication.LoginUserInfo.Uuid, item.Id);
+            if (height == null)
+                return;
 
             // Synced rows stay in the table with IsDeleted set. Rows never synced are removed
             // outright.

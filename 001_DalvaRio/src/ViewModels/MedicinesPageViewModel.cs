@@ -149,6 +149,8 @@ namespace DalvaRio.ViewModels
             {
                 var medicineTap = e as MedicineItem;
 				var medicineInfo = await App.Database.GetMedicineInfoByUserUuidAndIdAsync(DalvaRioApplication.LoginUserInfo.Uuid, medicineTap.Id);
+				if (medicineInfo == null)
+					return;
 
                 // Rows that were already synced are kept and flagged IsDeleted, so a later sync
                 // can still see the deletion. Rows that were never synced exist only locally and
