@@ -71,7 +71,7 @@ namespace DalvaRio.Controls
                     LoadTimes();
             // The next-date button appears only when the first entry has no times left and has a
             // NextSchedule value.
-            if (propertyName == "TapNextSchedule" && ScheduleList != null)
+            if ((propertyName == "TapNextSchedule" || propertyName == "ScheduleList") && ScheduleList != null)
                 if (ScheduleList.FirstOrDefault().ServiceSchedules.Count == 0 && ScheduleList.FirstOrDefault().NextSchedule != null)
                     ShowNextSchedule();
 
