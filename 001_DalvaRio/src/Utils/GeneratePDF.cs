@@ -380,8 +380,8 @@ namespace DalvaRio.Utils
                         CompleteLeftInformations(pdfPageCanvas);
                         DrawLinesAndHorizontalInformations(pdfPageCanvas);
                         DrawHeader(pdfPageCanvas);
-                        WriteTextBoxes(pdfPageCanvas, pdfDoc);
                         DrawExtraInformation(pdfPageCanvas);
+                        WriteTextBoxes(pdfPageCanvas, pdfDoc);
                     }
                     pdfDoc.EndPage();
                     pdfDoc.Close();
