@@ -249,7 +249,7 @@ namespace DalvaRio.ViewModels
         private void LoadInformation()
         {
             //STREET INFORMATION
-            if (!string.IsNullOrWhiteSpace(_schedule.Professional.Location.StreetComplement.Replace('"', ' ')))
+            if (!string.IsNullOrWhiteSpace(_schedule.Professional.Location.StreetComplement?.Replace('"', ' ')))
             {
                 // The complement is appended only when it holds something other than whitespace
                 // and double quotes, because quotes become spaces before the check. The displayed
