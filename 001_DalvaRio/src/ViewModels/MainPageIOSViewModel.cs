@@ -725,6 +725,7 @@ namespace DalvaRio.ViewModels
             List<DiseaseTable> listOfDisease = await App.Database.GetListOfDiseasesAsync(DalvaRioApplication.LoginUserInfo.Uuid);
             DateTimeMethods date = new DateTimeMethods();
 
+            _receiveHasMorePage = false;
             if (peopleGroupRequest.Error == null)
             {
                 CompositionListResponse compositionListRequest = await ClinicalServices.GetCompositionsByTemplate(

@@ -658,6 +658,7 @@ namespace DalvaRio.ViewModels
                         Page = _page.ToString()
                     });
                     
+                    HasMorePage = false;
                     if (promoToPartnersResponse.Error == null)
                     {
                         if (!fromPagination)
