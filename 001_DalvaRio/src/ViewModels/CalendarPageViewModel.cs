@@ -209,7 +209,7 @@ namespace DalvaRio.ViewModels
                                                         {
                                                             using (WebClient wc = new WebClient())
                                                             {
-                                                                var imageContent = wc.DownloadData(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
+                                                                var imageContent = await wc.DownloadDataTaskAsync(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
                                                                         .SelectToken("number")
                                                                         + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                                                 CurrentDependentUri = image.SaveDocument(((string)(jObject.SelectToken("items").FirstOrDefault()).SelectToken("number")).Split('/').LastOrDefault().ToString(), imageContent);
@@ -256,7 +256,7 @@ namespace DalvaRio.ViewModels
                                                             {
                                                                 using (WebClient wc = new WebClient())
                                                                 {
-                                                                    var imageContent = wc.DownloadData(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
+                                                                    var imageContent = await wc.DownloadDataTaskAsync(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
                                                                             .SelectToken("number")
                                                                             + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                                                     CurrentDependentUri = image.SaveDocument(((string)(jObject.SelectToken("items").FirstOrDefault()).SelectToken("number")).Split('/').LastOrDefault().ToString(), imageContent);

@@ -457,7 +457,7 @@ namespace DalvaRio.ViewModels
                                     {
                                         // The access token travels as a query-string parameter on
                                         // the photo URL.
-                                        byte[] data = client.DownloadData(new Uri(findProfilePhoto.SelectToken("items").FirstOrDefault().SelectToken("number") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
+                                        byte[] data = await client.DownloadDataTaskAsync(new Uri(findProfilePhoto.SelectToken("items").FirstOrDefault().SelectToken("number") + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
 
                                         DependentImage =
                                          image.SaveDocument(findProfilePhoto.SelectToken("items").FirstOrDefault().SelectToken("number").ToString().Split('/').LastOrDefault().ToString(), data);

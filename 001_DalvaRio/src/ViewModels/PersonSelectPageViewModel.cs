@@ -318,9 +318,9 @@ namespace DalvaRio.ViewModels
                                             using (var webClient = new WebClient())
                                             {
                                                 // The access token is appended to the address as a
-                                                // query parameter. DownloadData blocks until the
+                                                // query parameter. The download is awaited until the
                                                 // bytes arrive.
-                                                var _stream = webClient.DownloadData(new Uri($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).ToString()}?accessTokenKey={DalvaRioApplication.AccessTokenToLogin.AccessTokenKey}"));
+                                                var _stream = await webClient.DownloadDataTaskAsync(new Uri($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).ToString()}?accessTokenKey={DalvaRioApplication.AccessTokenToLogin.AccessTokenKey}"));
                                                 uriDependent = image.SaveDocument($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).Split('/').LastOrDefault()}", _stream);
                                                 _stream = null;
                                             }
