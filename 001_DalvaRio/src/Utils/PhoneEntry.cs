@@ -19,8 +19,8 @@ namespace DalvaRio.Utils
 
         /// <summary>
         /// Closes the top popup, sends the patient record with only the phone number changed, and
-        /// on success starts code validation on the current page. Any exception is swallowed after
-        /// hiding the loading dialog, so failures show no message.
+        /// on success starts code validation on the current page. Any exception hides the loading
+        /// dialog and shows the error alert.
         /// </summary>
         public static async Task Save(string phone)
         {
@@ -106,6 +106,7 @@ namespace DalvaRio.Utils
             catch (Exception)
             {
                 UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(new AlertConfig { Message = "Ocorreu um erro ao vincular seu numero" });
             }
         }
 
