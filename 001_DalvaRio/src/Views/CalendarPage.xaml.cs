@@ -74,7 +74,7 @@ namespace DalvaRio.Views
             };
 
             //EXIBICAO DO ALERT
-            Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(config).ContinueWith(task =>
+            Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(config).ContinueWith(async task =>
             {
                 // This continuation can run off the UI thread, since ContinueWith is given no
                 // scheduler.
@@ -128,9 +128,9 @@ namespace DalvaRio.Views
 
 
                             //LIMPANDO TODOS OS ARQUIVOS DE ANEXOS:
-                            App.Database.ClearAttachmentFileListAsync();
+                            await App.Database.ClearAttachmentFileListAsync();
                             //LIMPANDO CONFIGURACAO DE CALCULO DE PASSOS:
-                            App.Database.DeleteConfigTableAsync();
+                            await App.Database.DeleteConfigTableAsync();
                         }
                         catch (Exception)
                         {

@@ -44,7 +44,7 @@ namespace DalvaRio.Views
 			};
 			// The continuation does not run on the UI thread, so the cleanup below must not touch
 			// page controls.
-			Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(config).ContinueWith((task) =>
+			Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(config).ContinueWith(async (task) =>
 			{
 				// Result is true only when the user picks Ok; Cancel leaves the session and stored
 				// login data untouched.
@@ -83,8 +83,8 @@ namespace DalvaRio.Views
 						{
 							DependencyService.Get<IPedometer>().StopService();
 							MessagingCenter.Unsubscribe<DalvaRio.Models.Step>(this, "Step");
-							App.Database.ClearAttachmentFileListAsync();
-							App.Database.DeleteConfigTableAsync();
+							await App.Database.ClearAttachmentFileListAsync();
+							await App.Database.DeleteConfigTableAsync();
 
 						}
 						catch (Exception)

@@ -219,7 +219,7 @@ namespace DalvaRio.Views
 
             // The confirmation runs asynchronously. Returning true consumes the back press right
             // away, so the app closes only if the user confirms.
-            UserDialogs.Instance.ConfirmAsync(alertConfig).ContinueWith(task =>
+            UserDialogs.Instance.ConfirmAsync(alertConfig).ContinueWith(async task =>
             {
                 if (task.Result)
                 {
@@ -257,8 +257,8 @@ namespace DalvaRio.Views
                             DependencyService.Get<IPedometer>().StopService();
                             MessagingCenter.Unsubscribe<Step>(this, "Step");
 
-                            App.Database.ClearAttachmentFileListAsync();
-                            App.Database.DeleteConfigTableAsync();
+                            await App.Database.ClearAttachmentFileListAsync();
+                            await App.Database.DeleteConfigTableAsync();
                         }
                         catch (Exception) { }
                     }

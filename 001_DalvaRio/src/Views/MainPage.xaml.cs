@@ -67,7 +67,7 @@ namespace DalvaRio.Views
 			};
 
 			UserDialogs.Instance.ConfirmAsync(closeConfig)
-				.ContinueWith(task =>
+				.ContinueWith(async task =>
 				{
 					// The continuation runs on a thread-pool thread after the dialog closes, so
 					// everything below executes off the UI thread.
@@ -101,11 +101,8 @@ namespace DalvaRio.Views
 								var pedometerService = DependencyService.Get<IPedometer>();
 								pedometerService.StopService();
 								MessagingCenter.Unsubscribe<Step>(this, "Step");
-								// These database calls are not awaited, so the app can be finished
-								// while they are still pending and their exceptions bypass this
-								// catch.
-								App.Database.ClearAttachmentFileListAsync();
-								App.Database.DeleteConfigTableAsync();
+								await App.Database.ClearAttachmentFileListAsync();
+								await App.Database.DeleteConfigTableAsync();
 							}
 							catch (Exception)
 							{

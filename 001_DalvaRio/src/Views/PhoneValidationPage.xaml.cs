@@ -47,7 +47,7 @@ namespace DalvaRio.Views
             };
             // The continuation runs after the dialog closes, so the handler has already returned
             // by then; task.Result does not block here.
-            UserDialogs.Instance.ConfirmAsync(confirmConfig).ContinueWith(task =>
+            UserDialogs.Instance.ConfirmAsync(confirmConfig).ContinueWith(async task =>
             {
                 if (task.Result)
                 {
@@ -88,10 +88,8 @@ namespace DalvaRio.Views
 
                             MessagingCenter.Unsubscribe<Models.Step>(this, "Step");
 
-                            // These calls are not awaited, so the app may finish before they
-                            // complete.
-                            App.Database.ClearAttachmentFileListAsync();
-                            App.Database.DeleteConfigTableAsync();
+                            await App.Database.ClearAttachmentFileListAsync();
+                            await App.Database.DeleteConfigTableAsync();
 
                         }
                         catch (Exception)
