@@ -452,7 +452,7 @@ namespace DalvaRio.ViewModels
                             // the bar and its label can differ slightly.
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.Value))
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -558,7 +558,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = $"{Math.Truncate(Convert.ToDouble(item.Value))}:{Math.Round((Convert.ToDouble(item.Value) - Math.Truncate(Convert.ToDouble(item.Value))) * 60)}"
                             });
@@ -654,7 +654,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.ActivityValue))
                             {
-                                Label = item.PhysicalActivityRegisterDate.ToString("hh:mm"),
+                                Label = item.PhysicalActivityRegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.ActivityValue.ToString()
                             });
@@ -740,7 +740,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.Value))
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -830,7 +830,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -915,7 +915,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -1000,7 +1000,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -1094,7 +1094,7 @@ namespace DalvaRio.ViewModels
                             {
                                 ChartEntriesBarChart.Add(new Entry(item.SystolicValue)
                                 {
-                                    Label = item.RegisterDate.ToString("hh:mm"),
+                                    Label = item.RegisterDate.ToString("HH:mm"),
                                     Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                     ValueLabel = IsDiastolic ? item.DiastolicValue.ToString() : item.SystolicValue.ToString()
                                 });
