@@ -389,6 +389,7 @@ namespace DalvaRio.Tests
         [InlineData("1000 | 1000 | 1250 1300 | 1400", new[] { 250f, 150f })]
         [InlineData("1000 | 1000 1100 1200", new float[0])]
         [InlineData("1000 | 1000 | 1250 | 20 | 50", new[] { 250f, 30f })]
+        [InlineData("1000 | 1000 | 1250 20 | 50", new[] { 250f })]
         public void StepCounterSavesEachWindowsRise(string readings, float[] rows)
         {
             using (var app = AppHarness.Start())

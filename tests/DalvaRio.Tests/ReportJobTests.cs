@@ -66,6 +66,17 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A temperature under the chart's 30 °C floor still gives its report (the scale's step was zero, and the drawing never ended).</summary>
+        [Fact]
+        public void ChartReportOfATemperatureUnderTheFloorIsWritten()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.Run("tap CardImage\ntap DiaryImage\ntap Temperatura\ntap TapPlusIcon\ntype TempEntry 25\ntap ADICIONAR");
+                Assert.Contains("Relatório gerado com sucesso, deseja vizualizar o relatório?", app.Tap("Gerar Relatório"));
+            }
+        }
+
         [Theory]
         [InlineData("tap Relatórios\ntap GERAR", "Nenhum Item foi selecionado")]
         [InlineData("tap Glicemia\ntap \"Gerar Relatório\"", "toast: Não há dados.")]
