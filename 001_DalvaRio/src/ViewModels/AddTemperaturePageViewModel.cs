@@ -81,7 +81,7 @@ namespace DalvaRio.ViewModels {
                         var temperaturaFormatada = TemperatureValue;
 
                         if(TemperatureValue.Contains(".")) {
-                            temperaturaFormatada = TemperatureValue.Replace(".", ",");
+                            temperaturaFormatada = TemperatureValue.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                         }
 
                         // Both bounds are exclusive, so 20 and 50 are rejected while 36,5 passes.
@@ -149,6 +149,9 @@ namespace DalvaRio.ViewModels {
                                 navigationParams.Add("chartPageConfiguration", PageConfiguration);
                                 navigationParams.Add("currentDate", SelectedDate.ToString());
                                 await _navigationService.GoBackAsync(navigationParams);
+                            }
+                            else {
+                                UserDialogs.Instance.HideLoading();
                             }
                         }
                         else {

@@ -209,7 +209,7 @@ namespace DalvaRio.ViewModels
                                                         {
                                                             using (WebClient wc = new WebClient())
                                                             {
-                                                                var imageContent = wc.DownloadData(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
+                                                                var imageContent = await wc.DownloadDataTaskAsync(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
                                                                         .SelectToken("number")
                                                                         + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                                                 CurrentDependentUri = image.SaveDocument(((string)(jObject.SelectToken("items").FirstOrDefault()).SelectToken("number")).Split('/').LastOrDefault().ToString(), imageContent);
@@ -239,6 +239,8 @@ namespace DalvaRio.ViewModels
                                     {
                                         if (CurrentDependentUuid != item.Client.UuidPerson)
                                         {
+                                            CurrentDependentUri = null;
+                                            CurrentDependentName = item.Client.Name;
                                             using (HttpResponseMessage responseMessage = await ClinicalServices.GetPersonalDocuments(item.Client.UuidPerson))
                                             {
                                                 if (responseMessage.IsSuccessStatusCode)
@@ -254,7 +256,7 @@ namespace DalvaRio.ViewModels
                                                             {
                                                                 using (WebClient wc = new WebClient())
                                                                 {
-                                                                    var imageContent = wc.DownloadData(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
+                                                                    var imageContent = await wc.DownloadDataTaskAsync(new Uri((string)(jObject.SelectToken("items").FirstOrDefault())
                                                                             .SelectToken("number")
                                                                             + "?accessTokenKey=" + DalvaRioApplication.AccessTokenToLogin.AccessTokenKey));
                                                                     CurrentDependentUri = image.SaveDocument(((string)(jObject.SelectToken("items").FirstOrDefault()).SelectToken("number")).Split('/').LastOrDefault().ToString(), imageContent);

@@ -452,7 +452,7 @@ namespace DalvaRio.ViewModels
                             // the bar and its label can differ slightly.
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.Value))
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -558,7 +558,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = $"{Math.Truncate(Convert.ToDouble(item.Value))}:{Math.Round((Convert.ToDouble(item.Value) - Math.Truncate(Convert.ToDouble(item.Value))) * 60)}"
                             });
@@ -654,7 +654,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.ActivityValue))
                             {
-                                Label = item.PhysicalActivityRegisterDate.ToString("hh:mm"),
+                                Label = item.PhysicalActivityRegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.ActivityValue.ToString()
                             });
@@ -740,7 +740,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry((float)Convert.ToInt32(item.Value))
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -830,7 +830,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -915,7 +915,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -1000,7 +1000,7 @@ namespace DalvaRio.ViewModels
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
-                                Label = item.RegisterDate.ToString("hh:mm"),
+                                Label = item.RegisterDate.ToString("HH:mm"),
                                 Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                 ValueLabel = item.Value.ToString()
                             });
@@ -1094,7 +1094,7 @@ namespace DalvaRio.ViewModels
                             {
                                 ChartEntriesBarChart.Add(new Entry(item.SystolicValue)
                                 {
-                                    Label = item.RegisterDate.ToString("hh:mm"),
+                                    Label = item.RegisterDate.ToString("HH:mm"),
                                     Color = SKColor.Parse(ColorHelper.GetHexString(PageConfiguration.GraphicColor)),
                                     ValueLabel = IsDiastolic ? item.DiastolicValue.ToString() : item.SystolicValue.ToString()
                                 });
@@ -1632,13 +1632,14 @@ namespace DalvaRio.ViewModels
                             // The upload succeeded but the composition did not, so the bytes are
                             // still kept locally, marked not persisted, together with the uploaded
                             // URL.
-                            SaveFileLocaly(fileName, file, FileType.Report, false, composition.Response.Id, name, result.Response.Url);
+                            SaveFileLocaly(fileName, file, FileType.Report, false, composition.Response?.Id, name, result.Response.Url);
 
                             #endregion
 
+                            Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                             await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(new Acr.UserDialogs.AlertConfig()
                             {
-                                Message = result.Error.Description
+                                Message = composition.Error.Description
                             });
                         }
                     }
@@ -1648,10 +1649,11 @@ namespace DalvaRio.ViewModels
 
                         // The upload failed, so the local copy is saved not persisted, with no
                         // composition id and no description.
-                        SaveFileLocaly(fileName, file, FileType.Report, false, "", "", result.Response.Url);
+                        SaveFileLocaly(fileName, file, FileType.Report, false, "", "", result.Response?.Url);
 
                         #endregion
 
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                         await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(new Acr.UserDialogs.AlertConfig()
                         {
                             Title = "Alerta",
@@ -1691,7 +1693,7 @@ namespace DalvaRio.ViewModels
                 FileType = fileType.ToString(),
                 IsPersisted = isPersisted,
                 ImageOriginDate = dateTimeMethods.ConvertDateTimeToISOStringFormat(System.DateTime.Now, false),
-                DocsUpHashValue = docsUpUriHash.Split('/').LastOrDefault(),
+                DocsUpHashValue = docsUpUriHash?.Split('/').LastOrDefault(),
                 EhrID = DalvaRioApplication.EHRInfo.Id,
                 Uri = docsUpUriHash
             };

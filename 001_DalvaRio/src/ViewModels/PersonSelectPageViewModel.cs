@@ -106,7 +106,8 @@ namespace DalvaRio.ViewModels
                 {
                     if (_schedule != null
                         && _schedule.Professional != null
-                        && _schedule.Professional.ServiceCalendars != null)
+                        && _schedule.Professional.ServiceCalendars != null
+                        && _schedule.Professional.ServiceCalendars.Any())
                     {
                         // Only the first service calendar is consulted. A value of "1" allows
                         // several people at once, up to the limit.
@@ -317,9 +318,9 @@ namespace DalvaRio.ViewModels
                                             using (var webClient = new WebClient())
                                             {
                                                 // The access token is appended to the address as a
-                                                // query parameter. DownloadData blocks until the
+                                                // query parameter. The download is awaited until the
                                                 // bytes arrive.
-                                                var _stream = webClient.DownloadData(new Uri($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).ToString()}?accessTokenKey={DalvaRioApplication.AccessTokenToLogin.AccessTokenKey}"));
+                                                var _stream = await webClient.DownloadDataTaskAsync(new Uri($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).ToString()}?accessTokenKey={DalvaRioApplication.AccessTokenToLogin.AccessTokenKey}"));
                                                 uriDependent = image.SaveDocument($"{((string)documentos.SelectToken("items").FirstOrDefault().SelectToken("number")).Split('/').LastOrDefault()}", _stream);
                                                 _stream = null;
                                             }

@@ -62,6 +62,7 @@ namespace DalvaRio.Service.AsyncOff
                 database.CreateTableAsync<PersonToNotifyTable>().Wait();
 
                 database.CreateTableAsync<ConfigPedometerTable>().Wait();
+                database.CreateTableAsync<DistanceTable>().Wait();
 
                 database.CreateTableAsync<SyncDataToAnalize>().Wait();
                 database.CreateTableAsync<SyncDataToAnalizeItemsList>().Wait();
@@ -128,19 +129,19 @@ namespace DalvaRio.Service.AsyncOff
 
         #region ConfigPedometerTable
         /// <summary>
-        /// Returns void and does not await, so callers cannot know when the rows are gone and any
-        /// failure is lost; a read right after may still see old rows.
+        /// Hands back the delete's task, so callers can wait until the rows are gone and see any
+        /// failure.
         /// </summary>
-        public void DeleteConfigTableAsync()
+        public Task<int> DeleteConfigTableAsync()
         {
             // Deletes only rows with Id above zero, so a row stored with Id zero or below
             // survives.
-            database.Table<ConfigPedometerTable>().DeleteAsync(arg => arg.Id > 0);
+            return database.Table<ConfigPedometerTable>().DeleteAsync(arg => arg.Id > 0);
         }
 
         /// <summary>
-        /// DistanceTable has no CreateTableAsync above, so these distance queries rely on that
-        /// table already existing in the database file.
+        /// DistanceTable is created in the constructor along with the other tables, so these
+        /// distance queries can run on a new database file.
         /// </summary>
         public Task<List<DistanceTable>> GetListOfDistanceTableAsync(string userUuid)
         {
