@@ -207,10 +207,10 @@ namespace DalvaRio.ViewModels
                 string personUuid = DalvaRioApplication.LoginUserInfo.UuidPerson;
                 var dateTimeMethods = new DateTimeMethods();
 
-                if (_config.PeploGrouUuid == null)
+                if (_config.PeopleGroupUuid == null)
                 {
                     var responseGroup = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed, DalvaRioApplication.AccessTokenToLogin);
-                    _config.PeploGrouUuid = responseGroup.Response.Uuid.ToString();
+                    _config.PeopleGroupUuid = responseGroup.Response.Uuid.ToString();
                 }
 
                 var uploads = new List<Func<Task<bool>>>();
@@ -329,7 +329,7 @@ namespace DalvaRio.ViewModels
                         Definitive = "true",
                         Party_Self = "true",
                         Type = "PERSON",
-                        Namespace = _config.PeploGrouUuid,
+                        Namespace = _config.PeopleGroupUuid,
                         Value = personUuid
                     };
                     uploads.Add(() => SendRecordAsync(allergy, allergy.RegisterDate, (start, end) => ClinicalServices.DailyHealthAllergy(request, start, end, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.EHRInfo), id => { allergy.ObjectUuid = id; allergy.SendDate = DateTime.Now; allergy.SyncStatus = true; }));
@@ -347,7 +347,7 @@ namespace DalvaRio.ViewModels
                         Definitive = "true",
                         Party_Self = "true",
                         Type = "PERSON",
-                        Namespace = _config.PeploGrouUuid,
+                        Namespace = _config.PeopleGroupUuid,
                         Value = personUuid
                     };
                     uploads.Add(() => SendRecordAsync(medicine, medicine.RegisterDate, (start, end) => ClinicalServices.DailyHealthMedicine(request, start, end, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.EHRInfo), id => { medicine.ObjectUuid = id; medicine.SendDate = DateTime.Now; medicine.SyncStatus = true; }));
@@ -358,7 +358,7 @@ namespace DalvaRio.ViewModels
                     var request = new HealthHistoryRequest
                     {
                         SubjectId = personUuid,
-                        SubjectNamespace = _config.PeploGrouUuid,
+                        SubjectNamespace = _config.PeopleGroupUuid,
                         Type = "PERSON",
                         Party_Self = "true",
                         Definitive = "true",
@@ -374,7 +374,7 @@ namespace DalvaRio.ViewModels
                     var request = new BloodMatchRequest
                     {
                         UuidPerson = personUuid,
-                        UuidDomain = _config.PeploGrouUuid,
+                        UuidDomain = _config.PeopleGroupUuid,
                         RefType = "PERSON",
                         LifeCycle = "true",
                         JsonFormat = "JSON_FLAT",
@@ -425,7 +425,7 @@ namespace DalvaRio.ViewModels
             return new PersonDailyHealthRequest
             {
                 UuidPerson = personUuid,
-                UuidDomain = _config.PeploGrouUuid,
+                UuidDomain = _config.PeopleGroupUuid,
                 RefType = "PERSON",
                 LifeCycle = "true",
                 JsonFormat = "JSON_FLAT",

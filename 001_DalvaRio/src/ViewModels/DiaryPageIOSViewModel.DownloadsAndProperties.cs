@@ -34,11 +34,11 @@ namespace DalvaRio.ViewModels
 
                 // The group uuid is fetched once and then cached in _config. An empty string is
                 // not fetched again, but the download below is skipped.
-                if (_config.PeploGrouUuid == null)
+                if (_config.PeopleGroupUuid == null)
                 {
                     var responseUserGroupInfo = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed,
                         DalvaRioApplication.AccessTokenToLogin);
-                    _config.PeploGrouUuid = responseUserGroupInfo.Response.Uuid.ToString();
+                    _config.PeopleGroupUuid = responseUserGroupInfo.Response.Uuid.ToString();
                 }
 
 
@@ -57,7 +57,7 @@ namespace DalvaRio.ViewModels
                 ReceiveHasMorePage = false;
 
                 // Without a group uuid nothing is requested, and the method still returns true.
-                if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+                if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
                 {
                     var responseHealthHistory = new CompositionListResponse();
                     // syncAll asks for everything after _afterDate with no period. Otherwise the
@@ -69,7 +69,7 @@ namespace DalvaRio.ViewModels
                         responseHealthHistory = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             IsPartySelf = 1,
                             ContentJson = 1,
                             AfterDateComposition = dateTimeMethods.ConvertDateTimeToISOStringFormat(_afterDate),
@@ -84,7 +84,7 @@ namespace DalvaRio.ViewModels
                         responseHealthHistory = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(DateTime.MinValue.Date),
                             EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
                             IsPartySelf = 1,
@@ -185,11 +185,11 @@ namespace DalvaRio.ViewModels
                 var listOfMedicine = await App.Database.GetListOfMedicineInfoByUuidAsync(DalvaRioApplication.LoginUserInfo.Uuid);
                 var dateTimeMethods = new DateTimeMethods();
 
-                if (_config.PeploGrouUuid == null)
+                if (_config.PeopleGroupUuid == null)
                 {
                     var responseUserGroupInfo = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed,
                         DalvaRioApplication.AccessTokenToLogin);
-                    _config.PeploGrouUuid = responseUserGroupInfo.Response.Uuid.ToString();
+                    _config.PeopleGroupUuid = responseUserGroupInfo.Response.Uuid.ToString();
                 }
 
                 if (DalvaRioConfiguration.IsDebug)
@@ -203,7 +203,7 @@ namespace DalvaRio.ViewModels
 
                 ReceiveHasMorePage = false;
 
-                if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+                if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
                 {
                     var responseMedicine = new CompositionListResponse();
                     if (syncAll)
@@ -211,7 +211,7 @@ namespace DalvaRio.ViewModels
                         responseMedicine = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             IsPartySelf = 1,
                             ContentJson = 1,
                             Page = _page,
@@ -226,7 +226,7 @@ namespace DalvaRio.ViewModels
                         responseMedicine = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(DateTime.MinValue.Date),
                             EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
                             IsPartySelf = 1,

@@ -69,12 +69,12 @@ namespace DalvaRio.ViewModels
                 // The people group is looked up once and kept in _config. An empty string passes
                 // this null check but then skips the request below, so it is never looked up
                 // again.
-                if (_config.PeploGrouUuid == null)
+                if (_config.PeopleGroupUuid == null)
                 {
                     // responseGroup.Response is read without a check, so a failed lookup throws
                     // and the method goes to the catch.
                     var responseGroup = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed, DalvaRioApplication.AccessTokenToLogin);
-                    _config.PeploGrouUuid = responseGroup.Response.Uuid.ToString();
+                    _config.PeopleGroupUuid = responseGroup.Response.Uuid.ToString();
                 }
                     
 
@@ -88,7 +88,7 @@ namespace DalvaRio.ViewModels
                 }
 
                 #endregion
-                if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+                if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
                 {
                     ReceiveHasMorePage = false;
                     var response = new CompositionListResponse();
@@ -101,7 +101,7 @@ namespace DalvaRio.ViewModels
                         response = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             PeriodAttribute = "dateRegister",                            
                             IsPartySelf = 1,
                             ContentJson = 1,
@@ -116,7 +116,7 @@ namespace DalvaRio.ViewModels
                         response = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             PeriodAttribute = "dateEvent",
                             StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormatStart(dateTime, true),
                             EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
@@ -620,10 +620,10 @@ namespace DalvaRio.ViewModels
 
                 var dateTimeMethods = new DateTimeMethods();
 
-                if (_config.PeploGrouUuid == null)
+                if (_config.PeopleGroupUuid == null)
                 {
                     var responseGroup = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed, DalvaRioApplication.AccessTokenToLogin);
-                    _config.PeploGrouUuid = responseGroup.Response.Uuid.ToString();
+                    _config.PeopleGroupUuid = responseGroup.Response.Uuid.ToString();
                 }
                 if (DalvaRioConfiguration.IsDebug && syncDataToAnalize != null)
                 {
@@ -632,7 +632,7 @@ namespace DalvaRio.ViewModels
                 }
 
                 ReceiveHasMorePage = false;
-                if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+                if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
                 {
                     var responseAllergy = new CompositionListResponse();
                     if (syncAll)
@@ -640,7 +640,7 @@ namespace DalvaRio.ViewModels
                         responseAllergy = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,                            
+                            Namespace = _config.PeopleGroupUuid,                            
                             IsPartySelf = 1,
                             ContentJson = 1,
                             Page = _page,
@@ -657,7 +657,7 @@ namespace DalvaRio.ViewModels
                         responseAllergy = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
                         {
                             EhrId = DalvaRioApplication.EHRInfo.Id,
-                            Namespace = _config.PeploGrouUuid,
+                            Namespace = _config.PeopleGroupUuid,
                             StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(DateTime.MinValue.Date, false),
                             EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
                             IsPartySelf = 1,

@@ -34,10 +34,10 @@ namespace DalvaRio.ViewModels
 
 				// The group uuid is fetched once and cached in _config. A failed lookup throws
 				// here and the method returns false.
-				if (_config.PeploGrouUuid == null)
+				if (_config.PeopleGroupUuid == null)
 				{
 					var responsePeopleGroupByDocument = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed, DalvaRioApplication.AccessTokenToLogin);
-					_config.PeploGrouUuid = responsePeopleGroupByDocument.Response.Uuid.ToString();
+					_config.PeopleGroupUuid = responsePeopleGroupByDocument.Response.Uuid.ToString();
 				}
 
 				// This runs only when the IsDebug flag is set and a sync record is passed. The
@@ -54,7 +54,7 @@ namespace DalvaRio.ViewModels
 				#region Sync Health History
 				// Without a group uuid no request is made, and the method returns true with
 				// nothing saved.
-				if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+				if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
 				{
 					var responseHealthHistory = new CompositionListResponse();
 
@@ -64,7 +64,7 @@ namespace DalvaRio.ViewModels
 						responseHealthHistory = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
 						{
 							EhrId = DalvaRioApplication.EHRInfo.Id,
-							Namespace = _config.PeploGrouUuid,
+							Namespace = _config.PeopleGroupUuid,
 							IsPartySelf = 1,
 							ContentJson = 1,
 							AfterDateComposition = dateTimeMethods.ConvertDateTimeToISOStringFormat(_afterDate, false),
@@ -79,7 +79,7 @@ namespace DalvaRio.ViewModels
 						responseHealthHistory = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
 						{
 							EhrId = DalvaRioApplication.EHRInfo.Id,
-							Namespace = _config.PeploGrouUuid,
+							Namespace = _config.PeopleGroupUuid,
 							StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat( new DateTime().Date, false),
 							EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
 							IsPartySelf = 1,
@@ -182,10 +182,10 @@ namespace DalvaRio.ViewModels
 				var listOfMedicine = await App.Database.GetListOfMedicineInfoByUuidAsync(DalvaRioApplication.LoginUserInfo.Uuid);
 				DateTimeMethods dateTimeMethods = new DateTimeMethods();
 
-				if (_config.PeploGrouUuid == null)
+				if (_config.PeopleGroupUuid == null)
 				{
 					var responsePeopleGroupByDocument = await UserServices.GetPeopleGroupByDocument(DalvaRioApplication.LoginUserInfo.DomainUsed, DalvaRioApplication.AccessTokenToLogin);
-					_config.PeploGrouUuid = responsePeopleGroupByDocument.Response.Uuid.ToString();
+					_config.PeopleGroupUuid = responsePeopleGroupByDocument.Response.Uuid.ToString();
 				}
 
 				if (DalvaRioConfiguration.IsDebug)
@@ -198,7 +198,7 @@ namespace DalvaRio.ViewModels
 				}
 
 				#region Sync Medicine 
-				if (!string.IsNullOrEmpty(_config.PeploGrouUuid))
+				if (!string.IsNullOrEmpty(_config.PeopleGroupUuid))
 				{
 					var responseMedicine = new CompositionListResponse();
 
@@ -207,7 +207,7 @@ namespace DalvaRio.ViewModels
 						responseMedicine = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
 						{
 							EhrId = DalvaRioApplication.EHRInfo.Id,
-							Namespace = _config.PeploGrouUuid,
+							Namespace = _config.PeopleGroupUuid,
 							IsPartySelf = 1,
 							ContentJson = 1,
 							Page = _page,
@@ -222,7 +222,7 @@ namespace DalvaRio.ViewModels
 						responseMedicine = await ClinicalServices.GetCompositionsByTemplate(new CompositionByTemplateRequest()
 						{
 							EhrId = DalvaRioApplication.EHRInfo.Id,
-							Namespace = _config.PeploGrouUuid,
+							Namespace = _config.PeopleGroupUuid,
 							StartPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(new DateTime().Date, false),
 							EndPeriod = dateTimeMethods.ConvertDateTimeToISOStringFormat(dateTime, true),
 							IsPartySelf = 1,

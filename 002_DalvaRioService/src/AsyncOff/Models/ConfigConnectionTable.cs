@@ -13,7 +13,8 @@ namespace DalvaRio.Service.AsyncOff.Models
         public int Id { get; set; }
         public string EhrUuid { get; set; }
         public string PersonUuid { get; set; }
-        public string PeploGrouUuid { get; set; }
+        [Column("PeploGrouUuid")]
+        public string PeopleGroupUuid { get; set; }
         /// <summary>
         /// Numeric option codes; their meanings are defined outside this class.
         /// </summary>
