@@ -64,8 +64,8 @@ namespace DalvaRio
                 // value, so the id stays stable across launches until preferences are cleared.
                 if (prefs.GetString("DeviceUuid") == null)
                 {
-                    Guid uiqueDeviceGuid = Guid.NewGuid();
-                    prefs.PutString("DeviceUuid", uiqueDeviceGuid.ToString());
+                    Guid uniqueDeviceGuid = Guid.NewGuid();
+                    prefs.PutString("DeviceUuid", uniqueDeviceGuid.ToString());
                     // Both branches build the same string from the stored preference. The shape is
                     // "Idiom;Platform_Version;Manufacturer_Model;deviceUuid_<guid>", for example
                     // "Phone;Android_10;Maker_Model;deviceUuid_…". It is URL-encoded, so each ';'
@@ -78,8 +78,8 @@ namespace DalvaRio
                 }
                 // This call sits in the same try block, so a failure while building the device id
                 // also skips reading the version.
-                IAppVersion aver = DependencyService.Get<IAppVersion>();
-                DalvaRioApplication.ApplicationRegisterVersion = aver.GetVersion();
+                IAppVersion appVersion = DependencyService.Get<IAppVersion>();
+                DalvaRioApplication.ApplicationRegisterVersion = appVersion.GetVersion();
             }
             catch (Exception)
             {

@@ -34,7 +34,7 @@ namespace DalvaRio.Service
             /// per request.
             /// </summary>
             [JsonProperty("[openEHR-EHR-COMPOSITION.medication_list.v1]/content[openEHR-EHR-SECTION.adhoc.v1]/items[openEHR-EHR-EVALUATION.medication_summary.v0]/data[at0001]/items[at0023][openEHR-EHR-CLUSTER.medication_anvisa.v1]:0/items[at0132]/value")]
-            public string MediniceName { get; set; }
+            public string MedicineName { get; set; }
             /// <summary>
             /// Same first cluster as the medicine name, item at0159.
             /// </summary>

@@ -210,24 +210,24 @@ namespace DalvaRio.Controls
                                 e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "png" ||
                                 e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "gif")
                             {
-                                NavigationParameters paramere1 = new NavigationParameters();
-                                paramere1.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                paramere1.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
-                                paramere1.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
-                                paramere1.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
-                                viewModel._navigationService.NavigateAsync("ViewImage", paramere1);
+                                NavigationParameters parameters = new NavigationParameters();
+                                parameters.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
+                                parameters.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
+                                parameters.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
+                                parameters.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
+                                viewModel._navigationService.NavigateAsync("ViewImage", parameters);
                             }
                             else if (e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "pdf")
                             {
                                 Images images = new Images();
                                 var path = images.GetDocumentUriByName(e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                NavigationParameters paramere1 = new NavigationParameters();
-                                paramere1.Add("SelectedPdf", path);
-                                paramere1.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                paramere1.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
-                                paramere1.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
-                                paramere1.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
-                                viewModel._navigationService.NavigateAsync("PdfViewPage", paramere1);
+                                NavigationParameters parameters = new NavigationParameters();
+                                parameters.Add("SelectedPdf", path);
+                                parameters.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
+                                parameters.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
+                                parameters.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
+                                parameters.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
+                                viewModel._navigationService.NavigateAsync("PdfViewPage", parameters);
                             }
                             else if (e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "doc" ||
                                      e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "docx")
@@ -270,12 +270,12 @@ namespace DalvaRio.Controls
                                 e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "png" ||
                                 e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "gif")
                             {
-                                NavigationParameters paramere1 = new NavigationParameters();
-                                paramere1.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                paramere1.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
-                                paramere1.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
-                                paramere1.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
-                                viewModel._navigationService.NavigateAsync("ViewImage", paramere1);
+                                NavigationParameters parameters = new NavigationParameters();
+                                parameters.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
+                                parameters.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
+                                parameters.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
+                                parameters.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
+                                viewModel._navigationService.NavigateAsync("ViewImage", parameters);
                                 // Only a tile in the second column also asks the file service to
                                 // open the image in the device gallery.
                                 DependencyService.Get<IFileService>().OpenOnGalleryAsync(e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName, e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileType);
@@ -285,13 +285,13 @@ namespace DalvaRio.Controls
                             {
                                 Images images = new Images();
                                 var path = images.GetDocumentUriByName(e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                NavigationParameters paramere1 = new NavigationParameters();
-                                paramere1.Add("SelectedPdf", path);
-                                paramere1.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
-                                paramere1.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
-                                paramere1.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
-                                paramere1.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
-                                viewModel._navigationService.NavigateAsync("PdfViewPage", paramere1);
+                                NavigationParameters parameters = new NavigationParameters();
+                                parameters.Add("SelectedPdf", path);
+                                parameters.Add("imageName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.ToString());
+                                parameters.Add("imageUri", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ImageUri.ToString());
+                                parameters.Add("providerName", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).ProviderName.ToString());
+                                parameters.Add("compositionUuid", e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).CompositionUuid.ToString());
+                                viewModel._navigationService.NavigateAsync("PdfViewPage", parameters);
                             }
                             else if (e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "doc" ||
                                      e.NewItems.Cast<AttachmentGalleryModel>().ElementAt(0).FileName.Split('.').LastOrDefault() == "docx")

@@ -585,10 +585,10 @@ namespace DalvaRio.Models
         /// </summary>
         public async void DeleteNotification(object e)
         {
-            NotificationsObject teste = e as NotificationsObject;
-            Notifications test = await App.Database.GetNotificationByValueAsync(teste.NotificationValue);
-            if (test != null)
-                await App.Database.DeleteNotificationByIdAsync(test.Id);
+            NotificationsObject notificationObject = e as NotificationsObject;
+            Notifications notification = await App.Database.GetNotificationByValueAsync(notificationObject.NotificationValue);
+            if (notification != null)
+                await App.Database.DeleteNotificationByIdAsync(notification.Id);
             await LoadNotifications();
         }
         #endregion

@@ -18,24 +18,24 @@ namespace DalvaRio.Utils
 
         public string ConvertDateTimeToISOStringFormat(DateTime date, bool isEndDate = false)
         {
-            var cult = SignedOffset(date);
+            var offset = SignedOffset(date);
             string isoDate = null;
             if (isEndDate == false)
             {
-                cult = cult.Replace(":", "");
-                cult = cult.Remove(cult.Length - 2);
+                offset = offset.Replace(":", "");
+                offset = offset.Remove(offset.Length - 2);
                 // Milliseconds have 1 to 3 digits, so with "-0300" the result is 22 to 24
                 // characters long. These are the lengths that ConvertStringToISODateTimeFormat
                 // accepts.
-                isoDate = date.ToString("yyyyMMdd'T'HHmmss,") + date.Millisecond.ToString() + cult;
+                isoDate = date.ToString("yyyyMMdd'T'HHmmss,") + date.Millisecond.ToString() + offset;
             }
             else
             {
-                cult = cult.Replace(":", "");
-                cult = cult.Remove(cult.Length - 2);
+                offset = offset.Replace(":", "");
+                offset = offset.Remove(offset.Length - 2);
                 // End-of-day form: the time is fixed at 23:59:59,999. When isEndDate is false, the
                 // real time is used.
-                isoDate = date.ToString("yyyyMMdd'T'235959,999")+cult;
+                isoDate = date.ToString("yyyyMMdd'T'235959,999")+offset;
             }
 
             return isoDate;
@@ -43,20 +43,20 @@ namespace DalvaRio.Utils
 
         public string ConvertDateTimeToISOStringFormatStart(DateTime date, bool isStartDate)
         {
-            var cult = SignedOffset(date);
+            var offset = SignedOffset(date);
             string isoDate = null;
             if (isStartDate == false)
             {
-                cult = cult.Replace(":", "");
-                cult = cult.Remove(cult.Length - 2);
-                isoDate = date.ToString("yyyyMMdd'T'HHmmss,") + date.Millisecond.ToString() + cult;
+                offset = offset.Replace(":", "");
+                offset = offset.Remove(offset.Length - 2);
+                isoDate = date.ToString("yyyyMMdd'T'HHmmss,") + date.Millisecond.ToString() + offset;
             }
             else
             {
-                cult = cult.Replace(":", "");
-                cult = cult.Remove(cult.Length - 2);
+                offset = offset.Replace(":", "");
+                offset = offset.Remove(offset.Length - 2);
                 // Start-of-day form: the time is fixed at 00:00:00,000.
-                isoDate = date.ToString("yyyyMMdd'T'000000,000") + cult;
+                isoDate = date.ToString("yyyyMMdd'T'000000,000") + offset;
             }
 
             return isoDate;
@@ -72,11 +72,11 @@ namespace DalvaRio.Utils
                 == DateTime.Now.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture);
             if (tempDate)
             {
-                var cult = SignedOffset(date);
-                cult = cult.Replace(":", "");
-                cult = cult.Remove(cult.Length - 2);
+                var offset = SignedOffset(date);
+                offset = offset.Replace(":", "");
+                offset = offset.Remove(offset.Length - 2);
 
-                var isoDate = date.ToString("yyyyMMdd") + DateTime.Now.ToString("'T'HHmmss,") + date.Millisecond.ToString() + cult;
+                var isoDate = date.ToString("yyyyMMdd") + DateTime.Now.ToString("'T'HHmmss,") + date.Millisecond.ToString() + offset;
                 return ConvertStringToISODateTimeFormat(isoDate);
             }
 
@@ -132,9 +132,9 @@ namespace DalvaRio.Utils
         /// </summary>
         public string GetTimeZone()
         {
-            var cult = SignedOffset(DateTime.Now);
-            cult = cult.Replace(":", "");
-            return cult.Remove(cult.Length - 2);
+            var offset = SignedOffset(DateTime.Now);
+            offset = offset.Replace(":", "");
+            return offset.Remove(offset.Length - 2);
 
         }
 

@@ -71,9 +71,9 @@ namespace DalvaRio.Utils
                         }
                         break;
                     case "BloodPressure":
-                        List<BloodPressureInfo> listOfBloodPreasures = (List<BloodPressureInfo>)_globalList;
+                        List<BloodPressureInfo> listOfBloodPressures = (List<BloodPressureInfo>)_globalList;
 
-                        foreach (var blood in listOfBloodPreasures)
+                        foreach (var blood in listOfBloodPressures)
                         {
                             blood.Favorite = _isToogled;
                             await App.Database.UpdateObjectAsync(blood);

@@ -844,7 +844,7 @@ namespace DalvaRio.Utils
                 }
             }
 
-            var informationOrdredByDate = information.OrderBy(arg => arg.RegisterDate).Where(arg => arg.RegisterDate.Date.CompareTo(firstDay.Date) >= 0 && arg.RegisterDate.Date.CompareTo(lastDay.Date) <= 0).OrderBy(o => o.RegisterDate).ToList();
+            var informationOrderedByDate = information.OrderBy(arg => arg.RegisterDate).Where(arg => arg.RegisterDate.Date.CompareTo(firstDay.Date) >= 0 && arg.RegisterDate.Date.CompareTo(lastDay.Date) <= 0).OrderBy(o => o.RegisterDate).ToList();
 
             DateTime month = DateTime.MinValue;
 
@@ -859,7 +859,7 @@ namespace DalvaRio.Utils
 
             List<SoloInformation> listByDate = new List<SoloInformation>();
 
-            foreach (var info in informationOrdredByDate)
+            foreach (var info in informationOrderedByDate)
             {
                 // A new month flushes the previous month's entries first; on the first entry the
                 // list is empty, so the DateTime.MinValue placeholder is never printed.

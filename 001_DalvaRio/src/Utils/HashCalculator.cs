@@ -14,8 +14,7 @@ namespace DalvaRio.Utils
            {
                using (MemoryStream stream = new MemoryStream(arquivo))
                {
-                   var teste = md5.ComputeHash(stream);
-                   return teste;
+                   return md5.ComputeHash(stream);
                }
            }
        } public byte[] CalcularHash(Stream arquivo)

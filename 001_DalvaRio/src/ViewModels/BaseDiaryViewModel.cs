@@ -339,7 +339,7 @@ namespace DalvaRio.ViewModels
                 {
                     var request = new MedicineRequest
                     {
-                        MediniceName = medicine.Name,
+                        MedicineName = medicine.Name,
                         AnvisaRegister = medicine.AnvisaRegister,
                         AnvisaProcess = medicine.AnvisaProcess,
                         StartDateConsumeMedicine = dateTimeMethods.ConvertDateTimeToISOStringFormat(medicine.StartDateConsumeMedicine),

@@ -989,14 +989,14 @@ namespace DalvaRio.ViewModels
 
             if (_type == "HeartRate" && _globalList != null)
             {
-                var heartRatinfoList = ((List<HeartRateInfo>)_globalList)
+                var heartRateInfoList = ((List<HeartRateInfo>)_globalList)
                             .Where(arg => arg.RegisterDate.Date >= startDate.Date && arg.RegisterDate.Date <= endDate.Date)
                             .ToList();
 
                 switch (_period)
                 {
                     case "dayTapped":
-                        foreach (HeartRateInfo item in heartRatinfoList)
+                        foreach (HeartRateInfo item in heartRateInfoList)
                         {
                             ChartEntriesBarChart.Add(new Entry(item.Value)
                             {
@@ -1006,9 +1006,9 @@ namespace DalvaRio.ViewModels
                             });
                         }
 
-                        if (heartRatinfoList.Any())
+                        if (heartRateInfoList.Any())
                         {
-                            var finalItem = heartRatinfoList.LastOrDefault();
+                            var finalItem = heartRateInfoList.LastOrDefault();
 
                             LastRegisterValue = finalItem.Value.ToString();
                         }
@@ -1019,7 +1019,7 @@ namespace DalvaRio.ViewModels
 
                         for (int i = 0; i < 7; i++)
                         {
-                            List<HeartRateInfo> temp = heartRatinfoList.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempWeekDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
+                            List<HeartRateInfo> temp = heartRateInfoList.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempWeekDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
 
                             tempWeekDate = tempWeekDate.AddDays(1);
                             if (temp.Any())
@@ -1039,7 +1039,7 @@ namespace DalvaRio.ViewModels
                         var month = tempMonthDate.Month;
                         for (int i = 1; i <= DateTime.DaysInMonth(year, month); i++)
                         {
-                            List<HeartRateInfo> temp = heartRatinfoList.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempMonthDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
+                            List<HeartRateInfo> temp = heartRateInfoList.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempMonthDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
 
                             tempMonthDate = tempMonthDate.AddDays(1);
                             if (temp.Any())
@@ -1057,7 +1057,7 @@ namespace DalvaRio.ViewModels
 
                         for (int i = 1; i <= 12; i++)
                         {
-                            List<HeartRateInfo> temp = heartRatinfoList.Where(arg => arg.RegisterDate.Date.Month == tempYearDate.Date.Month).ToList();
+                            List<HeartRateInfo> temp = heartRateInfoList.Where(arg => arg.RegisterDate.Date.Month == tempYearDate.Date.Month).ToList();
 
                             tempYearDate = tempYearDate.AddMonths(1);
                             if (temp.Any())

@@ -119,7 +119,7 @@ namespace DalvaRio.ViewModels
       // FileName is built from the accent-handled name with spaces replaced by underscores, plus
       // the text after the last dot, lower-cased. For example, "Exame.PDF" ends in ".pdf". A name
       // with no dot repeats the whole name as its extension.
-      AttachmentFile attm = new AttachmentFile()
+      AttachmentFile attachmentFile = new AttachmentFile()
       {
         FileName = strFunc.RemoveAll(images.ReturnDocumentNameWithAccents(fileName)).Replace(' ', '_') + "." + fileName.Split('.').LastOrDefault().ToLower(),
         Description = "TesteName",
@@ -133,7 +133,7 @@ namespace DalvaRio.ViewModels
 
 
       // The database record is written before the file itself.
-      await App.Database.SaveAttachmentFileAsync(attm);
+      await App.Database.SaveAttachmentFileAsync(attachmentFile);
       // Without a URI hash, the file on disk uses the same normalised name as the record.
       if (string.IsNullOrEmpty(docsUpUriHash))
       {

@@ -272,7 +272,7 @@ namespace DalvaRio.ViewModels
                                 // A body that fails to parse throws, and the catch block ends the
                                 // whole download.
                                 var medicineInfoParameter = JsonConvert.DeserializeObject<MedicineRequest>(registeredMedicine.Content);
-                                model.Name = medicineInfoParameter.MediniceName;
+                                model.Name = medicineInfoParameter.MedicineName;
                                 model.ReceiveDate = dateTime;
                                 model.UserUuid = DalvaRioApplication.LoginUserInfo.Uuid;
                                 model.SyncStatus = true;

@@ -271,7 +271,7 @@ namespace DalvaRio.ViewModels
 
 								MedicineRequest request = JsonConvert.DeserializeObject<MedicineRequest>(item.Content);
 
-								model.Name = request.MediniceName;
+								model.Name = request.MedicineName;
 								model.ReceiveDate = dateTime;
 								model.UserUuid = DalvaRioApplication.LoginUserInfo.Uuid;
 								model.SyncStatus = true;
@@ -320,184 +320,184 @@ namespace DalvaRio.ViewModels
 		#region EQUALS LIQUID
 		public bool ContainsLiquidInfoByObjectUuid(string objectUuid, List<LiquidInfo> liquidInfos)
 		{
-			var lountLiquid = false;
+			var foundLiquid = false;
 
 			// Matching is by substring, not equality, and rows whose ObjectUuid is null are
 			// skipped. A null objectUuid makes string.Contains throw ArgumentNullException. The
 			// other Contains methods below follow the same rule.
 			if (liquidInfos.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				lountLiquid = true;
+				foundLiquid = true;
 			}
 
-			return lountLiquid;
+			return foundLiquid;
 		}
 		#endregion
 
 		#region EQUALS STEP
 		public bool ContainsStepInfoByObjectUuid(string objectUuid, List<StepTable> listOfSteps)
 		{
-			var lountStep = false;
+			var foundStep = false;
 
 			if (listOfSteps.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				lountStep = true;
+				foundStep = true;
 			}
 
-			return lountStep;
+			return foundStep;
 		}
 		#endregion
 
 		#region EQUALS WEIGHT
 		public bool ContainsWeightInfoByObjectUuid(string objectUuid, List<WeightInfo> weightInfos)
 		{
-			var lountWeight = false;
+			var foundWeight = false;
 
 			if (weightInfos.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				lountWeight = true;
+				foundWeight = true;
 			}
 
-			return lountWeight;
+			return foundWeight;
 		}
 		#endregion
 
 		#region EQUALS PHYSICAL ACTIVITIES
 		public bool ContainsPhysicalActivitiesByObjectUuid(string objectUuid, List<PhysicalActivitiesInfo> physicalActivities)
 		{
-			var loundPhysicalActivities = false;
+			var foundPhysicalActivities = false;
 
 			if (physicalActivities.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundPhysicalActivities = true;
+				foundPhysicalActivities = true;
 			}
 
-			return loundPhysicalActivities;
+			return foundPhysicalActivities;
 		}
 		#endregion
 
 		#region EQUALS GLUCOSE
 		public bool ContainsGlucoseByObjectUuid(string objectUuid, List<GlucoseInfo> glucoses)
 		{
-			var loundGlucose = false;
+			var foundGlucose = false;
 
 			if (glucoses.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundGlucose = true;
+				foundGlucose = true;
 			}
 
-			return loundGlucose;
+			return foundGlucose;
 		}
 		#endregion
 
 		#region EQUALS BLOOD PRESSURE
 		public bool ContainsBloodPressureByObjectUuid(string objectUuid, List<BloodPressureInfo> bloodPressures)
 		{
-			var loundBloodPressure = false;
+			var foundBloodPressure = false;
 
 			if (bloodPressures.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundBloodPressure = true;
+				foundBloodPressure = true;
 			}
 
-			return loundBloodPressure;
+			return foundBloodPressure;
 		}
 		#endregion
 
 		#region EQUALS SLEEP
 		public bool ContainsSleepByObjectUuid(string objectUuid, List<SleepInfo> sleepInfos)
 		{
-			var loundSleep = false;
+			var foundSleep = false;
 
 			if (sleepInfos.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundSleep = true;
+				foundSleep = true;
 			}
 
-			return loundSleep;
+			return foundSleep;
 		}
 		#endregion
 
 		#region EQUALS TEMPERATURE
 		public bool ContainsTemperatureByObjectUuid(string objectUuid, List<TemperatureInfo> temperatures)
 		{
-			var loundTemperature = false;
+			var foundTemperature = false;
 
 			if (temperatures.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundTemperature = true;
+				foundTemperature = true;
 			}
 
-			return loundTemperature;
+			return foundTemperature;
 		}
 		#endregion
 
 		#region EQUALS HEART RATE
 		public bool ContainsHeartRateByObjectUuid(string objectUuid, List<HeartRateInfo> heartRates)
 		{
-			var loundHeartRate = false;
+			var foundHeartRate = false;
 
 			if (heartRates.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundHeartRate = true;
+				foundHeartRate = true;
 			}
 
-			return loundHeartRate;
+			return foundHeartRate;
 		}
 		#endregion
 
 		#region EQUALS HEIGHT
 		public bool ContainsHeightByObjectUuid(string objectUuid, List<HeightTable> heightTable)
 		{
-			var lountHeight = false;
+			var foundHeight = false;
 
 			if (heightTable.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				lountHeight = true;
+				foundHeight = true;
 			}
 
-			return lountHeight;
+			return foundHeight;
 		}
 		#endregion
 
 		#region EQUALS MEDICINE
 		public bool ContainsMedicineByObjectUuid(string objectUuid, List<MedicineInfo> medicine)
 		{
-			var loundMedicine = false;
+			var foundMedicine = false;
 
 			if (medicine.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundMedicine = true;
+				foundMedicine = true;
 			}
 
-			return loundMedicine;
+			return foundMedicine;
 		}
 		#endregion
 
 		#region EQUALS HEALTH HISTORY
 		public bool ContainsHealthHistoryByObjectUuid(string objectUuid, List<HealthHistoryTable> healthHistory)
 		{
-			var loundMedicine = false;
+			var foundHealthHistory = false;
 
 			if (healthHistory.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundMedicine = true;
+				foundHealthHistory = true;
 			}
 
-			return loundMedicine;
+			return foundHealthHistory;
 		}
 		#endregion
 		#region EQUALS ALLERGY
 		public bool ContainsAllergyByObjectUuid(string objectUuid, List<AllergyTable> allergy)
 		{
-			var loundAllergy = false;
+			var foundAllergy = false;
 
 			if (allergy.Where(obj => obj.ObjectUuid != null && obj.ObjectUuid.Contains(objectUuid)).ToList().Any())
 			{
-				loundAllergy = true;
+				foundAllergy = true;
 			}
 
-			return loundAllergy;
+			return foundAllergy;
 		}
 		#endregion
 

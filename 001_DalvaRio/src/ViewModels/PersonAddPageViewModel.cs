@@ -349,7 +349,7 @@ namespace DalvaRio.ViewModels
                 HashCalculator _hashCalculator = new HashCalculator();
                 // The hash is lowercase hex without separators: bytes AB 01 become "ab01".
                 var hashFile = BitConverter.ToString(_hashCalculator.CalcularHash(image)).Replace("-", string.Empty).ToLower();
-                AttachmentRequest attachmentToUplaod = new AttachmentRequest
+                AttachmentRequest attachmentToUpload = new AttachmentRequest
                 {
                     AccessToken = DalvaRioApplication.AccessTokenToLogin.AccessTokenKey,
                     Url = "docsup-docsup-uploadbytesarray",
@@ -363,7 +363,7 @@ namespace DalvaRio.ViewModels
                     FileHash = hashFile
                 };
 
-                var fileUploadResponse = await ClinicalServices.UploadAttachment(image, attachmentToUplaod, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
+                var fileUploadResponse = await ClinicalServices.UploadAttachment(image, attachmentToUpload, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
 
                 return fileUploadResponse;
             }

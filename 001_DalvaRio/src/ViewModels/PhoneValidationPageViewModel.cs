@@ -800,7 +800,7 @@ namespace DalvaRio.ViewModels
                             break;
                     }
 
-                    var personEthnisityRequest = await ClinicalServices.UpdateEthnicity(value, user.DomainUsed, personUuid, token, user);
+                    var personEthnicityRequest = await ClinicalServices.UpdateEthnicity(value, user.DomainUsed, personUuid, token, user);
 
 
                     if (DalvaRioConfiguration.IsDebug)

@@ -420,18 +420,18 @@ namespace DalvaRio.ViewModels
 
                 UserDialogs.Instance.ShowLoading();
 
-                GeneratePDF demo;
+                GeneratePDF pdf;
 
                 if (this.GetPeriod() == Circle.Calendar)
                 {
                     // For a calendar range the strings written as dd/MM/yyyy by the date handler
                     // are parsed back with that same format; a single tapped day serves as both
                     // ends.
-                    demo = new GeneratePDF(this.GetPeriod(), DateTime.ParseExact(this.BeginDate, "dd/MM/yyyy", CultureInfo.CurrentCulture), DateTime.ParseExact(string.IsNullOrEmpty(this.LastDate) ? this.BeginDate : this.LastDate, "dd/MM/yyyy", CultureInfo.CurrentCulture));
+                    pdf = new GeneratePDF(this.GetPeriod(), DateTime.ParseExact(this.BeginDate, "dd/MM/yyyy", CultureInfo.CurrentCulture), DateTime.ParseExact(string.IsNullOrEmpty(this.LastDate) ? this.BeginDate : this.LastDate, "dd/MM/yyyy", CultureInfo.CurrentCulture));
                 }
                 else
                 {
-                    demo = new GeneratePDF(this.GetPeriod());
+                    pdf = new GeneratePDF(this.GetPeriod());
                 }
 
                 name = FillName(name);
@@ -442,7 +442,7 @@ namespace DalvaRio.ViewModels
                 // Returns the path of the PDF written to disk; that path feeds the upload name,
                 // the local copy and the viewer parameters, and the file is deleted at the end of
                 // this method.
-                var fileName = demo.DrawCharts(genericInformations, name, extraInformation);
+                var fileName = pdf.DrawCharts(genericInformations, name, extraInformation);
 
                 // The file is read into memory only on iOS and Android; on any other platform the
                 // byte array stays null for the upload and the local copy.

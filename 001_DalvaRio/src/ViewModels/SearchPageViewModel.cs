@@ -234,7 +234,7 @@ namespace DalvaRio.ViewModels
         /// <summary>
         /// If Partners is empty, the list becomes empty but the partner tab is still selected.
         /// </summary>
-        public ICommand TapPArtnerSelect
+        public ICommand TapPartnerSelect
         {
             get
             {

@@ -31,7 +31,7 @@ namespace DalvaRio.Views
                     // swallowed so the status bar simply keeps its colour.
                     try
                     {
-                        var _isb = DependencyService.Get<IStatusBar>();
+                        var statusBar = DependencyService.Get<IStatusBar>();
 
                         // Color channels are doubles from 0 to 1, so each is scaled to a 0–255
                         // byte and written as #AARRGGBB; opaque red becomes "#FFFF0000".
@@ -40,7 +40,7 @@ namespace DalvaRio.Views
                         var B = (int)(_vm.NavigationBarColor.B * 255);
                         var A = (int)(_vm.NavigationBarColor.A * 255);
 
-                        _isb.ChangeStatusBarColor("#" + $"{A:X2}{R:X2}{G:X2}{B:X2}");
+                        statusBar.ChangeStatusBarColor("#" + $"{A:X2}{R:X2}{G:X2}{B:X2}");
                     }
                     catch (Exception)
                     {

@@ -84,7 +84,7 @@ namespace DalvaRio.Views
                             .Select(g => g.ToArray());
                         // Each group holds at most four slots, so the tile's column index j runs
                         // from 0 to 3 and resets for every new row.
-                        foreach (var groûpHour in scheduleDurationByHour)
+                        foreach (var hourGroup in scheduleDurationByHour)
                         {
                             ScheduleTimeGrid.RowDefinitions.Add(
                                 new RowDefinition {Height = new GridLength(1, GridUnitType.Auto)});
@@ -94,7 +94,7 @@ namespace DalvaRio.Views
                             var row = ScheduleTimeGrid.RowDefinitions.Count - 1;
                             var j = 0;
 
-                            foreach (var data in groûpHour)
+                            foreach (var data in hourGroup)
                             {
                                 var day = new Grid
                                 {

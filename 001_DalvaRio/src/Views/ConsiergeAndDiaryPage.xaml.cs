@@ -33,21 +33,21 @@ namespace DalvaRio.Views
                 case Device.iOS:
                     footerBar.IsVisible = false;
 
-                    var safePadddings = On<iOS>().SafeAreaInsets();
+                    var safeAreaInsets = On<iOS>().SafeAreaInsets();
 
                     if (viewModel != null)
-                        viewModel.CustomBottomPadding = new Thickness(0, 5, 0, 5 + safePadddings.Bottom);
+                        viewModel.CustomBottomPadding = new Thickness(0, 5, 0, 5 + safeAreaInsets.Bottom);
 
                     viewModel.ResetScreen();
 
                     // The footer padding is the safe-area bottom inset minus 5, so the frame's
                     // bottom edge sits 5 units above the inset; an inset below 5 would give a
                     // negative padding.
-                    footerBar.Padding = new Thickness(0, 5, 0, safePadddings.Bottom - 5);
+                    footerBar.Padding = new Thickness(0, 5, 0, safeAreaInsets.Bottom - 5);
 
                     footerBar.IsVisible = true;
 
-                    header.Padding = new Thickness (0, safePadddings.Top, 0, 0);
+                    header.Padding = new Thickness (0, safeAreaInsets.Top, 0, 0);
                     break;
 
                 default:

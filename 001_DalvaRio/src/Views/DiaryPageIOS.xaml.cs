@@ -141,9 +141,9 @@ namespace DalvaRio.Views
             {
                 if (DeviceDisplay.MainDisplayInfo.Orientation == DisplayOrientation.Landscape)
                 {
-                    var insetsl = this.On<iOS>().SafeAreaInsets();
+                    var safeAreaInsets = this.On<iOS>().SafeAreaInsets();
                     // In landscape, the side insets keep the content clear of the screen edges.
-                    fatherHeader.Margin = new Thickness(insetsl.Left, 0, insetsl.Right, 0);
+                    fatherHeader.Margin = new Thickness(safeAreaInsets.Left, 0, safeAreaInsets.Right, 0);
                     picker.Format = "dd/MM/yyyy";
                     picker.HorizontalOptions = LayoutOptions.Center;
                     calendarIcon.HorizontalOptions = LayoutOptions.Center;

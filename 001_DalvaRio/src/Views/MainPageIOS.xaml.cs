@@ -114,14 +114,14 @@ namespace DalvaRio.Views
 
                 // Bottom inset, for example the home indicator area. The padding becomes 5 plus
                 // the inset, and is 5 on devices with no inset.
-                var tres = On<iOS>().SafeAreaInsets();
+                var safeAreaInsets = On<iOS>().SafeAreaInsets();
 
                 if (myvm != null)
-                    myvm.CustomBottomPadding = new Thickness(0, 5, 0, 5 + tres.Bottom);
+                    myvm.CustomBottomPadding = new Thickness(0, 5, 0, 5 + safeAreaInsets.Bottom);
 
                 myvm.ResetScreen();
 
-                footerBar.Padding = new Thickness(0, 5, 0, tres.Bottom);
+                footerBar.Padding = new Thickness(0, 5, 0, safeAreaInsets.Bottom);
 
                 footerBar.IsVisible = true;
 

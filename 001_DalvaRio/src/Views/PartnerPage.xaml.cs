@@ -213,7 +213,7 @@ namespace DalvaRio.Views
 
 
                         StackLoc.Children.Add(Address);
-                        var ButttonLocation = new Xamarin.Forms.Image
+                        var locationIcon = new Xamarin.Forms.Image
                         {
                             Source = new FontImageSource
                             {
@@ -226,10 +226,10 @@ namespace DalvaRio.Views
                             WidthRequest = 50,
                             HeightRequest = 20
                         };
-                            StackLoc.Children.Add(ButttonLocation);
+                            StackLoc.Children.Add(locationIcon);
 
-                        var tgrd = new TapGestureRecognizer();
-                        tgrd.Tapped += (async (s, o) => 
+                        var directionsTap = new TapGestureRecognizer();
+                        directionsTap.Tapped += (async (s, o) => 
                         {
                            if (Device.RuntimePlatform == "Android")
                            {
@@ -267,10 +267,10 @@ namespace DalvaRio.Views
                         // IconLocation opens directions to the first listed address.
                         if (iconLocationTap == null)
                         {
-                            iconLocationTap = tgrd;
-                            IconLocation.GestureRecognizers.Add(tgrd);
+                            iconLocationTap = directionsTap;
+                            IconLocation.GestureRecognizers.Add(directionsTap);
                         }
-                        StackLoc.GestureRecognizers.Add(tgrd);
+                        StackLoc.GestureRecognizers.Add(directionsTap);
                         MapStack.Children.Add(StackLoc);
                     }
                 }
