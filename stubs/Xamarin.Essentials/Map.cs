@@ -7,7 +7,7 @@ namespace Xamarin.Essentials
 {
     public static class Map
     {
-        public static Task OpenAsync(string address, NavigationOptions options)
+        public static Task OpenAsync(string address, MapLaunchOptions options)
         {
             if (string.IsNullOrWhiteSpace(address))
                 return Task.FromException(new ArgumentException("There is no address to open.", nameof(address)));

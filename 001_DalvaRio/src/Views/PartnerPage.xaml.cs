@@ -241,7 +241,7 @@ namespace DalvaRio.Views
                             }   
                             else
                            {
-                                var options = new NavigationOptions()
+                                var options = new MapLaunchOptions()
                                {
                                 
                                     Name = AddressAndDescription.Description.Description,

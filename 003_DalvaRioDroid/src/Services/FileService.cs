@@ -184,14 +184,14 @@ namespace DalvaRio.Droid.Services
         }
 
         /// <summary>
-        /// Only the plain MEDIA_MOUNTED state allows writing. A read-only mount returns false here.
+        /// Only the plain MediaMounted state allows writing. A read-only mount returns false here.
         /// </summary>
         public bool IsExternalStorageWritable()
         {
             File dir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDcim);
             String state = Android.OS.Environment.GetExternalStorageState(dir);
 
-            if (Android.OS.Environment.MEDIA_MOUNTED.Equals(state))
+            if (Android.OS.Environment.MediaMounted.Equals(state))
             {
                 return true;
             }
@@ -206,8 +206,8 @@ namespace DalvaRio.Droid.Services
             File dir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDcim);
             String state = Android.OS.Environment.GetExternalStorageState(dir);
 
-            if (Android.OS.Environment.MEDIA_MOUNTED.Equals(state) ||
-                Android.OS.Environment.MEDIA_MOUNTED_READ_ONLY.Equals(state))
+            if (Android.OS.Environment.MediaMounted.Equals(state) ||
+                Android.OS.Environment.MediaMountedReadOnly.Equals(state))
             {
                 return true;
             }

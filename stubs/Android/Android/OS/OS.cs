@@ -62,8 +62,8 @@ namespace Android.OS
 
     public class Environment : Java.Lang.Object
     {
-        public const string MEDIA_MOUNTED = "mounted";
-        public const string MEDIA_MOUNTED_READ_ONLY = "mounted_ro";
+        public const string MediaMounted = "mounted";
+        public const string MediaMountedReadOnly = "mounted_ro";
 
         public static string DirectoryDcim => "DCIM";
 
@@ -79,6 +79,6 @@ namespace Android.OS
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
             => new Java.IO.File(Path.Combine(AndroidHost.ExternalStorageDir, type));
 
-        public static string GetExternalStorageState(Java.IO.File path) => MEDIA_MOUNTED;
+        public static string GetExternalStorageState(Java.IO.File path) => MediaMounted;
     }
 }
