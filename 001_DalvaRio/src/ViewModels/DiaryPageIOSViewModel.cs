@@ -61,7 +61,7 @@ namespace DalvaRio.ViewModels
 
                 // When the stored error code is 3, a full sync starts from _config.LastSync
                 // instead of the current _afterDate.
-                if (_config.Error == 3)
+                if (_config.Error == (int)Enums.SyncStatus.Ok)
                 {
                     _afterDate = _config.LastSync;
                 }

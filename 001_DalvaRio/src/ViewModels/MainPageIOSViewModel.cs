@@ -838,11 +838,11 @@ namespace DalvaRio.ViewModels
                 {
                     await App.Database.InsertConnectionAsync(new ConfigConnectionTable
                     {
-                        Error = 4,
+                        Error = (int)SyncStatus.NeverUsed,
                         PersonUuid = DalvaRioApplication.People.Uuid.ToString(),
                         LastSync = DateTime.Now,
-                        BackupOptions = 1,
-                        NetworkOptions = 0
+                        BackupOptions = (int)PeriodOptions.Daily,
+                        NetworkOptions = (int)NetworkOptions.WiFiOnly
                     });
                 }
                 else if (Device.RuntimePlatform == Device.iOS)
@@ -866,9 +866,9 @@ namespace DalvaRio.ViewModels
                         // allows cellular only. With any other value or no matching connection,
                         // LastSync is left as it was, so the check repeats on every load.
                         if ((((network.Contains(ConnectionProfile.Cellular)
-                                        || network.Contains(ConnectionProfile.WiFi)) & (configsync.NetworkOptions == 2))
-                                        || (network.Contains(ConnectionProfile.WiFi) & (configsync.NetworkOptions == 0))
-                                        || (network.Contains(ConnectionProfile.Cellular) & (configsync.NetworkOptions == 1))))
+                                        || network.Contains(ConnectionProfile.WiFi)) & (configsync.NetworkOptions == (int)NetworkOptions.WifiAndPhone))
+                                        || (network.Contains(ConnectionProfile.WiFi) & (configsync.NetworkOptions == (int)NetworkOptions.WiFiOnly))
+                                        || (network.Contains(ConnectionProfile.Cellular) & (configsync.NetworkOptions == (int)NetworkOptions.PhoneOnly))))
                         {
                             DependencyService.Get<IServiceSyncIOS>().SyncIOS();
 
@@ -933,11 +933,11 @@ namespace DalvaRio.ViewModels
                 {
                     await App.Database.InsertConnectionAsync(new ConfigConnectionTable
                     {
-                        Error = 4,
+                        Error = (int)SyncStatus.NeverUsed,
                         PersonUuid = DalvaRioApplication.People.Uuid.ToString(),
                         LastSync = DateTime.Now,
-                        BackupOptions = 1,
-                        NetworkOptions = 0
+                        BackupOptions = (int)PeriodOptions.Daily,
+                        NetworkOptions = (int)NetworkOptions.WiFiOnly
                     });
                 }
                 else
@@ -955,9 +955,9 @@ namespace DalvaRio.ViewModels
                         DiaryPageViewModel diaryPageView = new DiaryPageViewModel(navigationService);
 
                         if ((((network.Contains(ConnectionProfile.Cellular)
-                                        || network.Contains(ConnectionProfile.WiFi)) & (configsync.NetworkOptions == 2))
-                                        || (network.Contains(ConnectionProfile.WiFi) & (configsync.NetworkOptions == 0))
-                                        || (network.Contains(ConnectionProfile.Cellular) & (configsync.NetworkOptions == 1))))
+                                        || network.Contains(ConnectionProfile.WiFi)) & (configsync.NetworkOptions == (int)NetworkOptions.WifiAndPhone))
+                                        || (network.Contains(ConnectionProfile.WiFi) & (configsync.NetworkOptions == (int)NetworkOptions.WiFiOnly))
+                                        || (network.Contains(ConnectionProfile.Cellular) & (configsync.NetworkOptions == (int)NetworkOptions.PhoneOnly))))
                         {
                             DependencyService.Get<IServiceSync>().StartService();
 

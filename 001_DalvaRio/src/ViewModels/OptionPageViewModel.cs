@@ -206,7 +206,7 @@ namespace DalvaRio.ViewModels
 
                     // An Error value of 4 is shown as "Nunca" with no date. Any other value shows
                     // the last sync's date and its result.
-                    if (syncConfig.Error != 4)
+                    if (syncConfig.Error != (int)SyncStatus.NeverUsed)
                     {
                         ChangeDateColor(syncConfig);
                         ColorButtonSync = Color.FromHex("#24b5a0");

@@ -13,7 +13,7 @@ namespace DalvaRio.Droid.Infra
 
             // SetStatusBarColor exists only from API 21, and ParseColor throws on a malformed hex
             // string.
-            if (currentActivity != null && (int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (currentActivity != null && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 currentActivity.Window.SetStatusBarColor(Android.Graphics.Color.ParseColor(hexColor));
             }
@@ -23,7 +23,7 @@ namespace DalvaRio.Droid.Infra
         {
             var currentActivity = (MainActivity)Forms.Context;
 
-            if (currentActivity != null && (int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (currentActivity != null && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 currentActivity.Window.SetTitleColor(Android.Graphics.Color.ParseColor(hexColor));
             }

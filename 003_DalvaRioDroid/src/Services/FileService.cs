@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;
@@ -23,24 +24,24 @@ namespace DalvaRio.Droid.Services
         {
             var activity = (Forms.Context as MainActivity);
 
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // RequestPermissions returns at once and does not wait for the user's answer. The
                 // check after this block can therefore still see Denied on the first call, and
                 // that call returns null.
                 await Task.Run(() =>
                 {
-                    // A result of -1 is PackageManager.PERMISSION_DENIED. The request codes 103
-                    // (write) and 102 (read) are shared by every method in this class.
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.WriteExternalStorage) == -1)
+                    // The request codes 103 (write) and 102 (read) are shared by every method in this
+                    // class.
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.WriteExternalStorage }, 103);
                     }
 
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.ReadExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.ReadExternalStorage }, 102);
@@ -99,19 +100,19 @@ namespace DalvaRio.Droid.Services
 
 
             //Для версии выше андроэд 6, нужно првоерить разрешение
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 await Task.Run(() =>
                 {
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.WriteExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.WriteExternalStorage }, 103);
                     }
 
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.ReadExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.ReadExternalStorage }, 102);
@@ -222,19 +223,19 @@ namespace DalvaRio.Droid.Services
         {
             var activity = (Forms.Context as MainActivity);
 
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 await Task.Run(() =>
                 {
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.WriteExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.WriteExternalStorage }, 103);
                     }
 
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.ReadExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.ReadExternalStorage }, 102);
@@ -264,7 +265,7 @@ namespace DalvaRio.Droid.Services
                         // the file is missing.
                         Intent intent = new Intent(Intent.ActionView);
                         //Utilizar FileProvider pois o Uri.FromFile não irá funcionar em API 24+
-                        Android.Net.Uri contentUri = (int)Build.VERSION.SdkInt >= 24
+                        Android.Net.Uri contentUri = Build.VERSION.SdkInt >= BuildVersionCodes.N
                         ? FileProvider.GetUriForFile(activityCurrent, activityCurrent.PackageName + ".provider", Root)
                         : Android.Net.Uri.FromFile(Root);
                         intent.SetDataAndType(contentUri, "image/*");
@@ -287,19 +288,19 @@ namespace DalvaRio.Droid.Services
             var activity = (Forms.Context as MainActivity);
 
             //Se a inforamção será escrita na raiz do SDCard, precisamos pedir permissão explícita, para versões acima do Status
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 await Task.Run(() =>
                 {
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.WriteExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.WriteExternalStorage }, 103);
                     }
 
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.ReadExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.ReadExternalStorage }, 102);
@@ -359,19 +360,19 @@ namespace DalvaRio.Droid.Services
             string rootpath = string.Empty;
             var activity = (Forms.Context as MainActivity);
 
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 await Task.Run(() =>
                 {
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.WriteExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.WriteExternalStorage }, 103);
                     }
 
-                    if ((int)ContextCompat.CheckSelfPermission(Android.App.Application.Context,
-                        Android.Manifest.Permission.ReadExternalStorage) == -1)
+                    if (ContextCompat.CheckSelfPermission(Android.App.Application.Context,
+                        Android.Manifest.Permission.ReadExternalStorage) == Permission.Denied)
                     {
                         ActivityCompat.RequestPermissions(activity,
                             new string[] { Android.Manifest.Permission.ReadExternalStorage }, 102);

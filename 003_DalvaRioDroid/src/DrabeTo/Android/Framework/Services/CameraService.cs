@@ -33,7 +33,7 @@ namespace DrabeTo.Android.Framework.Services
             var activity = Forms.Context as MainActivity;
             // RequestPermissions does not wait for the user's answer, so the checks below may
             // still see Denied on the first call and nothing is launched.
-            if ((int)Build.VERSION.SdkInt >= 23) //Android 6.0 (Marshmallow) or higher
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M) //Android 6.0 (Marshmallow) or higher
                 await Task.Run(() =>
                 {
                     var hasCameraPermission = ContextCompat.CheckSelfPermission(Forms.Context, Manifest.Permission.Camera);
