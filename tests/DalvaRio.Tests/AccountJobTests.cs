@@ -1,4 +1,4 @@
-// Account jobs (JOBS.md §A, 1-13): log in, social log-in, resume, forgot password, register, terms, phone validation,
+// Account jobs: log in, social log-in, resume, forgot password, register, terms, phone validation,
 // log out; then the rules they rest on (the token check, the registration checks).
 using System;
 using System.Linq;

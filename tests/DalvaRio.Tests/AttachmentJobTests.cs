@@ -1,4 +1,4 @@
-// Attachment jobs (JOBS.md §G, 69-73): attach a photo or a PDF, browse by category, view and share an image or a
+// Attachment jobs: attach a photo or a PDF, browse by category, view and share an image or a
 // PDF, delete one and several; then the rule of the description (the upload kept offline is BackgroundJobTests' 102).
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Notifications and background jobs (JOBS.md §J, 94-103) on the Android stand-in: pushes, the bell, the pedometer
+// Notifications and background jobs on the Android stand-in: pushes, the bell, the pedometer
 // services, the sync notification, the home load's token, bonus, migration and sync, offline attachments and
 // connectivity alerts; then the rules they rest on (StepDetector, StepsCounterWithSensor's windows, the daily bonus).
 using System;

@@ -1,4 +1,4 @@
-// Shared steps of the partner, clinic search and scheduling tests (jobs 20-36): the ways in from home, a booking
+// Shared steps of the partner, clinic search and scheduling tests: the ways in from home, a booking
 // made as a user makes it, the server's records, and the addresses the phone was asked to open.
 using System;
 using System.IO;
@@ -51,7 +51,7 @@ namespace DalvaRio.Tests
             return day.Add(TimeSpan.Parse(slot));
         }
 
-        /// <summary>A booking as job 32 makes it: CheckoutPage → AGENDAR → CheckoutPage3 → OK (back home).</summary>
+        /// <summary>A booking as the user makes it: CheckoutPage → AGENDAR → CheckoutPage3 → OK (back home).</summary>
         public static DateTime Book(this AppHarness app)
         {
             var when = app.OpenCheckout();

@@ -1,4 +1,4 @@
-// Clinic search jobs (JOBS.md §C, 28-31): by specialty, city and payment modality; by the specialist's name; a price
+// Clinic search jobs: by specialty, city and payment modality; by the specialist's name; a price
 // or phone revealed; a clinic's details; then the rules they rest on.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Diary and measurement jobs (JOBS.md §E, 37-58, and 68 the timeline): the diary day by day, sync now, recording
+// Diary and measurement jobs, and the timeline: the diary day by day, sync now, recording
 // each measurement from its chart with its points, the charts over a period, all records by day → hour → detail,
 // favourites; then the rules they rest on: what each form refuses and the period arithmetic of the charts.
 using System;
@@ -172,7 +172,7 @@ namespace DalvaRio.Tests
         {
             using (var app = SignIn.Start())
             {
-                // The rows the pedometer saves (job 96): 1000 steps, 0.82 m each.
+                // The rows the pedometer saves: 1000 steps, 0.82 m each.
                 Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 1000, StepDistance = 820, StepUnit = "m", UserUuid = User, RegisterDate = DateTime.Now }));
                 app.Tap("DiaryImage");
 

@@ -1,4 +1,4 @@
-// Medicines, allergies, antecedents and heights (JOBS.md §F, 59-67): the medicine with the ANVISA lookup and its
+// Medicines, allergies, antecedents and heights: the medicine with the ANVISA lookup and its
 // leaflet, the allergy, the antecedent and the height added; then the rule their lists rest on: a row already synced
 // is only flagged deleted (and leaves the server at the next sync), a row not synced yet is deleted at once.
 using System;

@@ -1,4 +1,4 @@
-// Home jobs (JOBS.md §B, 14-19): the health summary on MainPage and where its tiles lead, the blood type, the points
+// Home jobs: the health summary on MainPage and where its tiles lead, the blood type, the points
 // balance, the user card and the health summary sheet.
 using System.Linq;
 using DalvaRio.Service.Infra;

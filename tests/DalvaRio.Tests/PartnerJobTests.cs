@@ -1,4 +1,4 @@
-// Partner jobs (JOBS.md §C, 20-27): the partner list of the city, search by name, category filter, the city,
+// Partner jobs: the partner list of the city, search by name, category filter, the city,
 // favourites, hot deals, a partner's page and contacts, favourite / unfavourite; then the rules they rest on.
 using System.Linq;
 using DalvaRio.Service;

@@ -1,4 +1,4 @@
-// People jobs (JOBS.md §H, 74-81): dependents listed, added with a photo, edited, removed; emergency contacts listed,
+// People jobs: dependents listed, added with a photo, edited, removed; emergency contacts listed,
 // added, edited, deleted, on the server and in the local table; then the checks of their forms.
 using System.Linq;
 using DalvaRio.StubServer;

@@ -1,4 +1,4 @@
-// Report jobs (JOBS.md §G, 90-91): a chart's PDF report and ReportFiltersPage's multi-category report, written with
+// Report jobs: a chart's PDF report and ReportFiltersPage's multi-category report, written with
 // SkiaSharp, opened in PdfViewPage and saved as attachments; then the refusals when there is nothing to report.
 using System.Linq;
 using System.Text;

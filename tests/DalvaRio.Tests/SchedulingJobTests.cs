@@ -1,4 +1,4 @@
-// Scheduling jobs (JOBS.md §D, 32-36): book a slot, the upcoming appointments, the calendar, an appointment's details,
+// Scheduling jobs: book a slot, the upcoming appointments, the calendar, an appointment's details,
 // its cancellation; then the attendee rules of PersonSelectPage.
 using System;
 using System.Linq;

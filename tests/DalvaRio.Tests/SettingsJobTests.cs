@@ -1,4 +1,4 @@
-// Settings jobs (JOBS.md §I, 82-89): settings, profile, invite, talk to us, app info, device data, sync options and
+// Settings jobs: settings, profile, invite, talk to us, app info, device data, sync options and
 // sync now; then the sync refused on a network the options do not allow.
 using System;
 using System.IO;

@@ -9,7 +9,7 @@
 //   app.LogIn(email, password)                // LoginPage: types E-mail and Senha, taps Entrar; returns the screen
 //
 // The account is made on the server the way Criar Conta ... PhoneValidationPage makes it (token, Register, terms,
-// code generated, code from StubServer.Outbox checked); the user then logs in on LoginPage as a user does (job 1),
+// code generated, code from StubServer.Outbox checked); the user then logs in on LoginPage as a user does,
 // which creates the patient and EHR. The daily greeting alert on home is answered.
 using System;
 using System.Linq;
