@@ -15,9 +15,7 @@ namespace DalvaRio.Helpers
             var blue = (int)(color.B * 255);
             var alpha = (int)(color.A * 255);
             // Opaque red, with R=1, G=0, B=0 and A=1, gives "#FFFF0000".
-            var hex = string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", alpha, red, green, blue);
-
-            return hex;
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", alpha, red, green, blue);
         }
     }
 }

@@ -363,9 +363,7 @@ namespace DalvaRio.ViewModels
                     FileHash = hashFile
                 };
 
-                var fileUploadResponse = await ClinicalServices.UploadAttachment(image, attachmentToUpload, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
-
-                return fileUploadResponse;
+                return await ClinicalServices.UploadAttachment(image, attachmentToUpload, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo);
             }
             catch (Exception ex)
             {

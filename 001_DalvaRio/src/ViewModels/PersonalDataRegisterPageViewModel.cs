@@ -562,8 +562,7 @@ namespace DalvaRio.ViewModels
             // non-success status.
             using (var httpclient = new HttpClient())
             {
-                var st = await httpclient.GetByteArrayAsync(url);
-                return st;
+                return await httpclient.GetByteArrayAsync(url);
             }
 
         }

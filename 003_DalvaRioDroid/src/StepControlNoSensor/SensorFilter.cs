@@ -44,8 +44,7 @@ namespace DalvaRio.Droid.StepControlNoSensor
         public static float dot(float[] a, float[] b)
         {
             // Reads exactly three elements from each array.
-            float retval = a[0] * b[0] + a[1] * b[1] + a[2] * b[2];
-            return retval;
+            return a[0] * b[0] + a[1] * b[1] + a[2] * b[2];
         }
 
         public static float[] normalize(float[] a)
