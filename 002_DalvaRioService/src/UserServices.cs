@@ -136,7 +136,7 @@ namespace DalvaRio.Service
         /// The user's acceptances of the terms of use, as {"items":[...]}; an empty list means the
         /// terms were never accepted. The response is returned undisposed.
         /// </summary>
-        public async static Task<HttpResponseMessage> GetOilOfTermsOfUse(string userUuid)
+        public async static Task<HttpResponseMessage> GetTermsOfUseAcceptances(string userUuid)
         {
             using (var client = APIHelper.CreateClient(ENDPOINT_GUARDIAN_API_URI, DalvaRioApplication.AccessTokenToLogin, DalvaRioApplication.LoginUserInfo))
             {
@@ -148,7 +148,7 @@ namespace DalvaRio.Service
         /// Records the user's acceptance of the terms of use; callers take only 201 as accepted.
         /// The response is returned undisposed.
         /// </summary>
-        public async static Task<HttpResponseMessage> SetOilOfTermsOfUse(string userUuid, string accessTokenKey)
+        public async static Task<HttpResponseMessage> AcceptTermsOfUse(string userUuid, string accessTokenKey)
         {
             using (var client = APIHelper.CreateClient(ENDPOINT_GUARDIAN_API_URI, new AccessTokenInfo { AccessTokenKey = accessTokenKey }, null))
             {

@@ -75,7 +75,7 @@ namespace DalvaRio.Tests
                 if (terms)
                 {
                     token = (await APIHelper.GetAccessToken("my-mobile-passport-implicit")).Response;
-                    Assert.Equal(201, (int)(await UserServices.SetOilOfTermsOfUse(userId, token.AccessTokenKey)).StatusCode);
+                    Assert.Equal(201, (int)(await UserServices.AcceptTermsOfUse(userId, token.AccessTokenKey)).StatusCode);
                 }
                 if (activated && !social)
                 {

@@ -478,7 +478,7 @@ namespace DalvaRio.ViewModels
             try
             {
                 var termResponse = new JObject();
-                using (var response = await UserServices.GetOilOfTermsOfUse(DalvaRioApplication.LoginUserInfo.Uuid))
+                using (var response = await UserServices.GetTermsOfUseAcceptances(DalvaRioApplication.LoginUserInfo.Uuid))
                 {
                     termResponse = JObject.Parse(await response.Content.ReadAsStringAsync());
                 }

@@ -79,7 +79,7 @@ namespace DalvaRio.ViewModels
                     var accessToken = await APIHelper.GetAccessToken("my-mobile-passport-implicit");
                     // In this path the user id comes from the stored "UserUuid" preference. The
                     // other two paths use DalvaRioApplication.LoginUserInfo.Uuid.
-                    var response = await UserServices.SetOilOfTermsOfUse(DependencyService.Get<IUserPreferences>().GetString("UserUuid"), accessToken.Response.AccessTokenKey);
+                    var response = await UserServices.AcceptTermsOfUse(DependencyService.Get<IUserPreferences>().GetString("UserUuid"), accessToken.Response.AccessTokenKey);
                     await response.Content.ReadAsStringAsync();
                     // Only 201 Created counts as accepted. Any other 2xx status falls to the error
                     // toast.
@@ -130,7 +130,7 @@ namespace DalvaRio.ViewModels
                 {
                     UserDialogs.Instance.ShowLoading("");
                     var accessToken = await APIHelper.GetAccessToken("my-mobile-passport-implicit");
-                    var response = await UserServices.SetOilOfTermsOfUse(DalvaRioApplication.LoginUserInfo.Uuid, accessToken.Response.AccessTokenKey);
+                    var response = await UserServices.AcceptTermsOfUse(DalvaRioApplication.LoginUserInfo.Uuid, accessToken.Response.AccessTokenKey);
                     await response.Content.ReadAsStringAsync();
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.Created)
                     {
@@ -192,7 +192,7 @@ namespace DalvaRio.ViewModels
                 {
                     UserDialogs.Instance.ShowLoading("");
                     var accessToken = await APIHelper.GetAccessToken("my-mobile-passport-implicit");
-                    var response = await UserServices.SetOilOfTermsOfUse(DalvaRioApplication.LoginUserInfo.Uuid, accessToken.Response.AccessTokenKey);
+                    var response = await UserServices.AcceptTermsOfUse(DalvaRioApplication.LoginUserInfo.Uuid, accessToken.Response.AccessTokenKey);
                     await response.Content.ReadAsStringAsync();
                     if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.Created)
                     {

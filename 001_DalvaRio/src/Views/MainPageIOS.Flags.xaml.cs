@@ -17,6 +17,6 @@ namespace DalvaRio.Views {
         /// </summary>
         private static bool onFirst = true;
         
-        private static bool config = true;
+        private static bool pedometerOn = true;
     }
 }

@@ -67,11 +67,11 @@ namespace DalvaRio.Views
                 {
                     var resulConfig = await App.Database.GetConfigTableAsync();
 
-                    // On first run no config row exists yet. The current value of config is stored
+                    // On first run no config row exists yet. The current value of pedometerOn is stored
                     // and then read back, so resulConfig is the saved row.
                     if (resulConfig == null)
                     {
-                        configPedometer.OnPedometer = config;
+                        configPedometer.OnPedometer = pedometerOn;
 
                         await App.Database.SaveConfigTableAsync(configPedometer);
 
@@ -94,9 +94,9 @@ namespace DalvaRio.Views
 
                     // The field, the cached row and the switch all carry the same value once the
                     // load finishes.
-                    config = configPedometer.OnPedometer = resulConfig.OnPedometer;
+                    pedometerOn = configPedometer.OnPedometer = resulConfig.OnPedometer;
 
-                    bntSwitch.IsToggled = config;
+                    bntSwitch.IsToggled = pedometerOn;
                 });
 
                 // This is set before the queued load runs. A Toggled event raised by setting
@@ -182,11 +182,11 @@ namespace DalvaRio.Views
                 {
                     // SwitchToggle may return a different value than was requested, for example
                     // when permission is refused. The switch is then set back to match it.
-                    config = await myvm.SwitchToggle(bntSwitch.IsToggled, onFirst, config);
+                    pedometerOn = await myvm.SwitchToggle(bntSwitch.IsToggled, onFirst, pedometerOn);
 
-                    bntSwitch.IsToggled = config;
+                    bntSwitch.IsToggled = pedometerOn;
 
-                    configPedometer.OnPedometer = config;
+                    configPedometer.OnPedometer = pedometerOn;
                     // The update is queued on the main thread and not awaited. The handler returns
                     // before the row is saved.
                     Device.BeginInvokeOnMainThread(async () =>
