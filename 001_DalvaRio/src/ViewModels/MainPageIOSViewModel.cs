@@ -583,11 +583,11 @@ namespace DalvaRio.ViewModels
 
         /// <summary>
         /// Runs the one-time migration from the old disease records to health history. It copies
-        /// each downloaded disease into HealthHistoryTable unless a row with the same ObjectUuid
-        /// already exists, then deletes the disease row. Next it re-sends each synced, not yet
+        /// each downloaded disease into HealthHistoryTable unless a row copied from it (its
+        /// IdOldComposition) already exists, then deletes the disease row. Next it re-sends each synced, not yet
         /// changed history entry as a new composition and deletes the old one. The
-        /// "StopUpdateHealthHistory" preference is set only when no entry threw during resend, so a
-        /// failed run is retried on the next load.
+        /// "StopUpdateHealthHistory" preference is set only when no entry failed or threw during
+        /// resend, so a failed run is retried on the next load.
         /// </summary>
         private async Task ChangeProblemToDiseaseAsync()
         {
@@ -601,7 +601,7 @@ namespace DalvaRio.ViewModels
 
                 foreach (var disease in listOfDisease)
                 {
-                    if (!listOfHealth.Any(arg => arg.ObjectUuid == disease.ObjectUuid))
+                    if (!listOfHealth.Any(arg => arg.IdOldComposition == disease.ObjectUuid))
                     {
                         await App.Database.SaveHealthHistoryAsync(new HealthHistoryTable()
                         {
@@ -673,9 +673,9 @@ namespace DalvaRio.ViewModels
                                 else
                                 {
                                     // The first server error stops the whole loop, and the
-                                    // remaining entries wait for a later run. _stopChangeMethod
-                                    // stays true in this path, so the migration can still be
-                                    // marked as finished.
+                                    // remaining entries wait for a later run, so the migration is
+                                    // not marked as finished.
+                                    _stopChangeMethod = false;
                                     break;
                                 }
                                 // An entry flagged as deleted is first migrated and then removed
@@ -693,9 +693,8 @@ namespace DalvaRio.ViewModels
                             }
                             catch (Exception ex)
                             {
-                                // Any exception drops the local row for good and blocks the
-                                // completion flag, so the migration runs again on the next launch.
-                                await App.Database.DeleteHealthHistoryByIdAsync(healthHistory.Id);                             
+                                // Any exception keeps the local row and blocks the completion
+                                // flag, so the migration runs again on the next launch.
                                 _stopChangeMethod = false;
                             }
                         }
