@@ -203,6 +203,21 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A partner without a discount title opens with all its details.</summary>
+        [Fact]
+        public void PartnerWithoutDiscountTitleOpens()
+        {
+            using (var app = SignIn.Start())
+            {
+                var otica = (JObject)StubServer.Store.SeedList("partners").First(p => (string)p["businessName"] == "Ótica Visão Clara");
+                otica.Remove("partnerDiscountPercentTitle");
+                OpenPartners(app);
+                var screen = app.Tap("Ótica Visão Clara");
+                Assert.Contains("=== PartnerPage", screen);
+                Assert.Contains("Formas de Pagamentos\n  Dinheiro\n  Pix", screen);
+            }
+        }
+
         /// <summary>The search runs from three letters: two leave the list as it is.</summary>
         [Fact]
         public void SearchIgnoresTwoLetters()

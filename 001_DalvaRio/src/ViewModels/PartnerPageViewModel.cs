@@ -762,8 +762,9 @@ namespace DalvaRio.ViewModels
                     RedeSociais();
                     
 
-                    // The discount string is itself the message sender here, not this view model.
-                    MessagingCenter.Send(Discont,"Discont");
+                    // The discount string is itself the message sender here, not this view model;
+                    // a partner without a discount title sends an empty one, as a null sender throws.
+                    MessagingCenter.Send(Discont ?? "","Discont");
 
                     // This must run after the default assignments above so that the sales text and
                     // the "Oferta" label override the observation text and its tab title.
