@@ -165,6 +165,21 @@ namespace DalvaRio.Tests
         }
 
         [Fact]
+        public void TermsAcceptedWithoutAMobileNumberTellTheError()
+        {
+            using (var app = AppHarness.Start())
+            {
+                SignIn.CreateAccount(SignIn.Email, SignIn.Password, terms: false, activated: false);
+                var user = ServerUser(SignIn.Email);
+                user["countryCodeArea"] = user["local"] = user["number"] = null;
+                ((JObject)Mpi.Party((string)user["uuidPerson"])["contacts"]).Remove("at0022");
+                Assert.Contains("=== TermsOfUse", app.LogIn(SignIn.Email, SignIn.Password));
+                app.Tap("unselectedbox.png");
+                Assert.Contains("toast: Ocorreu algum erro, por favor tente novamente", app.Tap("CONFIRMAR"));
+            }
+        }
+
+        [Fact]
         public void PhoneValidationActivatesTheAccount()
         {
             using (var app = AppHarness.Start())

@@ -214,7 +214,9 @@ namespace DalvaRio.ViewModels
                         else
                         {
                             PeopleResponse peopleResponse = await UserServices.GetPeople(DalvaRioApplication.AccessTokenToLogin);
-                            if (peopleResponse.Error == null)
+                            // A person without a mobile number of at least four characters gets
+                            // the error toast below, as phone validation needs the number.
+                            if (peopleResponse.Error == null && peopleResponse.Response.CelularPessoal?.Length >= 4)
                             {
                                 // This fallback of eighteen years before now survives only if
                                 // reading BirthDay throws; otherwise the value from
@@ -231,8 +233,7 @@ namespace DalvaRio.ViewModels
                                 NavigationParameters navigationParameters = new NavigationParameters();
                                 // DDD takes characters 2 and 3 of CelularPessoal and Telephone
                                 // takes everything from index 4. For example, "xxAABBBBBBBBB"
-                                // gives DDD "AA" and Telephone "BBBBBBBBB". A value shorter than 4
-                                // characters throws ArgumentOutOfRangeException.
+                                // gives DDD "AA" and Telephone "BBBBBBBBB".
                                 navigationParameters.Add("Person", new Models.Person
                                 {
                                     DDD = peopleResponse.Response.CelularPessoal.Substring(2, 2),
