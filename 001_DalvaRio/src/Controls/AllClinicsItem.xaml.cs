@@ -26,6 +26,9 @@ namespace DalvaRio.Controls
             {
                 LoadTimes();                               
             }
+            // A list with no slots clears the slots of the previous one.
+            else if (propertyName == "ScheduleList" && ScheduleList != null)
+                ScheduleTimeGrid.Children.Clear();
             // Slot recognizers copy TapCommand when they are built, so slots built before the
             // command arrived must be rebuilt to carry it.
             if(propertyName == "TapCommand" && ScheduleList != null && ScheduleList.FirstOrDefault()?.ServiceSchedules.Count > 0)

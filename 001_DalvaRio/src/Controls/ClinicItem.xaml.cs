@@ -63,16 +63,19 @@ namespace DalvaRio.Controls
         {
             base.OnPropertyChanged(propertyName);
 
+            // A list with no times clears the tiles of the previous one.
             if (propertyName == "ScheduleList" && ScheduleList != null)
-                if (ScheduleList.FirstOrDefault().ServiceSchedules.Count > 0)
+                if (ScheduleList.FirstOrDefault()?.ServiceSchedules.Count > 0)
                     LoadTimes();
+                else
+                    ScheduleTimeGrid.Children.Clear();
             if (propertyName == "TapCommand" && ScheduleList != null)
-                if (ScheduleList.FirstOrDefault().ServiceSchedules.Count > 0)
+                if (ScheduleList.FirstOrDefault()?.ServiceSchedules.Count > 0)
                     LoadTimes();
             // The next-date button appears only when the first entry has no times left and has a
             // NextSchedule value.
             if ((propertyName == "TapNextSchedule" || propertyName == "ScheduleList") && ScheduleList != null)
-                if (ScheduleList.FirstOrDefault().ServiceSchedules.Count == 0 && ScheduleList.FirstOrDefault().NextSchedule != null)
+                if (ScheduleList.FirstOrDefault()?.ServiceSchedules.Count == 0 && ScheduleList.FirstOrDefault().NextSchedule != null)
                     ShowNextSchedule();
 
         }
@@ -182,7 +185,6 @@ namespace DalvaRio.Controls
                 CornerRadius = Device.RuntimePlatform == Device.iOS ? 18 : 25,
                 FontSize = 13
             };
-            ScheduleTimeGrid.Children.Add(nextDate, 0, 0);
             ScheduleTimeGrid.Children.Add(nextDate, 0, 0);
         }
         #endregion
