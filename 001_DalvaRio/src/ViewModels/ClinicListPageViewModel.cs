@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -29,6 +30,7 @@ namespace DalvaRio.ViewModels
         ProfessionalInfo _professional;
         Schedule _schedule { get; set; }
         Prism.Navigation.INavigationService _navigationService;
+        Prism.Events.IEventAggregator _eventAggregator;
         /// <summary>
         /// Includes the time of day, but only the date part reaches the request.
         /// </summary>
@@ -39,9 +41,10 @@ namespace DalvaRio.ViewModels
             set { SetProperty(ref _clinicDate, value); }
         }
 
-        public ClinicListPageViewModel(Prism.Navigation.INavigationService navigationService)
+        public ClinicListPageViewModel(Prism.Navigation.INavigationService navigationService, Prism.Events.IEventAggregator eventAggregator = null)
         {
             _navigationService = navigationService;
+            _eventAggregator = eventAggregator;
             this.Professionals = new ObservableCollection<ClinicListItemViewModel>();
         }
 
@@ -62,6 +65,15 @@ namespace DalvaRio.ViewModels
                 
                 var response = await UserServices.GetSearchSchedule(request);
 
+                // Each professional of the day becomes a row with its slots; the first is the one
+                // TapAtHour hands on. An error reply leaves the rows as they were.
+                if (response.Error == null && response.Response.Items != null)
+                {
+                    Professional = response.Response.Items.FirstOrDefault();
+                    Professionals.Clear();
+                    foreach (var professionalInfo in response.Response.Items)
+                        Professionals.Add(new ClinicListItemViewModel(_navigationService, _eventAggregator) { ProfessionalInfo = professionalInfo, ServiceCalendars = professionalInfo.ServiceCalendars, Schedule = _schedule });
+                }
             }
             catch (WebException) { }
             catch (HttpRequestException) { }
