@@ -9,7 +9,6 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace DalvaRio.StubServer
@@ -355,8 +354,6 @@ namespace DalvaRio.StubServer
 
         // ---- schedules ----
 
-        private static readonly Regex GuidForm = new Regex("^[0-9a-fA-F]{8}-([0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}$");
-
         /// <summary>
         /// Books the slot for every person in the list (one schedule each). A slot that is not free
         /// is refused with 200 and ErrorDescriprion, as the caller reads it.
@@ -378,14 +375,10 @@ namespace DalvaRio.StubServer
             if (!FreeSlots(calendar, when.Date, when.Date).Contains(when))
                 return Reply.Json(200, new JObject { ["ErrorDescriprion"] = "Este horário não está mais disponível." });
 
-            // The two keys below carry each other's values in the app's request; either way round,
-            // the GUID is the agreement and the 0/1 the permission.
-            var a = (string)body["uuidAgreementHealth"];
-            var b = (string)body["allowAccessPPS"];
-            var agreement = GuidForm.IsMatch(a ?? "") ? a : GuidForm.IsMatch(b ?? "") ? b : null;
-            var pps = a == "0" || a == "1" ? a : b == "0" || b == "1" ? b : "0";
-            var bookedBy = (string)body["uuidSchedulePeople"];
-            var people = ((string)body["uuidPerson"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Distinct().ToList();
+            var agreement = (string)body["uuidAgreementHealth"];
+            var pps = (string)body["allowAccessPPS"];
+            var bookedBy = (string)body["uuidPerson"];
+            var people = ((string)body["uuidSchedulePeople"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Distinct().ToList();
             if (people.Count == 0)
                 people.Add(bookedBy ?? (string)user["uuidPerson"]);
 

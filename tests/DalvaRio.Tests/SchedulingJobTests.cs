@@ -19,6 +19,7 @@ namespace DalvaRio.Tests
                 Assert.Equal(CareSteps.Me, (string)schedule["person"]);
                 Assert.Equal(when.ToString("yyyy-MM-dd'T'HH:mm:ss"), (string)schedule["datetimeSchedule"]);
                 Assert.Equal("SCHEDULED", (string)schedule["state"]);
+                Assert.Equal("1", (string)schedule["allowAccessPPS"]);
                 Assert.Equal(points + 5, CareSteps.Points());
             }
         }

@@ -4,8 +4,7 @@ using Newtonsoft.Json;
 namespace DalvaRio.Service.APIRequest
 {
     /// <summary>
-    /// Appointment booking; several properties serialize under another property's name, so check
-    /// the JsonProperty strings before setting values.
+    /// Appointment booking; each property is sent under its own name.
     /// </summary>
     public class ScheduleRequest
     {
@@ -17,16 +16,10 @@ namespace DalvaRio.Service.APIRequest
         [JsonProperty("uuidServiceCalendar")] 
         public string UuidServiceCalendar { get; set; }
 
-        /// <summary>
-        /// Property UuidSchedulePeople is sent as "uuidPerson".
-        /// </summary>
-        [JsonProperty("uuidPerson")] 
+        [JsonProperty("uuidSchedulePeople")] 
         public string UuidSchedulePeople { get; set; }
 
-        /// <summary>
-        /// Property UuidPerson is sent as "uuidSchedulePeople".
-        /// </summary>
-        [JsonProperty("uuidSchedulePeople")] 
+        [JsonProperty("uuidPerson")] 
         public string UuidPerson { get; set; }
 
         /// <summary>
@@ -41,16 +34,10 @@ namespace DalvaRio.Service.APIRequest
         [JsonProperty("uuidHealthOperator")]
         public string UuidHealthOperator { get; set; }
 
-        /// <summary>
-        /// Property AllowAccessPPS is sent as "uuidAgreementHealth".
-        /// </summary>
-        [JsonProperty("uuidAgreementHealth")]
+        [JsonProperty("allowAccessPPS")]
         public string AllowAccessPPS { get; set; }
 
-        /// <summary>
-        /// Property UuidAgreementHealth is sent as "allowAccessPPS".
-        /// </summary>
-        [JsonProperty("allowAccessPPS")]
+        [JsonProperty("uuidAgreementHealth")]
         public string UuidAgreementHealth { get; set; }
 
         [JsonProperty("beneficiaryDocumentNumber")]
