@@ -187,6 +187,25 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>The steps chart opens on today with no later period; the year before ends on its December 31;
+        /// the other tab keeps the day the chevrons moved to.</summary>
+        [Fact]
+        public void StepsChartChevronsKeepTheirPeriod()
+        {
+            using (var app = SignIn.Start())
+            {
+                Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 1000, StepDistance = 820, StepUnit = "m", UserUuid = User, RegisterDate = new DateTime(DateTime.Today.Year, 1, 1, 12, 0, 0) }));
+                Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 500, StepDistance = 410, StepUnit = "m", UserUuid = User, RegisterDate = DateTime.Today.AddDays(-1).AddHours(12) }));
+                app.Tap("DiaryImage");
+                Assert.Contains("<TapRightChevron> [disabled]", app.Tap("Passos"));
+                app.Tap("A");
+                Assert.DoesNotContain(" 1000", Line(app.Tap("TapLeftChevron"), "chart:"));
+                app.Tap("D");
+                Assert.Contains(" 500", Line(app.Tap("TapLeftChevron"), "chart:"));
+                Assert.Contains(" 410", Line(app.Tap("TapTab2"), "chart:"));
+            }
+        }
+
         [Fact]
         public void AllRecordsAreListedByDayThenHourThenDetail()
         {

@@ -1297,10 +1297,10 @@ namespace DalvaRio.ViewModels
 
                     #region Year Tapped
                     case "yearTapped":
-                        // Years follow the same pattern: AddYears keeps day 1 of the year, and the
-                        // end lands on the first day of the next year.
+                        // Years: AddYears keeps day 1 of the year, and the end lands on its last
+                        // day, so the next year's January 1 stays out of this year's January.
                         _startDateYear = _startDateYear.AddYears(-1);
-                        _endDateYear = _startDateYear.AddYears(1);
+                        _endDateYear = _startDateYear.AddYears(1).AddDays(-1);
                         LoadData(_startDateYear, _endDateYear);
                         DateText = _startDateYear.ToString("yyyy");
                         break;
@@ -1357,7 +1357,7 @@ namespace DalvaRio.ViewModels
                     #region Year Tapped
                     case "yearTapped":
                         _startDateYear = _startDateYear.AddYears(1);
-                        _endDateYear = _startDateYear.AddYears(1);
+                        _endDateYear = _startDateYear.AddYears(1).AddDays(-1);
                         LoadData(_startDateYear, _endDateYear);
                         DateText = _startDateYear.ToString("yyyy");
                         if (_endDateYear >= DateTime.Today)
@@ -2043,9 +2043,8 @@ namespace DalvaRio.ViewModels
                 CurrentDate = DateTime.Parse(parameters.GetValue<string>("currentDate"));
                 _startDateDay = CurrentDate.Date;
                 DateText = CurrentDate.Date.ToString("dd/MM/yyyy");
-                // The |= only ever turns the flag on here; a date before the current moment
-                // enables it.
-                LastPeriod |= CurrentDate < System.DateTime.Now ? true : false;
+                // The |= only ever turns the flag on here; a day before today enables it.
+                LastPeriod |= CurrentDate.Date < System.DateTime.Today ? true : false;
             }
             // Returning from a child page, such as the entry form opened by TapPlusIcon, reloads
             // the records with the configuration already held. Entries added there then appear in

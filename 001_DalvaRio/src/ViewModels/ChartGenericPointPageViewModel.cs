@@ -448,7 +448,7 @@ namespace DalvaRio.ViewModels
         case "yearTapped":
 
           _startDateYear = _startDateYear.AddYears(-1);
-          _endDateYear = _startDateYear.AddYears(1);
+          _endDateYear = _startDateYear.AddYears(1).AddDays(-1);
 
           LoadData(_startDateYear, _endDateYear);
 
@@ -506,7 +506,7 @@ namespace DalvaRio.ViewModels
 
         case "yearTapped":
           _startDateYear = _startDateYear.AddYears(1);
-          _endDateYear = _startDateYear.AddYears(1);
+          _endDateYear = _startDateYear.AddYears(1).AddDays(-1);
 
           LoadData(_startDateYear, _endDateYear);
 
@@ -543,7 +543,7 @@ namespace DalvaRio.ViewModels
       YearBackgroundColor = Color.FromHex("#CCCCCC");
       TextYearColor = Color.Black;
 
-      LoadData(CurrentDate, CurrentDate);
+      LoadData(_startDateDay, _startDateDay);
 
       //Set datetext
       DateText = _startDateDay.ToString("dd/MM/yyyy");
@@ -827,8 +827,8 @@ namespace DalvaRio.ViewModels
           _startDateDay = CurrentDate.Date;
           DateText = this.CurrentDate.Date.ToString("dd/MM/yyyy");
           // Once true it stays true here; it also becomes true whenever the received date is
-          // earlier than now.
-          LastPeriod = LastPeriod || CurrentDate < DateTime.Now;
+          // a day before today.
+          LastPeriod = LastPeriod || CurrentDate.Date < DateTime.Today;
         }
       }
     }
