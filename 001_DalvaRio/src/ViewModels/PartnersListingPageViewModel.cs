@@ -1198,7 +1198,7 @@ namespace DalvaRio.ViewModels
                             // Partners is not cleared here, so the reload adds back the partners
                             // the filter hid, after those still shown. Uuids already in the list
                             // are not added twice.
-                            await Task.Factory.StartNew(async () => { await LoadPartners(CurrentPage); });
+                            await LoadPartners(CurrentPage);
                             Device.BeginInvokeOnMainThread(() => { UserDialogs.Instance.HideLoading(); });
                         }
                         FilteringOk = false;
