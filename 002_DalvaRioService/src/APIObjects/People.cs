@@ -193,15 +193,14 @@ namespace DalvaRio.Service.APIObjects
     }
 
     /// <summary>
-    /// Value uses ContactListValue, not DocumentListValue, so document-specific keys such as the
-    /// PersonalDocument ones are dropped.
+    /// Value uses DocumentListValue, so the PersonalDocument keys are read.
     /// </summary>
     public class DocumentList
     {
         [JsonProperty("name")]
         public string Name { get; set; }
         [JsonProperty("value")]
-        public List<ContactListValue> Value { get; set; }
+        public List<DocumentListValue> Value { get; set; }
         [JsonProperty("valueText")]
         public string ValueText { get; set; }
     }
