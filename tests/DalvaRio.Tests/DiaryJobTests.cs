@@ -187,6 +187,17 @@ namespace DalvaRio.Tests
             }
         }
 
+        [Fact]
+        public void SeatedPressureIsStoredWithTheSittingCode()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.OpenChart("Pressão Arterial");
+                Add(app, "tap \"Braço esquerdo\"\ntap Sentado");
+                Assert.Equal("at1001", Db(d => d.GetListOfBloodPressureInfoByUserUuidAsync(User)).Single().MeasurementPosition);
+            }
+        }
+
         /// <summary>The steps chart opens on today with no later period; the year before ends on its December 31;
         /// the other tab keeps the day the chevrons moved to.</summary>
         [Fact]

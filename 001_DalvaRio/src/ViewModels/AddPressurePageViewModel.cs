@@ -293,7 +293,7 @@ namespace DalvaRio.ViewModels {
                     result = "at1003";
                     break;
                 case 2:
-                    result = "at1002";
+                    result = "at1001";
                     break;
             }
             return result;
