@@ -413,13 +413,21 @@ namespace DalvaRio.Tests
                 {
                     app.Run("tap Anexos\ntap TapPlusIcon\ntap Outros\ntype Descrição Receita\ntap OK\nnetwork off");
                     Assert.Contains("Iremos armazenar", app.Tap("Tirar uma Foto"));
+                    // A second picture is kept offline too (the list visited offline sends nothing).
+                    app.Run("tap Ok\ntap Outros\nback\nnetwork on\ntap TapPlusIcon\ntap Outros\ntype Descrição Atestado\ntap OK\nnetwork off");
+                    Assert.Contains("Iremos armazenar", app.Tap("Tirar uma Foto"));
                     app.Run("tap Ok\nnetwork on\nback");
                     Assert.Empty(Compositions(AttachmentTemplate));
                     Assert.Contains("Documento adicionado com sucesso.", app.Tap("Anexos"));
-                    Assert.Contains("Receita", (string)Assert.Single(Compositions(AttachmentTemplate))["content"]);
-                    var file = Assert.Single(Db(() => App.Database.GetAttachmentFileAsync()));
-                    Assert.True(file.IsPersisted);
-                    Assert.Equal("Others", file.FileType);
+                    // Each picture goes out with its own description.
+                    var contents = Compositions(AttachmentTemplate).Select(c => (string)c["content"]).ToArray();
+                    Assert.Equal(2, contents.Length);
+                    Assert.Contains(contents, c => c.Contains("Receita"));
+                    Assert.Contains(contents, c => c.Contains("Atestado"));
+                    var files = Db(() => App.Database.GetAttachmentFileAsync());
+                    Assert.Equal(2, files.Count);
+                    Assert.All(files, file => Assert.True(file.IsPersisted));
+                    Assert.All(files, file => Assert.Equal("Others", file.FileType));
                 }
                 finally
                 {

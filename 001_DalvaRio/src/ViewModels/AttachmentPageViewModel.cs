@@ -497,7 +497,8 @@ namespace DalvaRio.ViewModels
 
         /// <summary>
         /// Retries files kept locally with a false situation for the user's own record. Each is
-        /// sent through UploadDocumentAsync with the extension after its last dot. Any failure,
+        /// sent through UploadDocumentAsync with the extension after its last dot, one after
+        /// another, as the upload reads the picture, type and description held by the page. Any failure,
         /// including the token check, is swallowed so the screen still opens.
         /// </summary>
         public async Task SendErrorImages()
@@ -515,7 +516,7 @@ namespace DalvaRio.ViewModels
                         UserImage = ImageSource.FromStream(() => new MemoryStream(_saveImageService.GetPicture(image.FileName)));
                         _type = (FileType)Enum.Parse(typeof(FileType), image.FileType);
                         _description = image.Description;
-                        UploadDocumentAsync(image.FileName, image.FileName.Split('.').LastOrDefault());
+                        await UploadDocumentAsync(image.FileName, image.FileName.Split('.').LastOrDefault());
                     }
                 }
                 catch (Exception)
@@ -540,7 +541,7 @@ namespace DalvaRio.ViewModels
         /// dialog shown here is always hidden in the finally block. The document goes to
         /// dependentEhrId when set, otherwise to the user's own record.
         /// </summary>
-        public async void UploadDocumentAsync(string fileName, string extension)
+        public async Task UploadDocumentAsync(string fileName, string extension)
         {
             byte[] image = null;
             UserDialogs.Instance.ShowLoading("");
