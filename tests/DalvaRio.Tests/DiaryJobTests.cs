@@ -138,6 +138,11 @@ namespace DalvaRio.Tests
                 week = app.Tap("TapLeftChevron");
                 Assert.Contains(" 140", Line(week, "chart:"));
                 Assert.DoesNotContain(" 95", Line(week, "chart:"));
+                // The day tab charts the day the chevrons moved to, after another tab too.
+                app.Tap("D");
+                app.Tap("TapLeftChevron");
+                app.Tap("S");
+                Assert.DoesNotContain(" 140", Line(app.Tap("D"), "chart:"));
                 Assert.Contains("=== AddGlucosePage", app.Tap("TapPlusIcon"));
             }
         }

@@ -1719,7 +1719,7 @@ namespace DalvaRio.ViewModels
 
         /// <summary>
         /// Highlights the day tab with the configured colour, resets the other three tabs to grey
-        /// and black, and charts CurrentDate.
+        /// and black, and charts the day on show, where the chevrons left it.
         /// </summary>
         private void TapDayCommand()
         {
@@ -1739,7 +1739,7 @@ namespace DalvaRio.ViewModels
             YearBackgroundColor = Color.FromHex("#CCCCCC");
             TextYearColor = Color.Black;
 
-            LoadData(CurrentDate, CurrentDate);
+            LoadData(_startDateDay, _startDateDay);
             DateText = _startDateDay.ToString("dd/MM/yyyy");
         }
         #endregion
