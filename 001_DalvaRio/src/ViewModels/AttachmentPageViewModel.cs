@@ -498,8 +498,8 @@ namespace DalvaRio.ViewModels
         /// <summary>
         /// Retries files kept locally with a false situation for the user's own record. Each is
         /// sent through UploadDocumentAsync with the extension after its last dot, one after
-        /// another, as the upload reads the picture, type and description held by the page. Any failure,
-        /// including the token check, is swallowed so the screen still opens.
+        /// another, as the upload reads the picture, type and description held by the page. Any
+        /// failure, including the token check, is swallowed so the screen still opens.
         /// </summary>
         public async Task SendErrorImages()
         {

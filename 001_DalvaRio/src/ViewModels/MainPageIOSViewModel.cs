@@ -584,8 +584,8 @@ namespace DalvaRio.ViewModels
         /// <summary>
         /// Runs the one-time migration from the old disease records to health history. It copies
         /// each downloaded disease into HealthHistoryTable unless a row copied from it (its
-        /// IdOldComposition) already exists, then deletes the disease row. Next it re-sends each synced, not yet
-        /// changed history entry as a new composition and deletes the old one. The
+        /// IdOldComposition) already exists, then deletes the disease row. Next it re-sends each
+        /// synced, not yet changed history entry as a new composition and deletes the old one. The
         /// "StopUpdateHealthHistory" preference is set only when no entry failed or threw during
         /// resend, so a failed run is retried on the next load.
         /// </summary>
