@@ -470,12 +470,13 @@ namespace DalvaRio.ViewModels
             {
                 return new Command(() =>
                 {
-                   // Address must have at least five comma-separated parts, or the indexing below
-                   // throws. Parts 0 and 1 are joined in reverse order to form the street line,
-                   // and parts 2, 3 and 4 go to the next three arguments. With the example above,
-                   // the street becomes " 10 Rua A".
-                   List<string> endereco= GetAddres(Address);
-                   CrossExternalMaps.Current.NavigateTo(PartnerName, endereco[1] + " " + endereco[0], endereco[2], endereco[3] ,endereco[4] , "BR", "BR");
+                   // An address with fewer than five comma-separated parts, or none, opens no map.
+                   // Parts 0 and 1 are joined in reverse order to form the street line, and parts
+                   // 2, 3 and 4 go to the next three arguments. With the example above, the street
+                   // becomes " 10 Rua A".
+                   List<string> endereco= GetAddres(Address ?? "");
+                   if (endereco.Count >= 5)
+                       CrossExternalMaps.Current.NavigateTo(PartnerName, endereco[1] + " " + endereco[0], endereco[2], endereco[3] ,endereco[4] , "BR", "BR");
                 });
             }
         }

@@ -20,11 +20,11 @@ namespace DalvaRio.Views
     {
         /// <summary>
         /// Opens the device map app with directions to one partner address. GetAddres must return 5
-        /// or 4 parts; any other count does nothing.
+        /// or 4 parts; any other count, or no address, does nothing.
         /// </summary>
         private void NavigateToAddress(PartnerPageViewModel vm, string address)
         {
-            List<string> addressParts = vm.GetAddres(address);
+            List<string> addressParts = vm.GetAddres(address ?? "");
             if (addressParts.Count == 5)
             {
                 // With five parts, parts 1 and 0 are joined in that order as the street line;
