@@ -74,7 +74,7 @@ namespace DalvaRio.Droid
                 .SetWhen(new DateTimeOffset(DateTime.UtcNow).ToUnixTimeMilliseconds())
                 .SetContentTitle(title)
                 .SetContentText(body)
-                .SetSmallIcon(2130837983)
+                .SetSmallIcon(Resource.Drawable.walkIconeNotification)
                 .SetContentInfo("info")
                 .SetStyle(textStyle);
 
