@@ -177,18 +177,18 @@ namespace DalvaRio.Tests
         {
             using (var app = SignIn.Start())
             {
-                // The rows the pedometer saves: 1000 steps, 0.82 m each.
-                Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 1000, StepDistance = 820, StepUnit = "m", UserUuid = User, RegisterDate = DateTime.Now }));
+                // The rows the pedometer saves: 1500 steps, 0.82 m each; the chart stays in metres.
+                Db(d => d.SaveStepTableAsync(new StepTable { StepValue = 1500, StepDistance = 1230, StepUnit = "m", UserUuid = User, RegisterDate = DateTime.Now }));
                 app.Tap("DiaryImage");
 
                 var steps = app.Tap("Passos");
                 Assert.Contains("=== ChartGenericPointPage", steps);
-                Assert.Contains(" 1000", Line(steps, "chart:"));
-                Assert.Contains(" 820", Line(app.Tap("TapTab2"), "chart:"));
+                Assert.Contains(" 1500", Line(steps, "chart:"));
+                Assert.Contains(" 1230", Line(app.Tap("TapTab2"), "chart:"));
                 app.Back();
                 var distance = app.Tap("Distância");
-                Assert.Contains("Distancia Total\n  820\n  m", distance);
-                Assert.Contains(" 820", Line(distance, "chart:"));
+                Assert.Contains("Distancia Total\n  1,23\n  km", distance);
+                Assert.Contains(" 1230", Line(distance, "chart:"));
             }
         }
 

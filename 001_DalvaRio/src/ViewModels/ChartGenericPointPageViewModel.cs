@@ -215,10 +215,9 @@ namespace DalvaRio.ViewModels
               for (int i = 0; i < 24; i++)
               {
                 var stepsInHour = _steps.Where(arg => arg.RegisterDate.Hour == tempHourDate.Hour).ToList();
-                // Distance is taken as 0.82 m per step. Below 1000 m the value is whole metres;
-                // from 1000 m it is whole kilometres. For example, 500 steps gives 410 and 1500
-                // steps gives round(1.23) = 1, so one chart can mix metres and kilometres.
-                float sumStepInHour = (float)(stepsInHour.Sum(arg => arg.StepValue * 0.82) >= 1000 ? Math.Round(stepsInHour.Sum(arg => arg.StepValue * 0.00082)) : Math.Round(stepsInHour.Sum(arg => arg.StepValue * 0.82)));
+                // Distance is taken as 0.82 m per step, in whole metres in every bucket and
+                // period. For example, 500 steps gives 410 and 1500 steps gives 1230.
+                float sumStepInHour = (float)Math.Round(stepsInHour.Sum(arg => arg.StepValue * 0.82));
                 tempHourDate = tempHourDate.AddHours(1);
 
                 // Only hours with records get an entry, so empty hours are skipped instead of
@@ -253,7 +252,7 @@ namespace DalvaRio.ViewModels
                 // Days are matched by comparing formatted date strings, which pairs records with
                 // the same calendar day.
                 var stepsInDay = _steps.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempWeekDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
-                float sumStepInDay = (float)(stepsInDay.Sum(arg => arg.StepValue * 0.82) >= 1000 ? Math.Round(stepsInDay.Sum(arg => arg.StepValue * 0.00082)) : Math.Round(stepsInDay.Sum(arg => arg.StepValue * 0.82)));
+                float sumStepInDay = (float)Math.Round(stepsInDay.Sum(arg => arg.StepValue * 0.82));
                 tempWeekDate = tempWeekDate.AddDays(1);
                 if (stepsInDay.Any())
                 {
@@ -286,7 +285,7 @@ namespace DalvaRio.ViewModels
               for (int i = 1; i <= DateTime.DaysInMonth(year, month); i++)
               {
                 var stepsInMonth = _steps.Where(arg => arg.RegisterDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture) == tempMonthDate.Date.ToString("dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList();
-                float sumStepInMonth = (float)(stepsInMonth.Sum(arg => arg.StepValue * 0.82) >= 1000 ? Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.00082)) : Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.82)));
+                float sumStepInMonth = (float)Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.82));
                 tempMonthDate = tempMonthDate.AddDays(1);
 
                 if (stepsInMonth.Any())
@@ -318,7 +317,7 @@ namespace DalvaRio.ViewModels
                 // Months are matched by month number only, so the date filter above is what keeps
                 // other years out.
                 var stepsInMonth = _steps.Where(arg => arg.RegisterDate.Date.Month == tempYearDate.Date.Month).ToList();
-                float sumStepInMonth = (float)(stepsInMonth.Sum(arg => arg.StepValue * 0.82) >= 1000 ? Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.00082)) : Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.82)));
+                float sumStepInMonth = (float)Math.Round(stepsInMonth.Sum(arg => arg.StepValue * 0.82));
                 tempYearDate = tempYearDate.AddMonths(1);
                 if (stepsInMonth.Any())
                 {
@@ -897,9 +896,9 @@ namespace DalvaRio.ViewModels
           if (distance.Any())
           {
             LastRegister = "Distancia Total";
-            // Same 0.82 m per step rule, but kilometres keep three decimals. For example, 2000
-            // steps is 1640 m, which shows as 1.64 with unit "km", while 1000 steps shows 820 with
-            // unit "m".
+            // The same 0.82 m per step; from 1000 m the total is in kilometres with three
+            // decimals. For example, 2000 steps is 1640 m, which shows as 1.64 with unit "km",
+            // while 1000 steps shows 820 with unit "m".
             LastRegisterValue = distance.Sum(x => x.StepValue) * 0.82 >= 1000 ? Math.Round(distance.Sum(x => x.StepValue) * 0.00082, 3).ToString() : Math.Round((distance.Sum(x => x.StepValue) * 0.82)).ToString();
             // This must use the same 1000 m threshold as the value above, or the unit and the
             // number disagree.
