@@ -300,9 +300,8 @@ namespace DalvaRio.ViewModels
         /// </summary>
         public async Task<bool> SwitchToggle(bool e, bool onFirst, bool config)
         {
-            // InitBoolean is not awaited, so onPedometer may still hold its old value when it is
-            // read below.
-            InitBoolean();
+            // The stored state is loaded first, so onPedometer holds it when it is read below.
+            await initipedometer();
 
             if (e)
             {
