@@ -96,6 +96,24 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A day from which the search finds nothing shows under its own date, with no times.</summary>
+        [Fact]
+        public void DayWithNothingFoundShowsNoTimes()
+        {
+            using (var app = SignIn.Start())
+            {
+                app.SearchSpecialty("Consulta Particular", "Cardiologia");
+                app.Tap("Consultório Dra. Helena Martins");
+                app.Tap("Horários");
+                foreach (var calendar in StubServer.Store.SeedList("professionals").SelectMany(p => p["calendars"]))
+                    calendar["weekdays"] = new Newtonsoft.Json.Linq.JArray();
+                var screen = app.Tap("TapGoNextDay");
+                Assert.Contains(DateTime.Today.AddDays(1).ToString("dd/MM/yyyy") + ", ", screen);
+                Assert.DoesNotContain("Próximo Horário", screen);
+                Assert.DoesNotMatch(@"<\d\d:\d\d>", screen);
+            }
+        }
+
         /// <summary>The name search runs from four letters; fewer leave the whole list.</summary>
         [Theory]
         [InlineData("Hel", true)]

@@ -325,8 +325,8 @@ namespace DalvaRio.ViewModels
         /// <summary>
         /// Searches a single day, with DateStart equal to DateEnd equal to ClinicDate. Each
         /// returned item with services replaces ServiceCalendars and reloads, so the last such item
-        /// wins. Network failures are silent. Other exceptions, including a null Response, show an
-        /// alert.
+        /// wins; a reply with no items empties the first calendar and reloads. Network failures are
+        /// silent. Other exceptions, including a null Response, show an alert.
         /// </summary>
         public async void GetProfessionalInformationAsync()
         {
@@ -359,6 +359,14 @@ namespace DalvaRio.ViewModels
                             LoadData();
                         }
                     }
+                }
+                else if (response.Error == null)
+                {
+                    // Nothing found from that day on: the day shows under its own date, with no
+                    // times and no next date.
+                    Professional.ServiceCalendars.FirstOrDefault().ServiceSchedules = new List<ScheduleDuration>();
+                    Professional.ServiceCalendars.FirstOrDefault().NextSchedule = null;
+                    LoadData();
                 }
             }
             catch (System.Net.WebException)
