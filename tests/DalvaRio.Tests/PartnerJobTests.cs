@@ -218,6 +218,20 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A delivery-only partner's offer is shown with the others.</summary>
+        [Fact]
+        public void OfferOfAPartnerWithoutAddressIsShown()
+        {
+            using (var app = SignIn.Start())
+            {
+                ((JObject)StubServer.Store.SeedList("partners").First(p => (string)p["businessName"] == Farmacia)).Remove("typeAddressesENDCOMERCIAL");
+                OpenPartners(app);
+                var screen = app.Tap("TapFire");
+                Assert.Contains("Genéricos com 20% off", screen);
+                Assert.Contains("Matrícula grátis", screen);
+            }
+        }
+
         /// <summary>The search runs from three letters: two leave the list as it is.</summary>
         [Fact]
         public void SearchIgnoresTwoLetters()

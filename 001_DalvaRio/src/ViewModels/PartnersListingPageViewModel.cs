@@ -679,7 +679,7 @@ namespace DalvaRio.ViewModels
                         foreach (var item in promoToPartnersResponse.Response.Items)
                         {                            
                             var partner = new Partner();
-                            partner.Address = item.TypeAddressesENDCOMERCIAL.FirstOrDefault();
+                            partner.Address = item.TypeAddressesENDCOMERCIAL?.FirstOrDefault();
                             partner.BusinessName = item.BusinessName;
                             // A non-numeric id throws here. The catch then stops the loop, keeps
                             // the cards added so far and skips the remaining pages.
