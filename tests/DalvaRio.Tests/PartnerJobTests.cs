@@ -218,6 +218,23 @@ namespace DalvaRio.Tests
             }
         }
 
+        /// <summary>A filter after another city's list filters that city's partners.</summary>
+        [Fact]
+        public void FilterAfterAChosenCityFiltersItsPartners()
+        {
+            using (var app = SignIn.Start())
+            {
+                OpenPartners(app);
+                app.Run("tap TapFilters\ntap Academia\ntap OK");
+                app.Tap("Ribeirão Preto");
+                app.Tap("Rio de Janeiro");
+                app.Run("tap TapFilters\ntap Farmácia");
+                var screen = app.Tap("OK");
+                Assert.Contains("Drogaria Carioca Copacabana", screen);
+                Assert.DoesNotContain(Farmacia, screen);
+            }
+        }
+
         /// <summary>A delivery-only partner's offer is shown with the others.</summary>
         [Fact]
         public void OfferOfAPartnerWithoutAddressIsShown()

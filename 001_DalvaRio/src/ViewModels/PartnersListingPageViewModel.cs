@@ -557,6 +557,9 @@ namespace DalvaRio.ViewModels
                         {
                             TotalPage = partnersResponse.Response.TotalPages;
                             CurrentPage = 1;
+                            // A fresh list drops the snapshot an earlier filter took, so the next
+                            // filter starts from this list.
+                            PartnersTemp = null;
                         }
 
                         if (CurrentPage < TotalPage)
@@ -790,6 +793,7 @@ namespace DalvaRio.ViewModels
                         {
                             TotalPage = partnersResponse.Response.TotalPages;
                             CurrentPage = 1;
+                            PartnersTemp = null;
                         }
                            
 
@@ -882,6 +886,7 @@ namespace DalvaRio.ViewModels
                             Partners.Clear();
                             TotalPage = partnersResponse.Response.TotalPages;
                             CurrentPage = 1;
+                            PartnersTemp = null;
                         }
                            
 
