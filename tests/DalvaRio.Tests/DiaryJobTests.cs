@@ -138,6 +138,10 @@ namespace DalvaRio.Tests
                 week = app.Tap("TapLeftChevron");
                 Assert.Contains(" 140", Line(week, "chart:"));
                 Assert.DoesNotContain(" 95", Line(week, "chart:"));
+                // Back from the form, the chart shows the week on show again.
+                week = Add(app, "type TempEntry 100\npick addGlucosePicker JEJUM");
+                Assert.Contains(" 140", Line(week, "chart:"));
+                Assert.DoesNotContain(" 95", Line(week, "chart:"));
                 // The day tab charts the day the chevrons moved to, after another tab too.
                 app.Tap("D");
                 app.Tap("TapLeftChevron");

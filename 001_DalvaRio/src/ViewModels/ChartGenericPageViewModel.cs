@@ -2022,11 +2022,33 @@ namespace DalvaRio.ViewModels
 
         #endregion
 
+        /// <summary>
+        /// Charts the period on show, over the range that its tab and the chevrons left.
+        /// </summary>
+        private void LoadPeriod()
+        {
+            switch (_period)
+            {
+                case "weekTapped":
+                    LoadData(_startDateWeek, _endDateWeek);
+                    break;
+                case "monthTapped":
+                    LoadData(_startDateMonth, _endDateMonth);
+                    break;
+                case "yearTapped":
+                    LoadData(_startDateYear, _endDateYear);
+                    break;
+                default:
+                    LoadData(_startDateDay, _startDateDay);
+                    break;
+            }
+        }
+
         #region OnNavigatedTo
         /// <summary>
         /// The first check loads on arrival and the last reloads on return, so a return that
-        /// passes the configuration back loads once. FeedLists is async void and
-        /// awaits the database before it calls LoadData. If that call completes asynchronously, the
+        /// passes the configuration back loads once. FeedLists is async void and awaits the
+        /// database before it charts the period. If that call completes asynchronously, the
         /// currentDate block below has already set CurrentDate and _startDateDay by the time the
         /// chart is built, so the first chart uses the passed date rather than today.
         /// </summary>
@@ -2048,7 +2070,7 @@ namespace DalvaRio.ViewModels
             }
             // Returning from a child page, such as the entry form opened by TapPlusIcon, reloads
             // the records with the configuration already held. Entries added there then appear in
-            // the chart and in the last-register labels.
+            // the chart of the period on show and in the last-register labels.
             if (parameters.GetNavigationMode() == NavigationMode.Back)
             {
                 NavigationParameters navigationParameters = new NavigationParameters
@@ -2062,8 +2084,8 @@ namespace DalvaRio.ViewModels
         /// Loads every stored record of one measurement type for the logged-in user and makes it
         /// the page's data. For each type the order is: fetch the records, take PageConfiguration
         /// from the parameters, apply colours and title, fill the last-register labels, set
-        /// _globalList and _type, build the PDF series, then call LoadData. LoadData dispatches on
-        /// _type and reads _globalList, so calling it before those assignments would chart the
+        /// _globalList and _type, build the PDF series, then chart the period. LoadData dispatches
+        /// on _type and reads _globalList, so calling it before those assignments would chart the
         /// previous type or nothing. A type string that matches no case below leaves the page as it
         /// was, apart from _type and emptying _genericInformations.
         /// </summary>
@@ -2138,7 +2160,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "Weight":
@@ -2188,7 +2210,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "PhysicalExercises":
@@ -2238,7 +2260,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "Glucose":
@@ -2290,7 +2312,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "BloodPressure":
@@ -2355,7 +2377,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "Sleep":
@@ -2407,7 +2429,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "Temperature":
@@ -2463,7 +2485,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
 
                 case "HeartRate":
@@ -2515,7 +2537,7 @@ namespace DalvaRio.ViewModels
                         });
                     }
 
-                    LoadData(CurrentDate, CurrentDate);
+                    LoadPeriod();
                     break;
             }
         }
