@@ -1451,7 +1451,7 @@ namespace DalvaRio.ViewModels
 
                         ChartInformation secondChartInformation = new ChartInformation
                         {
-                            Informations = _genericInformations2.Where(arg => arg.RegisterDate.Year == System.DateTime.Now.Year).ToList(),
+                            Informations = _genericInformations2,
                             Color = SKColor.Parse(ColorHelper.GetHexString(Color.FromHex("#ffa526"))),
                             InformationTitle = "Diastolic"
                         };
