@@ -301,7 +301,7 @@ namespace DalvaRio.ViewModels
         public async Task<bool> SwitchToggle(bool e, bool onFirst, bool config)
         {
             // The stored state is loaded first, so onPedometer holds it when it is read below.
-            await initipedometer();
+            await InitBoolean();
 
             if (e)
             {
@@ -387,7 +387,7 @@ namespace DalvaRio.ViewModels
         }
 
 
-        public async void InitBoolean()
+        public async Task InitBoolean()
         {
             await initipedometer();
         }
